@@ -1,0 +1,10 @@
+using System;
+
+namespace ValnoLio.Model.Business.Link.Component
+{
+      [Serializable]
+    internal class SynchroMessage : LinkMessage
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ValnoLio.Model.Business.Link.DataEntity
+{
+    [Serializable]
+    public class CallNodesMessage : MessageBase
+    {
+    }
+}
