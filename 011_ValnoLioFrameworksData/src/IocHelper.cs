@@ -141,7 +141,7 @@ namespace ValnoLio.Frameworks.Data
         /// <param name="facilityID">配置设施ID或别名</param>
         /// <param name="factoryAlias">数据库工厂别名</param>
         /// <returns>返回NHibernate的Cfg</returns>
-        public static Configuration GetNHibernateCFG(string facilityID, string factoryAlias)
+        public static NHibernate.Cfg.Configuration GetNHibernateCFG(string facilityID, string factoryAlias)
         {
             IConfiguration configuration = Container.Kernel.ConfigurationStore.GetFacilityConfiguration(facilityID);
             string factoryID = string.Empty;
@@ -178,7 +178,7 @@ namespace ValnoLio.Frameworks.Data
                 string strCfgName = string.Format("{0}.cfg", factoryID);
                 if (Container.Kernel.HasComponent(strCfgName))
                 {
-                    return Container.Kernel.Resolve<Configuration>(strCfgName);
+                    return Container.Kernel.Resolve<NHibernate.Cfg.Configuration>(strCfgName);
                 }
                 else
                 {

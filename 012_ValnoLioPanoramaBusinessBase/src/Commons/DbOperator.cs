@@ -10,10 +10,6 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using ValnoLio.Frameworks.Commons.Utility;
-using ValnoLio.Frameworks.Commons.Ioc;
-using ValnoLio.Frameworks.DbFramework.Model;
-using ValnoLio.Frameworks.DbFramework.Core;
-using ValnoLio.Frameworks.DbFramework.Session;
 using ValnoLio.Panorama.Business.Base.Commons;
 
 namespace ValnoLio.Panorama.Business.Base.Commons {

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Reflection;
-using ValnoLio.Frameworks.Mark.Core;
 using ValnoLio.Frameworks.Commons.Message;
 using ValnoLio.Frameworks.Commons.Utility;
 

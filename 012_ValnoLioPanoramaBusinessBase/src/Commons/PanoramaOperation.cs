@@ -11,7 +11,6 @@ namespace ValnoLio.Panorama.Business.Base.Commons
 {
     using System;
     using System.Linq;
-    using ValnoLio.Panorama.Model;
     using System.IO;
 
     public class PanoramaOperation

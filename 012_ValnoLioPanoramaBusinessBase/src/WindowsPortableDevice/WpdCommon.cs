@@ -405,10 +405,10 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                                     // true for this camera and index, and SetCompleteIndex(mark)
                                     // follows each download. index advances either way, so
                                     // positions stay aligned with the device listing.
-                                    if (PanoFileCopy.CopyLog.IsCopyFile(mark, index))
+                                    if (ValnoLio.WindowsUI.PanoFileCopy.CopyLog.IsCopyFile(mark, index))
                                     {
                                         device.GetFile(file1, outPath);
-                                        PanoFileCopy.CopyLog.SetCompleteIndex(mark);
+                                        ValnoLio.WindowsUI.PanoFileCopy.CopyLog.SetCompleteIndex(mark);
                                     }
                                     index++;
                                 }
@@ -425,10 +425,10 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                                     {
                                         Directory.CreateDirectory(outPath);
                                     }
-                                    if (PanoFileCopy.CopyLog.IsCopyFile(mark, index))
+                                    if (ValnoLio.WindowsUI.PanoFileCopy.CopyLog.IsCopyFile(mark, index))
                                     {
                                         device.GetFile(file1, outPath);
-                                        PanoFileCopy.CopyLog.SetCompleteIndex(mark);
+                                        ValnoLio.WindowsUI.PanoFileCopy.CopyLog.SetCompleteIndex(mark);
                                     }
                                     index++;
                                 }
@@ -446,7 +446,7 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
             }
             catch (Exception)
             {
-                PanoFileCopy.CopyLog.WriteLogTxt(filePath);
+                ValnoLio.WindowsUI.PanoFileCopy.CopyLog.WriteLogTxt(filePath);
             }
         }
 

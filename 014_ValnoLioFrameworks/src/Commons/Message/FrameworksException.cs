@@ -1,0 +1,11 @@
+using System;
+
+namespace ValnoLio.Frameworks.Commons.Message
+{
+    public class FrameworksException : Exception
+    {
+        public FrameworksException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}
