@@ -6,10 +6,9 @@
  * the service returns, and it reports true only when the result state is Completed.
  */
 using System.Collections.Generic;
-using ValnoLio.Panorama.Business.GIS.Base;
 using ValnoLio.Panorama.Business.GIS.Provider;
 using ValnoLio.Panorama.Business.Base.Log;
-using ValnoLio.Panorama.Business.GIS.Exception;
+using ValnoLio.Panorama.Business.GIS.Exceptions;
 using ValnoLio.Panorama.DataAccess;
 using NHibernate;
 using NHibernate.Criterion;

@@ -18,7 +18,6 @@ using ValnoLio.Panorama.DataEntity;
 using ValnoLio.Frameworks.Logger;
 using System.Management;
 using System.Collections;
-using ValnoLio.Panorama.DataEntity.CommonRuleClass;
 using ValnoLio.Frameworks.Configuration;
 using System.Linq;
 

@@ -21,7 +21,6 @@ using System.Windows.Forms;
 
 
 
-using Aspose.Cells;
 using System.Globalization;
 using System.Data;
 
@@ -390,7 +389,10 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             Process[] process = Process.GetProcesses();
             foreach (System.Diagnostics.Process theprocess in process)
             {
-                if (theprocess.ProcessName == processName)
+                // Under Mono the name of a process that ended after the listing can't be read.
+                string name;
+                try { name = theprocess.ProcessName; } catch (InvalidOperationException) { continue; }
+                if (name == processName)
                 {
                     theprocess.Kill();  // 关闭.
                 }

@@ -29,7 +29,6 @@ using ValnoLio.Frameworks.Configuration;
 using System.Data.SqlClient;
 using ValnoLio.Panorama.Business.Base;
 using Microsoft.Win32;
-using Aspose.Cells;
 using ValnoLio.WindowsUI.SimplePanoramaBuilder.TempAdjust;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -326,7 +325,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                         {
                             // Without distinguishing, only the parent folder and file name are
                             // kept, so X:\A\B\c.jpg shows as B\c.jpg.
-                            var tempArr = item.Split('\\');
+                            var tempArr = item.Split(Path.DirectorySeparatorChar);
                             if (stringBuilder.Length == 0)
                             {
                                 stringBuilder.Append(tempArr[tempArr.Length - 2] + "\\" + tempArr[tempArr.Length - 1]);
@@ -1604,8 +1603,8 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 // 6 of the record at this row index, plus the CameraVersion offsets.
                 if (checkBoxCorrection.Checked)
                 {
-                    var parList = CommonHelper.GetInfoText(templatePath + "\\info.txt");
-                    var parList2 = CommonHelper.GetRealInfoText(parList);
+                    var infoList = CommonHelper.GetInfoText(templatePath + "\\info.txt");
+                    var parList2 = CommonHelper.GetRealInfoText(infoList);
                     try
                     {
                         pitch = double.Parse(parList2[index].Split(Convert.ToChar(","))[5]) + offsetPitch;

@@ -2,11 +2,13 @@
  * Stand-in for the Windows Portable Devices wrapper (cameras over WPD, which don't exist here),
  * compiled into ValnoLio.Panorama.Business.Base. Each subfolder of the folder named by the
  * appSetting "PortableDevicesFolder" is one attached device: its folder name is the DeviceID, and
- * its folders and files are the device's contents. Without the setting no device is attached.
+ * its folders and files are the device's contents, listed in name order (a camera lists them in
+ * capture order). Without the setting no device is attached.
  */
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 
 namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
 {
@@ -46,11 +48,11 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
         {
             string path = folder == null ? root : folder.Path;
             var contents = new PortableDeviceFolder(path);
-            foreach (string dir in Directory.GetDirectories(path))
+            foreach (string dir in Directory.GetDirectories(path).OrderBy(d => d, System.StringComparer.Ordinal))
             {
                 contents.Files.Add(new PortableDeviceFolder(dir));
             }
-            foreach (string file in Directory.GetFiles(path))
+            foreach (string file in Directory.GetFiles(path).OrderBy(f => f, System.StringComparer.Ordinal))
             {
                 contents.Files.Add(new PortableDeviceFile(file));
             }

@@ -13,7 +13,6 @@ using ValnoLio.Model.Business.Link.Component;
 using ValnoLio.Model.Business.Link.Commons;
 using ValnoLio.Model.Business.Link.DataEntity;
 
-using ValnoLio.Frameworks.Commons.Interface;
 
 namespace ValnoLio.Model.Business.Link.Ipc
 {

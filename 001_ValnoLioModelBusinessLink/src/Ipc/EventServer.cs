@@ -15,7 +15,6 @@ using ValnoLio.Model.Business.Link.Mediator;
 using ValnoLio.Model.Business.Link.NodeManage;
 using ValnoLio.Model.Business.Link.Tcp;
 using ValnoLio.Model.Business.Link.Commons;
-using ValnoLio.Model.Business.Link.Helper;
 using ValnoLio.Model.Business.Link.DataEntity;
 using ValnoLio.Model.Business.Link.Cache;
 using ValnoLio.Frameworks.Commons.Utility;
@@ -240,7 +239,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
                     #region "根据节点的状态执行相应的动作"
                     try
                     {
-                        if (linkMessage is CallNodesMessage)
+                        if (linkMessage.MessageContractType == ReflectHelper.GetDataContractTypeName(typeof(CallNodesMessage)))
                         {
                             //当新添节点加入的时候将已经存在的节点以消息的形式发送给注册进来的节点
                             CallNodesMessage();
@@ -623,7 +622,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
             refreshNodeMessage.NodeEntitys = nodeEntityList;
             refreshNodeMessage.NodeCount = nodeEntityList.Count;
 
-            RaiseInner(refreshNodeMessage);
+            RaiseInner(MessageHelper.Populate(refreshNodeMessage));
         }
 
         #region "消息总线服务端向IPC或者TC激活委托方法响应此消息"

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValnoLio.Model.Business.Link.Core;
 using System.Net;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;

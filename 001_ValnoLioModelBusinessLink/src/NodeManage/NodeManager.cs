@@ -270,7 +270,7 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                 UdpServerInstance = new UdpClient(UdpPort);
             }
             if(UdpClientInstance == null) {
-                UdpClientInstance = new UdpClient();
+                UdpClientInstance = new UdpClient() { EnableBroadcast = true };
             }
 
             if(SendHeartThread == null) {

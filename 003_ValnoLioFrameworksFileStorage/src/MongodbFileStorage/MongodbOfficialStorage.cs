@@ -86,9 +86,9 @@ namespace ValnoLio.Frameworks.FileStorage.MongodbFileStorage
             lock (lockHelper)
             {
                 byte[] saveFile = MongoOfficialBsonOperator.FindBsonImage(tableName, fileId, MongoDBManagement);
-                // A non-empty result means a file with this id already exists; an empty array is
-                // taken as absent.
-                if (saveFile.Length > 0)
+                // A non-empty result means a file with this id already exists; null or an empty
+                // array is taken as absent.
+                if (saveFile != null && saveFile.Length > 0)
                 {
                     throw new Exception("数据库中已存在相同名称的文件！");
                 }
@@ -139,7 +139,7 @@ namespace ValnoLio.Frameworks.FileStorage.MongodbFileStorage
             {
                 byte[] updataFile = MongoOfficialBsonOperator.FindBsonImage(tableName, fileId, MongoDBManagement);
                 // Update only replaces an existing non-empty file and throws otherwise.
-                if (updataFile.Length > 0)
+                if (updataFile != null && updataFile.Length > 0)
                 {
                     try
                     {

@@ -5,7 +5,7 @@
 using System;
 using ValnoLio.Panorama.Business.GIS.GeoSpatialEntity;
 
-namespace ValnoLio.Panorama.Business.GIS.Exception
+namespace ValnoLio.Panorama.Business.GIS.Exceptions
 {
     /// <summary>
     /// GIS引擎专用异常，用以标示产生在GIS引擎中的异常

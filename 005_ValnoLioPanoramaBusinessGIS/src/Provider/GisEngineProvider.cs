@@ -4,7 +4,7 @@
  */
 using ValnoLio.Panorama.Business.GIS.Core;
 using ValnoLio.Frameworks.Commons.Utility;
-using ValnoLio.Panorama.Business.GIS.Exception;
+using ValnoLio.Panorama.Business.GIS.Exceptions;
 using ValnoLio.Panorama.Business.Base.Log;
 
 namespace ValnoLio.Panorama.Business.GIS.Provider

@@ -62,7 +62,7 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         {
             // The session is closed in finally on every path, including after the return inside
             // try.
-            ISession session = NHibernateOrm.NHSessionFactory.OpenSession();
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
             IList<PanoramaRegion> lstRegion = null;
 
             try
@@ -92,7 +92,7 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             
             try
             {
-                ISession session = NHibernateOrm.NHSessionFactory.OpenSession();
+                ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
                 ICriteria criteria = session.CreateCriteria(typeof(PanoramaRegion));
 
                 // Switches to a sub-criteria on the PanoramaBrowse association, so the Id
@@ -117,7 +117,7 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// </summary>
         public static void SavePanoramaRegion(PanoramaRegion panoramaRegion)
         {
-            ISession session = NHibernateOrm.NHSessionFactory.OpenSession();
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
             ITransaction transaction = session.BeginTransaction();
             
             try
@@ -143,7 +143,7 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static long SavePanoramaRegionR(PanoramaRegion panoramaRegion)
         {
             long id = 0;
-            ISession session = NHibernateOrm.NHSessionFactory.OpenSession();
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
             ITransaction transaction = session.BeginTransaction();
 
             try

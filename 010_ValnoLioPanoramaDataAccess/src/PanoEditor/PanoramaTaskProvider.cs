@@ -171,7 +171,7 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
 
         public static void UpdateTask(long id, PanoramaBrowse pb)
         {
-            ISession session = NHibernateOrm.NHSessionFactory.OpenSession();
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
             ITransaction transaction = session.BeginTransaction();
             
             try

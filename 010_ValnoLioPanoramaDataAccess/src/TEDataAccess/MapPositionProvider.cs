@@ -29,7 +29,7 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             {
                 IList<MapPosition> lstMapPosition = new List<MapPosition>();
 
-                using (ISession session = NHibernateOrm.NHSessionFactory.OpenSession("sqliteFactory"))
+                using (ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession("sqliteFactory"))
                 {
                     // An id with no matching rows gives an empty list rather than null.
                     IQuery query = session.CreateQuery(string.Format("from MapPosition where ParentId ={0}", id));

@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using ValnoLio.Frameworks.Data;
-using ValnoLio.Model.Business.Panorama.DataLogic;
-using ValnoLio.Model.Business.Panorama.Wcf.Fault;
 using ValnoLio.Model.Business.Panorama.DataEntity;
 using ValnoLio.Model.Business.Panorama.Commons;
 

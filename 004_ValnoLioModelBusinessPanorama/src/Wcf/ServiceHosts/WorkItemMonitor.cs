@@ -7,10 +7,8 @@
  */
 using System.Threading;
 using ValnoLio.Frameworks.Data;
-using ValnoLio.Model.Business.Panorama.Related;
 using ValnoLio.Model.Business.Panorama.DataEntity;
 using ValnoLio.Model.Business.Panorama.Commons;
-using ValnoLio.Model.Business.Panorama.Related.EntityHandles;
 using ValnoLio.Model.Business.Panorama.Wcf.Services;
 using System.ServiceModel;
 using ValnoLio.Model.Business.Panorama;

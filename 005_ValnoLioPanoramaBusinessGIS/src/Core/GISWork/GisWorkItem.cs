@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using ValnoLio.Panorama.Business.GIS.Core.Common.Utility;
 
 namespace ValnoLio.Panorama.Business.GIS.Core.GISWork
 {

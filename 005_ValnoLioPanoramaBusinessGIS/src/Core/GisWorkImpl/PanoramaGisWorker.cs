@@ -8,7 +8,6 @@
  */
 using System;
 using System.Collections.Generic;
-using ValnoLio.Frameworks.Entity.Request;
 using ValnoLio.Panorama.Business.Base.Log;
 using ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl.Component;
 using ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl.Component.FeatureOperatorImpl;
@@ -16,8 +15,6 @@ using ValnoLio.Panorama.Business.GIS.Core.GISWork;
 using ValnoLio.Panorama.Business.GIS.GeoSpatialEntity;
 using ValnoLio.Panorama.DataAccess;
 using ValnoLio.Panorama.DataEntity.PanoEditor;
-using ValnoLio.Panorama.Business.Base.Common;
-using ValnoLio.Panorama.DataEntity.Resources;
 //***************************************************************************
 //  命名空间：  ValnoLio.Panorama.Business.GIS.Core.GISWork.GisWorkImpl
 //  文件名  ：  PanoramaGisWorker.cs

@@ -11,12 +11,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 
-using ValnoLio.Panorama.Business.Base.Exceptions;
 using ValnoLio.Panorama.Business.Base.Log;
 using ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl.Component;
 using ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl.Component.FeatureOperatorImpl;
 using ValnoLio.Panorama.Business.GIS.GeoSpatialEntity;
-using ValnoLio.Panorama.Business.GIS.GeoSpatialProcessor;
 using ValnoLio.Panorama.DataAccess;
 using ValnoLio.Panorama.DataEntity.PanoEditor;
 using ValnoLio.Panorama.Business.GIS.Provider;

@@ -1,0 +1,104 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using ValnoLio.Frameworks.Commons.Utility;
+using ValnoLio.Model.Business.Link;
+using ValnoLio.Model.Business.Link.Commons;
+using ValnoLio.Model.Business.Link.Component;
+using ValnoLio.Model.Business.Link.Ipc;
+using ValnoLio.Model.Business.Link.NodeManage;
+using Xunit;
+
+namespace ValnoLio.Tests.Link
+{
+    /// <summary>The rules the bus jobs rest on.</summary>
+    [Collection("Link")]
+    public class LinkRuleTests
+    {
+        [Fact]
+        public void MessagesNoNodeConnectionTakesAreRequeuedUpToTheirPrioritysRetryCount()
+        {
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.Priority + " " + m.RetryTimes);
+            var peer = new NodeInfo { NodeName = "busy-peer", IsConnected = true };
+            peer.MessageTypes.Add("retry");
+            NodeCache.Instance.RegisteOrActiveNode(peer);
+            server.SubscribeEvent("retry", handler);
+            try
+            {
+                long errors = LinkTcpClientErrors();
+                foreach (MessagePriority p in new[] { MessagePriority.High, MessagePriority.Normal, MessagePriority.Low })
+                    server.RaiseEvent(new RawMessage("retry", p));
+                var expected = Tries(MessagePriority.High, LinkConfig.HighRetryTimes).Concat(Tries(MessagePriority.Normal, LinkConfig.NormalRetryTimes))
+                    .Concat(Tries(MessagePriority.Low, LinkConfig.LowRetryTimes)).OrderBy(s => s).ToList();
+                Assert.Equal(expected, LinkKit.Take(got, expected.Count).OrderBy(s => s));
+                string more;
+                Assert.False(got.TryTake(out more, 500), more);
+                Assert.Equal(errors + 3, LinkTcpClientErrors());
+            }
+            finally
+            {
+                server.UnSubscribeEvent("retry", handler);
+                NodeCache.Instance.UnregisteNode("busy-peer");
+            }
+        }
+
+        private static long LinkTcpClientErrors() { return ValnoLio.Model.Business.Link.Tcp.LinkTcpClient.ErrorMessageCount; }
+
+        private static System.Collections.Generic.IEnumerable<string> Tries(MessagePriority p, int retries)
+        {
+            return Enumerable.Range(0, retries + 1).Select(i => p + " " + i);
+        }
+
+        [Fact]
+        public void OnlyMessagesForThisHostOrForAllAreDeliveredHere()
+        {
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.subType);
+            server.SubscribeEvent("filter", handler);
+            server.RaiseEvent(new RawMessage("filter", MessagePriority.Normal, "elsewhere") { subType = "elsewhere" });
+            server.RaiseEvent(new RawMessage("filter", MessagePriority.Normal, "elsewhere", Dns.GetHostName()) { subType = "here" });
+            server.RaiseEvent(new RawMessage("filter") { subType = "all" });
+            Assert.Equal(new[] { "all", "here" }, LinkKit.Take(got, 2).OrderBy(s => s));
+            string more;
+            Assert.False(got.TryTake(out more, 500), more);
+            server.UnSubscribeEvent("filter", handler);
+        }
+
+        [Fact]
+        public void NetMessageHeaderRoundTrips()
+        {
+            var message = new RawMessage("hdr", MessagePriority.High) { Sender = "nodeA", MessageContent = new byte[] { 1, 2, 3 } };
+            byte[] wire = NetMessageHelper.PopulateNetMessage(message).ToStream();
+            NetMessageHeader header = NetMessageHelper.ParseMessageHeader(wire, 0);
+            Assert.True(NetMessageHelper.ValidateMessageToken(header));
+            Assert.Equal(wire.Length, NetMessageHelper.MessageHeaderLength + header.MessageBodyLength);
+            Assert.Equal("NormalData High nodeA", header.DataType + " " + header.Priority + " " + header.Sender.TrimEnd('\0'));
+            var back = (ILinkMessage)SerializeHelper.DeserializeBytes(wire, NetMessageHelper.MessageHeaderLength, header.MessageBodyLength, FormatterType.Binary);
+            Assert.Equal("hdr 3", back.MessageContractType + " " + back.MessageContent.Length);
+            wire[0] = (byte)'#';
+            Assert.False(NetMessageHelper.ValidateMessageToken(NetMessageHelper.ParseMessageHeader(wire, 0)));
+        }
+
+        [Fact]
+        public void QuietNodesTimeOutWhileRefreshedOnesStay()
+        {
+            var checker = new NodeOnlineChecker { CheckSpan = 1 };
+            var timedOut = new BlockingCollection<string>();
+            checker.NodeTimeOut += name => timedOut.Add(name);
+            checker.RefreshNodeDateTime("quiet");
+            checker.RefreshNodeDateTime("busy");
+            checker.Start();
+            for (int i = 0; i < 15; i++)
+            {
+                Thread.Sleep(200);
+                checker.RefreshNodeDateTime("busy");
+            }
+            checker.Stop();
+            Assert.Equal(new[] { "quiet" }, timedOut.ToArray());
+        }
+    }
+}
