@@ -1,5 +1,6 @@
 using ValnoLio.Model.Business.Link.Mediator;
 using ValnoLio.Model.Business.Link.Ipc;
+using ValnoLio.Model.Business.Link.Commons;
 
 namespace ValnoLio.Model.Business.Link
 {
@@ -14,6 +15,7 @@ namespace ValnoLio.Model.Business.Link
         public static void StartMessageServer()
         {
             LinkServerMediator.GetInstance().StartMessageServer();
+            LinkConfig.PluginServices.ForEach(s => s.Start());
         }
 
         /// <summary>
@@ -21,6 +23,7 @@ namespace ValnoLio.Model.Business.Link
         /// </summary>
         public static void StopMessageServer()
         {
+            LinkConfig.PluginServices.ForEach(s => s.Stop());
             LinkServerMediator.GetInstance().StopMessageServer();
         }
 

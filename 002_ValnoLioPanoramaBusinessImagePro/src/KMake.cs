@@ -1,4 +1,3 @@
-using ValnoLio.Panorama.Business.PanoSync.Kmake;
 
 namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 {

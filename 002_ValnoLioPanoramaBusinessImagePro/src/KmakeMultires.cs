@@ -166,7 +166,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
         }
 
         /// <summary>
-        /// Moves photos 1–6, which carry the ".~!@#$" marker, and &lt;fileName&gt;.JPG into
+        /// Moves photos 1–6, which carry the ".~!@#$" marker, and the panorama &lt;fileName&gt;.jpg (as .JPG) into
         /// sourceFile, dropping the marker from their names. It also writes a copy of the template
         /// with the marker stripped. The original template stays in the folder, so both are zipped.
         /// File.Move fails if a target already exists, so a second run on the same folder throws.
@@ -180,7 +180,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
             File.Move(filePath + "\\4.~!@#$.JPG", filePath + "\\sourceFile\\4.JPG");
             File.Move(filePath + "\\5.~!@#$.JPG", filePath + "\\sourceFile\\5.JPG");
             File.Move(filePath + "\\6.~!@#$.JPG", filePath + "\\sourceFile\\6.JPG");
-            File.Move(filePath + "\\" + fileName + ".JPG", filePath + "\\sourceFile\\" + fileName + ".JPG");
+            File.Move(filePath + "\\" + fileName + ".jpg", filePath + "\\sourceFile\\" + fileName + ".JPG");
             PanoramaOperation.UpdatePt(filePath + "\\PTGuiTemplate.pts", filePath + "\\sourceFile\\PTGuiTemplate.pts");
         }
         private void pro_OutputDataReceived(object sender, DataReceivedEventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.ServiceModel;
 using ValnoLio.Frameworks.Commons.Utility;
 using ValnoLio.Frameworks.Commons.Interfaces;

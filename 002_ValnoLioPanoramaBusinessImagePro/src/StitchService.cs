@@ -12,7 +12,6 @@ using ValnoLio.Frameworks.Threading.ThreadPool;
 using ValnoLio.Panorama.DataEntity.PanoEditor;
 using System.Diagnostics;
 using System.ServiceModel;
-using ValnoLio.Panorama.Business.PanoSync.Kmake;
 using ValnoLio.Model.Business.CloudProcess;
 namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 {
@@ -273,7 +272,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 
                 Image result = CommonHelper.CombinImage(imagePath + "\\" + imageName + "_d.jpg", premiumImagePath, premiumPitch, premiumRoll, PREMIUM_WIDTH, PREMIUM_HEIGHT);
 
-                result.Save(imagePath + "\\" + imageName + "Premium_d.jpg");
+                result.Save(Path.GetFullPath(imagePath + "\\" + imageName + "Premium_d.jpg"));
                 result.Dispose();
 
                 Process pProcess2 = new Process();

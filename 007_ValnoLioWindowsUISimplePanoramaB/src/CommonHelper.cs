@@ -408,9 +408,9 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         public static Image CombinImage(string sourceImg, string destImg, double Pitch, double Roll, int width, int height)
         {
             //原图片
-            Image img = Image.FromFile(sourceImg);
+            Image img = Image.FromFile(sourceImg.Replace('\\', Path.DirectorySeparatorChar));
             //要合并的图片
-            Image img2 = Image.FromFile(destImg);
+            Image img2 = Image.FromFile(destImg.Replace('\\', Path.DirectorySeparatorChar));
             //1像素点换算为角度的数值
             double widthRate = Convert.ToDouble(img.Width) / 90;
             //俯仰角(Pitch)、水平横滚角(Roll)
@@ -499,7 +499,8 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         {
             try
             {
-                Bitmap bitmapdefault = new Bitmap(filePath);
+                // libgdiplus opens the file itself and takes no backslash path off Windows.
+                Bitmap bitmapdefault = new Bitmap(filePath.Replace('\\', Path.DirectorySeparatorChar));
                 using (MemoryStream memStream = new MemoryStream())
                 {
                     bitmapdefault.Save(memStream, bitmapdefault.RawFormat);

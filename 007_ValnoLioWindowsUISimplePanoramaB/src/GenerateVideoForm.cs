@@ -29,7 +29,9 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             this.codeType = codeType;
             this.bitRate = bitRate;
             this.audioPath = audioPath;
-            this.outPath = outPath;
+            // The paths ffmpegOperation finds here go into ffmpeg's audio list, which takes no
+            // backslash path off Windows.
+            this.outPath = outPath.Replace('\\', Path.DirectorySeparatorChar);
 
             Text = "生成视频";
             FormBorderStyle = FormBorderStyle.FixedDialog;

@@ -572,6 +572,10 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                 // unique: starting from [默认, 添加], the first plan gets 2 and the
                                 // next gets 3. Inserting at position 1 keeps 默认 first and 添加 last.
                                 int index = exposures.Count;
+                                // The handler is detached while the new plan is inserted and
+                                // selected, so neither the list change nor setting SelectedValue
+                                // re-enters this method and opens the editor again.
+                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 exposures.Insert(1, new ExposurePlan()
                                 {
                                     ExposureId = index,
@@ -579,10 +583,6 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                     TempParam = expAdjust.tempParamEntity
                                 });
                                 panoramaWorkItemList1[rowIndex].ExposureName = index;
-                                // The handler is detached while the new plan is selected, so
-                                // setting SelectedValue does not re-enter this method and open the
-                                // editor again.
-                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 cmb.SelectedValue = index;
                                 cmb.SelectedIndexChanged += new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                             }
@@ -1656,7 +1656,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     // saved under a new name, then copied over the original face so a.bat receives
                     // it under its usual file name.
                     Image img = CommonHelper.CombinImage(prepath + "PTGuiTemplate_u.jpg", labelImagePath.Text, xv, yv, width, heigth);
-                    img.Save(prepath + "PTGuiTemplatePremium_u.jpg");
+                    img.Save((prepath + "PTGuiTemplatePremium_u.jpg").Replace('\\', Path.DirectorySeparatorChar));
                     img.Dispose();
                     System.IO.File.Copy(prepath + "PTGuiTemplatePremium_u.jpg", prepath + "PTGuiTemplate_u.jpg", true);
 
@@ -1682,7 +1682,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     // Here pitch and roll go to CombinImage unchanged, and both are 0 when
                     // correction is off.
                     Image img = CommonHelper.CombinImage(prepath + "PTGuiTemplate_d.jpg", labelImagePath.Text, pitch, roll, width, heigth);
-                    img.Save(prepath + "PTGuiTemplatePremium_d.jpg");
+                    img.Save((prepath + "PTGuiTemplatePremium_d.jpg").Replace('\\', Path.DirectorySeparatorChar));
                     img.Dispose();
                     System.IO.File.Copy(prepath + "PTGuiTemplatePremium_d.jpg", prepath + "PTGuiTemplate_d.jpg", true);
 

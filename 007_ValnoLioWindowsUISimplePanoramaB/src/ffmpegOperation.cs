@@ -218,8 +218,8 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                         txtAudio += "\r\n";
                     }
                     File.WriteAllText(outPath + "\\audiolist.txt", txtAudio);
-                    //获取合成音频参数
-                    string teletextArg = string.Format("-f concat -i \"{0}\\audiolist.txt\" -c copy \"{1}\"", outPath, audioName);
+                    //获取合成音频参数 (-safe 0: the list names absolute paths, which ffmpeg's concat refuses by default)
+                    string teletextArg = string.Format("-f concat -safe 0 -i \"{0}\\audiolist.txt\" -c copy \"{1}\"", outPath, audioName);
                     //创建音频合成进程
                     Process audioSyntheticProcess = new Process
                     {

@@ -151,7 +151,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                     stream = new FileStream(url, FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
                     FileInfo srcFileInfo = new FileInfo(srcTempXml);
-                    desKrpano = XmlSer.Deserialize(srcFileInfo.OpenRead()) as Krpano;
+                    using (var src = srcFileInfo.OpenRead()) desKrpano = XmlSer.Deserialize(src) as Krpano;
                 }
                 SyncPanoramaToKrpano(desKrpano, panoramaPoint);
 
@@ -306,7 +306,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
 
             if (imgfile.Exists)
             {
-                System.Drawing.Image img = System.Drawing.Image.FromFile(url);
+                System.Drawing.Image img = System.Drawing.Image.FromFile(imgfile.FullName);
                 int width = img.Width / 2;
                 int height = img.Height / 2;
 
@@ -319,7 +319,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                      GraphicsUnit.Pixel);
 
                 g.Dispose();
-                comparedImg.Save(string.Format("{0}\\{1}\\Editer{1}.JPG", AppDomain.CurrentDomain.BaseDirectory + "Panos", panoName), ImageFormat.Jpeg);
+                comparedImg.Save(Path.GetFullPath(string.Format("{0}\\{1}\\Editer{1}.JPG", AppDomain.CurrentDomain.BaseDirectory + "Panos", panoName)), ImageFormat.Jpeg);
                 img.Dispose();
                 comparedImg.Dispose();
             }
@@ -339,7 +339,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
 
             if (imgfile.Exists)
             {
-                System.Drawing.Image img = System.Drawing.Image.FromFile(url);
+                System.Drawing.Image img = System.Drawing.Image.FromFile(imgfile.FullName);
                 int desWidth = width;
                 int desHeight = height;
 
@@ -350,7 +350,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                      GraphicsUnit.Pixel);
 
                 g.Dispose();
-                comparedImg.Save(desFileUrl, ImageFormat.Jpeg);
+                comparedImg.Save(Path.GetFullPath(desFileUrl), ImageFormat.Jpeg);
                 img.Dispose();
                 comparedImg.Dispose();
             }
@@ -370,7 +370,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
 
             if (imgfile.Exists)
             {
-                System.Drawing.Image img = System.Drawing.Image.FromFile(imgUrl);
+                System.Drawing.Image img = System.Drawing.Image.FromFile(imgfile.FullName);
                 int width = img.Width / 2;
                 int height = img.Height / 2;
 
@@ -381,7 +381,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                      GraphicsUnit.Pixel);
 
                 g.Dispose();
-                comparedImg.Save(string.Format("{0}\\{1}\\Editer{1}.JPG", url, panoName), ImageFormat.Jpeg);
+                comparedImg.Save(Path.GetFullPath(string.Format("{0}\\{1}\\Editer{1}.JPG", url, panoName)), ImageFormat.Jpeg);
                 img.Dispose();
                 comparedImg.Dispose();
             }
@@ -533,6 +533,8 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                 // Output is redirected without the shell so that the result lines can be read
                 // below.
                 ProcessStartInfo prostr = new ProcessStartInfo(splitPath) { Arguments = exestr, CreateNoWindow = false, RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false, WorkingDirectory = @"C:\WINDOWS\System32" };
+                // Where that folder does not exist (not Windows) the tool runs in the current directory.
+                if (!Directory.Exists(prostr.WorkingDirectory)) prostr.WorkingDirectory = "";
 
                 p = Process.Start(prostr);
                 sr = p.StandardOutput;

@@ -39,8 +39,8 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                 // In the same example, removing \P1.xml leaves \A\P1, so Panos\A\P1\sourceFile is
                 // copied into the stamp folder's sourceFile.
                 CopyDir(path + _point.Url.Replace(string.Format("\\{0}.xml", _point.Name), "") + "\\" + "sourceFile", fileName + "\\" + "sourceFile");
-                string sourcePath = string.Format("{0}\\sourceFile\\{1}.jpg", fileName, _point.Name);
-                string targetPath = string.Format("{0}\\sourceFile\\{1}.jpg", fileName, nowDate);
+                string sourcePath = string.Format("{0}\\sourceFile\\{1}.JPG", fileName, _point.Name);
+                string targetPath = string.Format("{0}\\sourceFile\\{1}.JPG", fileName, nowDate);
                 // File.Move fails if the destination exists, so any image already at the target
                 // name is removed first.
                 if (File.Exists(targetPath))

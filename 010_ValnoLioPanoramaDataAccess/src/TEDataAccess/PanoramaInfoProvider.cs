@@ -29,7 +29,7 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             ISession session = NHSessionFactory.OpenSession("sqliteFactory");
             try
             {
-                ICriteria criteria = session.CreateCriteria<PanoPoint>("");
+                ICriteria criteria = session.CreateCriteria<PanoPoint>();
                 // Only rows with Status equal to 1 are returned, so a row that
                 // UpdatePanormaInfoState sets to any other value drops out of this list.
                 criteria.Add(Restrictions.Eq("Status", 1));

@@ -98,6 +98,10 @@ namespace ValnoLio.Tests.DataAccess
             Assert.Equal(new[] { first.PanoramaRegionId, second }, PanoramaRegionProvider.FindByPanoramaProjectId(browse.Id).Select(r => r.PanoramaRegionId).OrderBy(i => i));
             Assert.Equal("hall", PanoramaRegionProvider.FindByFirstPanoName("region-job-p1").Single().Name);
             Assert.Equal("album", AlbumProvider.GetAlbumInfoByBrowseId(browse.Id, true).AlbumContent);
+            var spare = new PanoramaBrowse { ProjectName = "region-job-spare" };
+            PanoramaBrowseProvider.SaveBrowse(spare);
+            PanoramaBrowseProvider.DeleteBrowse(spare.Id);
+            Assert.Null(PanoramaBrowseProvider.FindBrowseById(spare.Id, true));
         }
 
         [Fact]

@@ -181,9 +181,10 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         {
             lock (workItemList)
             {
-                // Only items still NewItem, Progress or Queue are considered; finished or errored
+                // Only other items still NewItem, Progress or Queue are considered; finished or errored
                 // items never block a new job.
                 var taskList = from workItem in workItemList
+                               where workItem != item
                                where workItem.Result.State == WorkState.NewItem ||
                                workItem.Result.State == WorkState.Progress ||
                                workItem.Result.State == WorkState.Queue
@@ -196,12 +197,12 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                         //判断 条件 ：任务号 里面的内容是否有交集
                         foreach (GisWorkItem taskItem in taskList)
                         {
-                            return taskItem.WorkContent.Intersect(item.WorkContent).Count() < 1;
+                            if (taskItem.WorkContent.Intersect(item.WorkContent).Count() > 0) return false;
                         }
                         break;
                 }
 
-                // With no pending items, a new job is always accepted.
+                // With no pending item sharing an id, a new job is accepted.
                 return true;
             }
         }

@@ -258,9 +258,9 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                     WorkItem.Result.State = WorkState.Exception;
                     WorkItem.Result.MessageContent = ex.Message;
                     WorkItem.Result.EndTime = DateTime.Now;
-                    // Completion is raised on failure too, so the manager's handler detaches
-                    // itself, starts the next queued item and disposes this worker.
-                    m_WorkCompleted(this, WorkItem.Result);
+                    // Completion is raised on failure too (when subscribed; SyncDoWork is not), so the
+                    // manager's handler detaches itself, starts the next queued item and disposes this worker.
+                    m_WorkCompleted?.Invoke(this, WorkItem.Result);
                 }
 
                 GisLog.Logger.Error(ex);
@@ -284,10 +284,10 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         {
             long totalCount = 0;
             //制图模式:添加或删除
-            if (WorkItem.WorkType == WorkItemType.Add || WorkItem.WorkType == WorkItemType.Delete)
+            if (WorkItem.WorkType == WorkItemType.Add || WorkItem.WorkType == WorkItemType.Delete || WorkItem.WorkType == WorkItemType.ReDraw)
             {
-                // Only Add and Delete jobs get a non-zero total: one step per node operator per
-                // id, e.g. one operator and 5 ids gives 5; ReDraw and other types give 0.
+                // Add, Delete and ReDraw jobs get one step per node operator per id, e.g. one
+                // operator and 5 ids gives 5; other types give 0.
                 totalCount = NodeFeatureOperators.Count * WorkItem.WorkContent.Count;
             }
 

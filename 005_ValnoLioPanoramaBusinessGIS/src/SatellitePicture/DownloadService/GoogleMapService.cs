@@ -213,7 +213,7 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture.DownloadService
                         }
                     }
 
-                    timer.Abort();
+                    timer2.Abort();
 
                     #endregion run
                 }

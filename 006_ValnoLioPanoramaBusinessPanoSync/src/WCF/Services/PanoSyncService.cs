@@ -152,7 +152,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
                         p.IsDelete = false;
                         GenericProvider<PanoramaPoint>.Save(p);
 
-                        GISHelper.DrawPanorama(new List<string>() { p.PanoramaPointId.ToString() }, WorkItemType.Add);
+                        GISHelper.DrawPanorama(new List<string>() { p.PanoramaPointId.ToString() }, WorkItemType.ReDraw);
                     }
                     else
                     {
@@ -417,7 +417,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             string path = zipUrl;
             if (!string.IsNullOrEmpty(newPanosName))
             {
-                path = zipUrl + "\\" + newPanosName;
+                path = (zipUrl + "\\" + newPanosName).Replace('\\', Path.DirectorySeparatorChar);
             }
             if (!Directory.Exists(path))//如果不存在就创建文件夹
             {
@@ -425,13 +425,13 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             }
 
             //文件夹路径
-            string DirecoryPath = string.Format("{0}\\{1}\\", path, fileName);
+            string DirecoryPath = string.Format("{0}\\{1}\\", path, fileName).Replace('\\', Path.DirectorySeparatorChar);
             if (Directory.Exists(DirecoryPath))
             {
                 Directory.Delete(DirecoryPath, true);
             }
             //压缩文件路径
-            string ZipPath = string.Format("{0}\\{1}", path, fileName + ".zip");
+            string ZipPath = string.Format("{0}\\{1}", path, fileName + ".zip").Replace('\\', Path.DirectorySeparatorChar);
             if (System.IO.File.Exists(ZipPath))
             {
                 System.IO.File.Delete(ZipPath);

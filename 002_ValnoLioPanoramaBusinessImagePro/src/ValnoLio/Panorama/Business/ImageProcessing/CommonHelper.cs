@@ -15,8 +15,8 @@ namespace ValnoLio.Panorama.Business.ImageProcessing
     {
         public static System.Drawing.Image CombinImage(string sourceImg, string destImg, double Pitch, double Roll, int width, int height)
         {
-            System.Drawing.Image img1 = System.Drawing.Image.FromFile(sourceImg);
-            System.Drawing.Image img2 = System.Drawing.Image.FromFile(destImg);
+            System.Drawing.Image img1 = System.Drawing.Image.FromFile(System.IO.Path.GetFullPath(sourceImg));
+            System.Drawing.Image img2 = System.Drawing.Image.FromFile(System.IO.Path.GetFullPath(destImg));
 
             // For a base 1800 pixels wide, the ratio is 20. Roll and Pitch both use this
             // width-based ratio, including the vertical shift.
