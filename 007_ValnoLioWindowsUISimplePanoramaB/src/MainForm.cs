@@ -1158,10 +1158,10 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         /// <returns></returns>
         private int ChangeIndex(int index, int OffsetIndex)
         {
-            // Position 6 keeps its number. Positions 1 to 5 move down by OffsetIndex and wrap
+            // Positions 6 and 7 keep their number. Positions 1 to 5 move down by OffsetIndex and wrap
             // within 1..5, so index 2 with offset 2 gives 0, which becomes 5; offset 0 leaves
             // every index unchanged.
-            if (index == 6)
+            if (index >= 6)
             {
                 return index;
             }

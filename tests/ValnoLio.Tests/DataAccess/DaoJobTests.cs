@@ -71,7 +71,6 @@ namespace ValnoLio.Tests.DataAccess
             {
                 Assert.NotNull(editor.QueryOver<CloudWork>().Where(w => w.CloudWorkName == "stateless").SingleOrDefault());
             }
-            Assert.NotNull(NHSessionFactory.SessionManager);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 namespace ValnoLio.Tests.DataAccess
 {
     /// <summary>The rules the point and task jobs rest on: paging, the page holding a point, the area
-    /// search, soft deletion and the deletion of a task with everything under it.</summary>
+    /// search, soft deletion, the deletion of a task with everything under it, and a failing write.</summary>
     [Collection("DataAccess")]
     public class RuleTests
     {
@@ -58,6 +58,17 @@ namespace ValnoLio.Tests.DataAccess
 
             Assert.Equal(new[] { "edge-ne", "edge-sw" }, PanoramaPointProvider.FindByRang(100.25, 100.75, 10.25, 10.75, true).Select(p => p.Name).OrderBy(n => n));
             Assert.Contains(PanoramaPointProvider.FindByTaskId(task.PanoramaTaskId, true), p => p.Name == "inside" && p.IsDelete);
+        }
+
+        [Fact]
+        public void AFailedWriteIsLoggedAndRethrownWithItsCause()
+        {
+            var orphan = new PanoHotspot { PanoramaPoint = new PanoramaPoint { PanoramaPointId = long.MaxValue }, Name = "orphan" };
+
+            var error = Assert.Throws<Exception>(() => GenericProvider<PanoHotspot>.Save(orphan));
+            Assert.Equal("保存PanoHotspot Save()", error.Message);
+            Assert.NotNull(error.InnerException);
+            Assert.Contains("保存PanoHotspot Save()", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "PanoEditorLog.log")));
         }
 
         [Fact]

@@ -18,10 +18,10 @@ using Xunit;
 namespace ValnoLio.Tests.PanoSync
 {
     /// <summary>
-    /// Runs the sync host's program (ValnoLio.Panorama.Business.PanoSync.exe, its own config) in a domain of
-    /// the test process, so the GIS engine stand-in's features can be read; the tables come from its
-    /// config and mappings. Tasks and browses are written to the host's database directly, outside the
-    /// transaction that Mono's WCF client leaves current on the calling thread after a call.
+    /// Runs the sync host's program (ValnoLio.Panorama.Business.PanoSync.exe; its config with zipUrl moved
+    /// beside the tests) in a domain of the test process, so the GIS engine stand-in's features can be read;
+    /// the tables come from its config and mappings. Tasks and browses are written to the host's database
+    /// directly, outside the transaction that Mono's WCF client leaves current on the calling thread.
     /// </summary>
     public class SyncHost : IDisposable
     {
@@ -39,7 +39,11 @@ namespace ValnoLio.Tests.PanoSync
             new SchemaUpdate(cfg).Execute(false, true);
             Sessions = cfg.BuildSessionFactory();
 
-            domain = AppDomain.CreateDomain("PanoSync", null, new AppDomainSetup { ApplicationBase = Dir + "/", ConfigurationFile = exe + ".config" });
+            // Its config with zipUrl at Panos beside the tests.
+            XDocument config = XDocument.Load(exe + ".config");
+            config.Descendants("add").Single(a => (string)a.Attribute("key") == "zipUrl").SetAttributeValue("value", Path.Combine(Dir, "Panos"));
+            config.Save(Path.Combine(Dir, "PanoSync.tests.config"));
+            domain = AppDomain.CreateDomain("PanoSync", null, new AppDomainSetup { ApplicationBase = Dir + "/", ConfigurationFile = Path.Combine(Dir, "PanoSync.tests.config") });
             new Thread(() => domain.ExecuteAssembly(exe)) { IsBackground = true }.Start();
             for (int i = 0; ; i++)
             {
@@ -55,32 +59,32 @@ namespace ValnoLio.Tests.PanoSync
             }
         }
 
-        /// <summary>A stored task, on a browse of that map type when one is given.</summary>
-        public PanoramaTask Task(string name, string mapType)
+        public T Save<T>(T entity)
         {
             using (new TransactionScope(TransactionScopeOption.Suppress))
             using (ISession session = Sessions.OpenSession())
             using (ITransaction tx = session.BeginTransaction())
             {
-                var task = new PanoramaTask { Code = name, Name = name, CreateTime = DateTime.Now };
-                if (mapType != null)
-                {
-                    var browse = new PanoramaBrowse { ProjectName = name, MapType = mapType, CreateTime = DateTime.Now };
-                    session.Save(browse);
-                    task.BrowseId = browse.Id;
-                }
-                session.Save(task);
+                session.Save(entity);
                 tx.Commit();
-                return task;
+                return entity;
             }
         }
 
+        /// <summary>A stored task, on a browse of that map type when one is given.</summary>
+        public PanoramaTask Task(string name, string mapType)
+        {
+            long? browseId = mapType == null ? (long?)null : Save(new PanoramaBrowse { ProjectName = name, MapType = mapType, CreateTime = DateTime.Now }).Id;
+            return Save(new PanoramaTask { Code = name, Name = name, CreateTime = DateTime.Now, BrowseId = browseId });
+        }
+
+        /// <summary>The point of that name saved last.</summary>
         public PanoramaPoint Point(string name)
         {
             using (new TransactionScope(TransactionScopeOption.Suppress))
             using (ISession session = Sessions.OpenSession())
             {
-                return session.QueryOver<PanoramaPoint>().Where(p => p.Name == name).SingleOrDefault();
+                return session.QueryOver<PanoramaPoint>().Where(p => p.Name == name).OrderBy(p => p.PanoramaPointId).Desc.Take(1).SingleOrDefault();
             }
         }
 

@@ -31,7 +31,7 @@ namespace ValnoLio.Tests.StitchNode
         {
         }
 
-        public StitchNode(string name, int port, params string[] environment)
+        internal StitchNode(string name, int port, params string[] environment)
         {
             this.port = port;
             Dir = Path.Combine(TestDir, name);
@@ -59,6 +59,11 @@ namespace ValnoLio.Tests.StitchNode
 
         /// <summary>The node's service as the dispatcher calls it.</summary>
         public IStitchService Client()
+        {
+            return Client(port);
+        }
+
+        public static IStitchService Client(int port)
         {
             return new ChannelFactory<IStitchService>(new NetTcpBinding("netTcpBindingConfiguration"), "net.tcp://127.0.0.1:" + port + "/").CreateChannel();
         }

@@ -55,12 +55,12 @@ namespace ValnoLio.Tests.StitchNode
             StitchNode.Near(Color.Blue, StitchNode.Pixel(plain, 0.01, 0.5));
             using (var pano = new Bitmap(plain)) Assert.Equal(new Size(2000, 1000), pano.Size);
 
-            // Pitched 60° down at the front: the front photo leaves the horizon's centre, the zenith comes towards it.
+            // Corrected by a pitch of 60°: the zenith photo comes down to the front's centre, the back photo goes up.
             PanoramaPoint pitched = Point("zipped", 60, 0);
             string zipped = Stitched(StitchNode.Photos(zipped: true, correction: true), pitched);
             Assert.True(File.Exists(Path.Combine(node.WorkingDir(pitched.Name), "PTGuiTemporaryTemplate.pts")));
             StitchNode.Near(Color.White, StitchNode.Pixel(zipped, 0.5, 0.5));
-            StitchNode.Near(Color.Blue, StitchNode.Pixel(zipped, 0.01, 0.5));
+            StitchNode.Near(Color.Blue, StitchNode.Pixel(zipped, 0.01, 0.2));
         }
 
         [Fact]
@@ -82,7 +82,7 @@ namespace ValnoLio.Tests.StitchNode
 
             Assert.Equal(@"\Received\" + point.Name + @"\" + point.Name + ".xml", sync.Point(point.Name).Url);
             Assert.False(File.Exists(node.WorkingDir(point.Name) + ".zip"));
-            string stored = Path.Combine(Environment.CurrentDirectory, "Panos", "Received", point.Name);
+            string stored = Path.Combine(SyncHost.Dir, "Panos", "Received", point.Name);
             Assert.True(File.Exists(Path.Combine(stored, point.Name + ".html")));
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(stored, point.Name + ".tiles")));
             Assert.Equal(new[] { "1.JPG", "2.JPG", "3.JPG", "4.JPG", "5.JPG", "6.JPG", "PTGuiTemplate.pts", point.Name + ".JPG" },

@@ -152,6 +152,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
                         p.IsDelete = false;
                         GenericProvider<PanoramaPoint>.Save(p);
 
+                        // ReDraw draws the point; Add only removes its earlier features.
                         GISHelper.DrawPanorama(new List<string>() { p.PanoramaPointId.ToString() }, WorkItemType.ReDraw);
                     }
                     else
@@ -314,6 +315,8 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             string gs = string.Empty;
             try
             {
+                // No drive letters outside Windows: the file system that holds zipUrl.
+                if (Path.DirectorySeparatorChar == '/') return new DriveInfo(zipUrl).TotalFreeSpace / 1024 / 1024 / 1024;
                 if (string.IsNullOrEmpty(newDiskName))
                 {
                     gs = zipUrl.Substring(0, zipUrl.IndexOf(":")).ToString();
@@ -346,6 +349,8 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             string gs = string.Empty;
             try
             {
+                // No drive letters outside Windows: the file system that holds zipUrl.
+                if (Path.DirectorySeparatorChar == '/') return new DriveInfo(zipUrl).TotalFreeSpace / 1024 / 1024;
                 if (string.IsNullOrEmpty(newDiskName))
                 {
                     gs = zipUrl.Substring(0, zipUrl.IndexOf(":")).ToString();
@@ -417,7 +422,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             string path = zipUrl;
             if (!string.IsNullOrEmpty(newPanosName))
             {
-                path = (zipUrl + "\\" + newPanosName).Replace('\\', Path.DirectorySeparatorChar);
+                path = zipUrl + "\\" + newPanosName;
             }
             if (!Directory.Exists(path))//如果不存在就创建文件夹
             {
@@ -425,13 +430,13 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
             }
 
             //文件夹路径
-            string DirecoryPath = string.Format("{0}\\{1}\\", path, fileName).Replace('\\', Path.DirectorySeparatorChar);
+            string DirecoryPath = string.Format("{0}\\{1}\\", path, fileName);
             if (Directory.Exists(DirecoryPath))
             {
                 Directory.Delete(DirecoryPath, true);
             }
             //压缩文件路径
-            string ZipPath = string.Format("{0}\\{1}", path, fileName + ".zip").Replace('\\', Path.DirectorySeparatorChar);
+            string ZipPath = string.Format("{0}\\{1}", path, fileName + ".zip");
             if (System.IO.File.Exists(ZipPath))
             {
                 System.IO.File.Delete(ZipPath);
