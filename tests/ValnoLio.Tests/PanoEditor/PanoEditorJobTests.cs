@@ -27,7 +27,7 @@ namespace ValnoLio.Tests.PanoEditor
     public class PanoEditorJobTests
     {
         [Fact]
-        public void TMP_TasksAndPointsAreImportedFromTheProviderService()
+        public void TasksAndPointsAreImportedFromTheProviderService()
         {
             var proxy = new PanoramaProviderProxy();
             string tag = Guid.NewGuid().ToString("N");

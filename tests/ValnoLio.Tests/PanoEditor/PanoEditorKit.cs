@@ -36,7 +36,7 @@ namespace ValnoLio.Tests.PanoEditor
     /// once: this collection runs after the parallel ones, so its own instances of both start when theirs are gone.
     /// </summary>
     [CollectionDefinition("PanoEditor", DisableParallelization = true)]
-    public class PanoEditorCollection : ICollectionFixture<Databases>, /*TMP ICollectionFixture<ProviderHost>,*/ ICollectionFixture<TileStore>
+    public class PanoEditorCollection : ICollectionFixture<Databases>, ICollectionFixture<ProviderHost>, ICollectionFixture<TileStore>
     {
     }
 

@@ -60,7 +60,7 @@ namespace ValnoLio.Tests.StitchNode
                 var point = new PanoramaPoint { Name = "state" + Guid.NewGuid().ToString("N").Substring(0, 8), ShootTime = DateTime.Now };
                 Assert.True(StitchNode.Client(9203).GetPanoramaImage(StitchNode.Photos(), point, "127.0.0.2"));
                 Assert.Equal(NodeProcessorState.InReady, processor.NodeProcessorState);
-                // Stitched here (the nadir patch after it runs from the program's folder: the test runner's here).
+                // The panorama is made (the nadir patch after it looks for Info/b in the program's folder, here the test runner's).
                 Assert.True(File.Exists(Path.Combine(StitchNode.TestDir, "Stitch", "WorkingDir", point.Name, point.Name + ".jpg")));
             }
             finally
@@ -85,6 +85,7 @@ namespace ValnoLio.Tests.StitchNode
             }).Select(p => p.Id).ToArray();
         }
 
+        /// <summary>A node whose stand-in stitcher hangs, its clock under libfaketime (Debian faketime) moved 16 minutes on.</summary>
         [Fact]
         public void A_stitch_past_15_minutes_kills_the_stitcher_and_answers_false()
         {
