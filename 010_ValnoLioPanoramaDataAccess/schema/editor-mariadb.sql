@@ -1,8 +1,8 @@
 -- Editor database (alias nh.facility.default; MariaDB standing in for Oracle): the tables of the
--- mappings in 008 (ValnoLio.Panorama.DataEntity), as NHibernate 4.0.1's schema export writes them
+-- mappings in 008 (ValnoLio.Panorama.DataEntity) and 004 (ValnoLio.Model.Business.Panorama), as NHibernate 4.0.1's schema export writes them
 -- with the MySQL5 dialect. Recreates the tables: run it on the editor database (README, setup).
 SET FOREIGN_KEY_CHECKS=0;
-DROP TABLE IF EXISTS ALBUMINFO, CLOUDWORK, PANOHOTSPOT, PANORAMABROWSE, PANORAMAPOINT, PANORAMAREGION, PANORAMATASK, PANORAMATEMPLATE, USERSINFO, BBSINFO, BBSREPLY, CAMPUSACTIVITY, EXPRESSINGWALL, MESSAGE, SYSCOMMONTOOL, SYSMANAGER;
+DROP TABLE IF EXISTS PANORAMAINFO, PANORAMAPROGRAM, SHOOTWORK, ALBUMINFO, CLOUDWORK, PANOHOTSPOT, PANORAMABROWSE, PANORAMAPOINT, PANORAMAREGION, PANORAMATASK, PANORAMATEMPLATE, USERSINFO, BBSINFO, BBSREPLY, CAMPUSACTIVITY, EXPRESSINGWALL, MESSAGE, SYSCOMMONTOOL, SYSMANAGER;
 SET FOREIGN_KEY_CHECKS=1;
 create table ALBUMINFO (AlbumId BIGINT NOT NULL AUTO_INCREMENT, AlbumContent VARCHAR(255), BrowseId BIGINT, primary key (AlbumId));
 create table CLOUDWORK (CloudWorkId BIGINT NOT NULL AUTO_INCREMENT, CloudWorkName VARCHAR(255), CloudWorkNo INTEGER, CloudWorkIP VARCHAR(255), CloudWorkState TINYINT(1), primary key (CloudWorkId));
@@ -25,3 +25,6 @@ alter table PANOHOTSPOT add index (PanoramaPointId), add constraint FKCA8541C398
 alter table PANORAMAPOINT add index (PanoramaTaskId), add constraint FK6E1007C983CCE1F5 foreign key (PanoramaTaskId) references PANORAMATASK (PanoramaTaskId);
 alter table PANORAMAREGION add index (BrowseId), add constraint FK44EC0142949987EC foreign key (BrowseId) references PANORAMABROWSE (Id);
 alter table PANORAMATASK add index (BrowseId), add constraint FKF9632CD2949987EC foreign key (BrowseId) references PANORAMABROWSE (Id);
+create table PANORAMAINFO (PanoramaInfoId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, ShootWorkId BIGINT, PanoramaNumber VARCHAR(64), Name TEXT, XmlUrl TEXT, Longitude DOUBLE, Latitude DOUBLE, Altitude DOUBLE, Horizontal DOUBLE, Vertical DOUBLE, Yaw DOUBLE, Pitch DOUBLE, Roll DOUBLE, ShootTime DATETIME, Status INTEGER, Remark TEXT, Xh BIGINT, primary key (PanoramaInfoId));
+create table PANORAMAPROGRAM (PanoramaProgramId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, PanoramaProgramNum VARCHAR(64), Name TEXT, CreateTime DATETIME, Remark TEXT, primary key (PanoramaProgramId));
+create table SHOOTWORK (ShootWorkId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, PanoramaProgramId BIGINT, ShootWorkNum VARCHAR(64), Name TEXT, UploadTime DATETIME, Remark TEXT, primary key (ShootWorkId));
