@@ -61,7 +61,8 @@ namespace ValnoLio.Panorama.Business.PanoEditor
             GenericProvider<PanoHotspot>.Save(dbPanoHotspot);
             if (IsSyncXml)
             {
-                PanoramaPointSync.SyncXml(curPanoramaPoint);
+                // Read back, as the batch save does, so that the point's hotspots include the one just saved.
+                PanoramaPointSync.SyncXml(PanoramaPointOperator.FindPanoramaById(curPanoramaPoint.PanoramaPointId, false));
             }
         }
 

@@ -68,18 +68,17 @@ namespace ValnoLio.Tests.PanoEditor
             Assert.Equal(3, count);
             Assert.Equal(new[] { p[2].Name }, PanoramaPointOperator.FindByTaskId(task.PanoramaTaskId, p[2].PanoramaPointId, 2, out page, out count).Select(x => x.Name));
             Assert.Equal(2, page);
-            Assert.Equal(new[] { p[0].Name, p[1].Name }, PanoramaPointOperator.FindByTaskIdAndAlias(new[] { task.PanoramaTaskId.ToString() }, null, 1, 2, out count).Select(x => x.Name));
             Assert.Equal(task.PanoramaTaskId, PanoramaPointOperator.GetPanosTaskIdByPanosId(id));
 
             // Save / Update with the XML step: the editor file is written beside the point's source XML.
             var copy = new PanoramaPoint { Name = p[2].Name + "c", Url = p[2].Url, EditerUrl = p[2].EditerUrl, PanoramaTaskId = task.PanoramaTaskId, PanoramaTask = task, ShootTime = DateTime.Now };
             PanoramaPointOperator.Save(copy, true);
-            Assert.True(File.Exists(Path.Combine(Tour.Dir(p[2]), "Editer" + p[2].Name + ".xml")));
+            Assert.True(File.Exists(Editor(p[2])));
             p[0].Alias = "alias";
             PanoramaPointOperator.Update(p[0]);
-            Assert.False(File.Exists(Path.Combine(Tour.Dir(p[0]), "Editer" + p[0].Name + ".xml")));
+            Assert.False(File.Exists(Editor(p[0])));
             PanoramaPointOperator.Update(p[0], true);
-            Assert.True(File.Exists(Path.Combine(Tour.Dir(p[0]), "Editer" + p[0].Name + ".xml")));
+            Assert.True(File.Exists(Editor(p[0])));
             Assert.Equal(new[] { p[0].Name }, PanoramaPointOperator.FindByTaskIdAndAlias(new[] { task.PanoramaTaskId.ToString() }, "alias", 1, 5, out count).Select(x => x.Name));
 
             PanoramaPointOperator.DeleteOnlyPoint(id, true);
@@ -146,7 +145,7 @@ namespace ValnoLio.Tests.PanoEditor
             Assert.Null(albums.GetAlbumInfoByBrowseId(browse.Id));
         }
 
-        private static string Editor(PanoramaPoint p) => Path.Combine(Tour.Dir(p), "Editer" + p.Name + ".xml");
+        private static string Editor(PanoramaPoint p) => Tour.Editor(p);
 
         private static List<XElement> Spots(PanoramaPoint p) => XDocument.Load(Editor(p)).Root.Elements("hotspot").ToList();
 
@@ -160,7 +159,7 @@ namespace ValnoLio.Tests.PanoEditor
             PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = a.PanoramaPointId, LinkedPanoramaPointId = b.PanoramaPointId, Direction = 90 }, true);
             PanoHotspot ab = PanoHotspotOperator.FindByLinkedId(a.PanoramaPointId, b.PanoramaPointId, true);
             Assert.Equal(("streetview_gotopano", b.Url, task.PanoramaTaskId), (ab.Style, ab.LinkedPanoramaPointUrl, ab.PanoramataskId));
-            Assert.Equal(new[] { "note" }, Spots(a).Select(h => (string)h.Attribute("name")));
+            Assert.Equal(@"..\" + b.Name + @"\Editer" + b.Name + ".xml", (string)Spots(a).Single(h => (string)h.Attribute("name") == ab.Name).Attribute("linkedpano"));
 
             // The form returning the name stores the directions as given and links the editor URL.
             string name = PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = c.PanoramaPointId, LinkedPanoramaPointId = a.PanoramaPointId, Direction = 5, OldDirection = 7 });

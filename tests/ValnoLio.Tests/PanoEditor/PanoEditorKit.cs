@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Transactions;
 using ValnoLio.Panorama.DataAccess;
 using ValnoLio.Panorama.DataAccess.PanoEditor;
 using ValnoLio.Panorama.DataEntity.PanoEditor;
@@ -33,32 +32,11 @@ namespace ValnoLio.Tests.PanoEditor
     }
 
     /// <summary>
-    /// PanoramaProvider's host. Mono's WCF leaves an ambient transaction on the thread that opens a ServiceHost (the
-    /// host's in-process stitch stand-in), which MySql.Data would enlist the editor database's connections in: the
-    /// thread's transaction is cleared once the host is up.
-    /// </summary>
-    public class EditorProviderHost : IDisposable
-    {
-        private readonly ProviderHost host;
-
-        public EditorProviderHost()
-        {
-            host = new ProviderHost();
-            Transaction.Current = null;
-        }
-
-        public void Dispose()
-        {
-            host.Dispose();
-        }
-    }
-
-    /// <summary>
     /// 013 needs the editor database (DataAccess's fixture) and the provider host (PanoramaProvider's) at once: this
     /// collection runs after the parallel ones, so its own instances of both start when theirs are gone.
     /// </summary>
     [CollectionDefinition("PanoEditor", DisableParallelization = true)]
-    public class PanoEditorCollection : ICollectionFixture<Databases>, ICollectionFixture<EditorProviderHost>, ICollectionFixture<TileStore>
+    public class PanoEditorCollection : ICollectionFixture<Databases>, ICollectionFixture<ProviderHost>, ICollectionFixture<TileStore>
     {
     }
 
@@ -105,6 +83,12 @@ namespace ValnoLio.Tests.PanoEditor
         public static string Dir(PanoramaPoint point)
         {
             return Path.Combine(Panos, point.Url.Split('\\')[1], point.Name);
+        }
+
+        /// <summary>The point's editor XML, Editer{name}.xml beside its source XML.</summary>
+        public static string Editor(PanoramaPoint point)
+        {
+            return Path.Combine(Dir(point), "Editer" + point.Name + ".xml");
         }
 
         public static void Jpeg(string path, int width, int height)

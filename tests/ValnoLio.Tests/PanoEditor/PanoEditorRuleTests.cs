@@ -14,7 +14,7 @@ namespace ValnoLio.Tests.PanoEditor
     [Collection("PanoEditor")]
     public class PanoEditorRuleTests
     {
-        private static string Editor(PanoramaPoint p) => Path.Combine(Tour.Dir(p), "Editer" + p.Name + ".xml");
+        private static string Editor(PanoramaPoint p) => Tour.Editor(p);
 
         private static XElement EditorXml(PanoramaPoint p) => XDocument.Load(Editor(p)).Root;
 
@@ -43,13 +43,14 @@ namespace ValnoLio.Tests.PanoEditor
 
             PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = a.PanoramaPointId, LinkedPanoramaPointId = b.PanoramaPointId, Direction = 40 }, false);
             string name = Find(a, b).Name;
-            PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = a.PanoramaPointId, LinkedPanoramaPointId = b.PanoramaPointId, Direction = 50 }, false);
+            PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = a.PanoramaPointId, LinkedPanoramaPointId = b.PanoramaPointId, Direction = 50 }, true);
             PanoHotspotOperator.Save(new PanoHotspot { PanoramaPointId = b.PanoramaPointId, LinkedPanoramaPointId = a.PanoramaPointId, Direction = 230 }, false);
 
             // FindByLinkedId would throw on a second row for the pair.
             Assert.Equal((name, 50d), (Find(a, b).Name, Find(a, b).Direction));
             Assert.Matches("^a[0-9a-f]{32}$", name);
             Assert.NotEqual(name, Find(b, a).Name);
+            Assert.Equal("50", (string)EditorXml(a).Elements("hotspot").Single(h => (string)h.Attribute("name") == name).Attribute("direction"));
         }
 
         [Fact]
