@@ -575,7 +575,6 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                 // The handler is detached while the new plan is inserted and
                                 // selected, so neither the list change nor setting SelectedValue
                                 // re-enters this method and opens the editor again.
-                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 exposures.Insert(1, new ExposurePlan()
                                 {
                                     ExposureId = index,
@@ -583,6 +582,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                     TempParam = expAdjust.tempParamEntity
                                 });
                                 panoramaWorkItemList1[rowIndex].ExposureName = index;
+                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 cmb.SelectedValue = index;
                                 cmb.SelectedIndexChanged += new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                             }

@@ -104,7 +104,8 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
                 grid.CurrentCell = grid.Rows[1].Cells["TemplateName"];
                 grid.BeginEdit(true);
                 ((ComboBox)grid.EditingControl).SelectedValue = 2L;
-                grid.EndEdit();
+                // Esc: Mono's grid can't commit the combo's text to the cell; the rows hold the choice.
+                grid.CancelEdit();
                 Assert.Equal(new long[] { 1, 2, 2 }, ui.Rows.Select(r => r.TemplateName));
 
                 int opened = 0;
@@ -118,7 +119,7 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
                 grid.CurrentCell = grid.Rows[1].Cells["ExposureName"];
                 grid.BeginEdit(true);
                 ((ComboBox)grid.EditingControl).SelectedValue = 0;
-                grid.EndEdit();
+                grid.CancelEdit();
                 var plans = ProgramUi.Field<System.ComponentModel.BindingList<ExposurePlan>>(ui.Main, "exposures");
                 Assert.Equal(1, opened);
                 Assert.Equal(new[] { 1, 2, 1 }, ui.Rows.Select(r => r.ExposureName));

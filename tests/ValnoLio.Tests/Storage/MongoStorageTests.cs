@@ -13,12 +13,13 @@ using Xunit;
 namespace ValnoLio.Tests.Storage
 {
     /// <summary>
-    /// The MongoDB stand-in started in-process on a free port, and a FileStorage.xml pointing at it.
-    /// Tests that read FileStorageConfig join this collection, so they don't run beside each other.
+    /// The MongoDB stand-in started in-process, and a FileStorage.xml pointing at it. Tests that read
+    /// FileStorageConfig join this collection, so they don't run beside each other. It takes the port
+    /// of the PanoEditor tests' tile store (which runs after it), as StorageFactory pools by name.
     /// </summary>
     public class MongoStandInFixture : IDisposable
     {
-        public MongoServerStandIn Server = new MongoServerStandIn(0);
+        public MongoServerStandIn Server = new MongoServerStandIn(27117);
         private readonly string path;
 
         public MongoStandInFixture()
