@@ -1,6 +1,6 @@
 /*
  * 删除相机数据：ClientMainForm(Pro) 的删除按钮打开，paths 为各组照片目录，最后一项为全景信息目录。
- * 删除全部：删除照片目录下的所有文件夹，并用程序目录 Info 下的 INFO.TXT、CONT.TXT 覆盖信息目录中的。
+ * 删除全部：删除照片目录下的所有文件夹，并用程序目录 Info 下的 INFO.TXT、CONT.TXT 覆盖信息目录中的 Info.txt、CONT.txt。
  * 只删除照片：保留视频，照片目录下的 JPG 删除；Info.txt 只留 V 行(CommonHelper.GetInfoPhoto)，
  * CONT.txt 头部随之修改(CommonHelper.EditCONT)。
  * 删除期间 RunRecord.ini 的 IsDel 为 1，删除中断时下次启动 MainForm 会提示重新删除。
@@ -89,8 +89,8 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             if (allRadio.Checked)
             {
                 string baseDirectory = AppDomain.CurrentDomain.BaseDirectory + "Info";
-                File.Copy(baseDirectory + @"\INFO.TXT", infoPath + @"\INFO.TXT", true);
-                File.Copy(baseDirectory + @"\CONT.TXT", infoPath + @"\CONT.TXT", true);
+                File.Copy(baseDirectory + @"\INFO.TXT", infoPath + @"\Info.txt", true);
+                File.Copy(baseDirectory + @"\CONT.TXT", infoPath + @"\CONT.txt", true);
             }
             else
             {

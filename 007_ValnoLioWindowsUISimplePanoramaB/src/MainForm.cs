@@ -575,6 +575,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                 // The handler is detached while the new plan is inserted and
                                 // selected, so neither the list change nor setting SelectedValue
                                 // re-enters this method and opens the editor again.
+                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 exposures.Insert(1, new ExposurePlan()
                                 {
                                     ExposureId = index,
@@ -582,7 +583,6 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                     TempParam = expAdjust.tempParamEntity
                                 });
                                 panoramaWorkItemList1[rowIndex].ExposureName = index;
-                                cmb.SelectedIndexChanged -= new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                                 cmb.SelectedValue = index;
                                 cmb.SelectedIndexChanged += new System.EventHandler(this.ExpComboBox_SelectedIndexChanged);
                             }
@@ -1757,9 +1757,9 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 // earlier stitched point.
                 if (consulltIndex != 0 && TemplateHb != null)
                 {
-                    // CopyCache recreates the folder for each run, so TempPTGuiTemplate.pts does
-                    // not exist yet; File.Copy without overwrite would throw if it did.
-                    File.Copy(workingDir + "\\" + "PTGuiTemplate.pts", workingDir + "\\" + "TempPTGuiTemplate.pts");
+                    // A point retried after a timeout already has TempPTGuiTemplate.pts from its
+                    // first try: it is overwritten.
+                    File.Copy(workingDir + "\\" + "PTGuiTemplate.pts", workingDir + "\\" + "TempPTGuiTemplate.pts", true);
                     File.Delete(workingDir + "\\" + "PTGuiTemplate.pts");
                     CommonHelper.ChangeYsMB(workingDir + "\\" + "TempPTGuiTemplate.pts", workingDir + "\\" + "PTGuiTemplate.pts", TemplateHb);
                 }
@@ -2041,7 +2041,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     arrays.Add(tempShow);
                 }
                 // ExcelHelper turns the rows into a table under excelHeader, then writes the file
-                // through Aspose.Cells.
+                // with NPOI.
                 DataTable dataTable = ExcelHelper.ToDataTable(arrays, excelHeader);
                 ExcelHelper.ExportExcelWithAspose(dataTable, path);
                 MessageBox.Show("Excel导出成功！");

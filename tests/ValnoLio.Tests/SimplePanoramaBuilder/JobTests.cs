@@ -85,8 +85,9 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
 
                 Assert.Equal(new[] { "删除后数据不能恢复，是否删除？", "相机数据已删除！" }, ui.Messages);
                 Assert.All(shoot.Cameras, camera => Assert.Empty(Directory.GetDirectories(camera)));
-                Assert.Equal(0, new FileInfo(Directory.GetFiles(shoot.Info, "info.txt", SearchOption.TopDirectoryOnly).Concat(Directory.GetFiles(shoot.Info, "INFO.TXT")).First()).Length);
-                Assert.Equal(File.ReadAllBytes(Path.Combine(ProgramUi.ProgramDir, "Info", "CONT.TXT")), File.ReadAllBytes(Path.Combine(shoot.Info, "CONT.TXT")));
+                Assert.Equal(new[] { "CONT.txt", "CameraVersion.txt", "Info.txt", "PanoramaTemplate.txt" }, Directory.GetFiles(shoot.Info).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.Equal(0, new FileInfo(Path.Combine(shoot.Info, "Info.txt")).Length);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(ProgramUi.ProgramDir, "Info", "CONT.TXT")), File.ReadAllBytes(Path.Combine(shoot.Info, "CONT.txt")));
                 Assert.Equal("0", RunRecordIni.IsDel);
             }
         }

@@ -46,7 +46,7 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
         public Func<string, DialogResult> Answer = text => DialogResult.OK;
         public MainForm Main;
         private readonly Dictionary<string, Action<Form>> handlers = new Dictionary<string, Action<Form>>();
-        private readonly HashSet<Form> seen = new HashSet<Form>();
+        private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 
         public ProgramUi()
@@ -85,14 +85,28 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
             }
             foreach (Form form in forms)
             {
-                if (seen.Contains(form) || !form.IsHandleCreated || !form.Visible)
+                if (!form.IsHandleCreated || !form.Visible || form == Main)
                 {
+                    continue;
+                }
+                if (seen.ContainsKey(form))
+                {
+                    // A dialog still open a minute after it was answered: the test fails instead of hanging.
+                    if (seen[form] < DateTime.Now.AddSeconds(-60))
+                    {
+                        seen[form] = DateTime.MaxValue;
+                        lock (Messages)
+                        {
+                            Messages.Add("stuck: " + form.GetType().Name);
+                        }
+                        form.BeginInvoke(new Action(() => form.DialogResult = DialogResult.Cancel));
+                    }
                     continue;
                 }
                 Action<Form> handler;
                 if (form.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm")
                 {
-                    seen.Add(form);
+                    seen[form] = DateTime.Now;
                     string text = Field<string>(form, "msgbox_text");
                     lock (Messages)
                     {
@@ -103,8 +117,12 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
                 }
                 else if (handlers.TryGetValue(form.GetType().Name, out handler))
                 {
-                    seen.Add(form);
+                    seen[form] = DateTime.Now;
                     form.BeginInvoke(new Action(() => handler(form)));
+                }
+                else
+                {
+                    seen[form] = DateTime.Now;
                 }
             }
         }
