@@ -48,8 +48,10 @@ namespace ValnoLio.Tests.PanoEditor
             Assert.Equal(new[] { "a" + tag, "b" + tag }, points.Select(p => p.Name));
             Assert.Equal((@"\a\a.xml", 10d, false), (points[0].Url, points[0].Yaw, points[0].IsDelete));
             Assert.Contains(PanoEditorOperator.GetAllKrPanos(), i => i.PanoramaNumber == "a" + tag);
-            // The new task is drawn on the map (GIS engine stand-in): its two points.
-            Assert.Equal(2, GisEngineStandIn.Layer("PanoramaPoint").Count(f => Convert.ToInt64(f.Fields["PANORAMATASKID"]) == task.PanoramaTaskId));
+            // The new task is drawn on the map (GIS engine stand-in): its two points (the stand-in also keeps
+            // features that earlier tests drew under the same ids of a since recreated database).
+            Assert.All(points, p => Assert.Contains(GisEngineStandIn.Layer("PanoramaPoint"),
+                f => Convert.ToInt64(f.Fields["MI_PRINX"]) == p.PanoramaPointId && Convert.ToInt64(f.Fields["PANORAMATASKID"]) == task.PanoramaTaskId));
         }
 
         [Fact]

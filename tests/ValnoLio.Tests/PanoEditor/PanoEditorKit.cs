@@ -16,19 +16,9 @@ namespace ValnoLio.Tests.PanoEditor
     /// <summary>
     /// The MongoDB stand-in on the port the tests' App.config names (MongoDBConnectString), for the map tile job.
     /// </summary>
-    public class TileStore : IDisposable
+    public class TileStore
     {
-        public readonly MongoServerStandIn Server = new MongoServerStandIn(27117);
-
-        public TileStore()
-        {
-            Server.Start();
-        }
-
-        public void Dispose()
-        {
-            Server.Stop();
-        }
+        public readonly MongoServerStandIn Server = Storage.MongoStandInFixture.Shared;
     }
 
     /// <summary>

@@ -14,17 +14,25 @@ namespace ValnoLio.Tests.Storage
 {
     /// <summary>
     /// The MongoDB stand-in started in-process, and a FileStorage.xml pointing at it. Tests that read
-    /// FileStorageConfig join this collection, so they don't run beside each other. It takes the port
-    /// of the PanoEditor tests' tile store (which runs after it), as StorageFactory pools by name.
+    /// FileStorageConfig join this collection, so they don't run beside each other. One server serves
+    /// the whole run on the port of the tests' MongoDBConnectString: StorageFactory pools by name.
     /// </summary>
     public class MongoStandInFixture : IDisposable
     {
-        public MongoServerStandIn Server = new MongoServerStandIn(27117);
+        private static readonly Lazy<MongoServerStandIn> shared = new Lazy<MongoServerStandIn>(() =>
+        {
+            var server = new MongoServerStandIn(27117);
+            server.Start();
+            return server;
+        });
+
+        public static MongoServerStandIn Shared => shared.Value;
+
+        public MongoServerStandIn Server = Shared;
         private readonly string path;
 
         public MongoStandInFixture()
         {
-            Server.Start();
             path = Path.Combine(Path.GetTempPath(), "FileStorage-" + Server.Port + ".xml");
             File.WriteAllText(path, "<root><Item Key=\"MongoDBConnectString\" Value=\"" + ConnectString + "\"/>"
                 + "<Item Key=\"MongoDBDataBase\" Value=\"ValnoLioFiles\"/><Item Key=\"GoogleTileDataBase\" Value=\"GoogleTiles\"/></root>");
@@ -35,7 +43,6 @@ namespace ValnoLio.Tests.Storage
 
         public void Dispose()
         {
-            Server.Stop();
             File.Delete(path);
         }
     }
