@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -21,9 +22,10 @@ namespace ValnoLio.Tests.StitchNode
     /// sync service that the PanoSync collection starts (net.tcp://127.0.0.1:4523), on a task of its own.
     /// </summary>
     [Collection("PanoSync")]
-    public class StitchNodeJobTests : IClassFixture<StitchNode>
+    public class StitchNodeJobTests : IClassFixture<StitchNode>, IDisposable
     {
         private readonly StitchNode node;
+        private readonly List<string> names = new List<string>();
         private readonly SyncHost sync;
         private readonly long taskId;
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -37,6 +39,7 @@ namespace ValnoLio.Tests.StitchNode
 
         private PanoramaPoint Point(string name, double pitch = 0, double roll = 0)
         {
+            names.Add(name + tag);
             return new PanoramaPoint { Name = name + tag, PanoramaTaskId = taskId, Pitch = pitch, Roll = roll, ShootTime = DateTime.Now };
         }
 
@@ -45,6 +48,12 @@ namespace ValnoLio.Tests.StitchNode
         {
             Assert.True(node.Client().GetPanoramaImage(photos, point, "127.0.0.1"));
             return Path.Combine(node.WorkingDir(point.Name), point.Name + ".jpg");
+        }
+
+        /// <summary>The node tiles and pushes after each call returns: no push runs on into the next test.</summary>
+        public void Dispose()
+        {
+            for (int i = 0; i < 300 && names.Any(n => Directory.Exists(node.WorkingDir(n))); i++) Thread.Sleep(100);
         }
 
         [Fact]
