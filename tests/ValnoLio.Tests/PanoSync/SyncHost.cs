@@ -128,7 +128,8 @@ namespace ValnoLio.Tests.PanoSync
         }
     }
 
-    [CollectionDefinition("PanoSync")]
+    /// <summary>Run apart from the other collections: under their load Mono's net.tcp connections to the host were reset.</summary>
+    [CollectionDefinition("PanoSync", DisableParallelization = true)]
     public class PanoSyncCollection : ICollectionFixture<SyncHost>
     {
     }
