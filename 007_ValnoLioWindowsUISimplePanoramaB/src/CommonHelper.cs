@@ -391,7 +391,14 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             {
                 // Under Mono the name of a process that ended after the listing can't be read.
                 string name;
-                try { name = theprocess.ProcessName; } catch (InvalidOperationException) { continue; }
+                try
+                {
+                    name = theprocess.ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
                 if (name == processName)
                 {
                     theprocess.Kill();  // 关闭.

@@ -151,7 +151,10 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                     stream = new FileStream(url, FileMode.OpenOrCreate, FileAccess.ReadWrite);
 
                     FileInfo srcFileInfo = new FileInfo(srcTempXml);
-                    using (var src = srcFileInfo.OpenRead()) desKrpano = XmlSer.Deserialize(src) as Krpano;
+                    using (var src = srcFileInfo.OpenRead())
+                    {
+                        desKrpano = XmlSer.Deserialize(src) as Krpano;
+                    }
                 }
                 SyncPanoramaToKrpano(desKrpano, panoramaPoint);
 

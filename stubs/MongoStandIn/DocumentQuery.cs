@@ -1,8 +1,8 @@
 /*
  * Part of the stand-in for a MongoDB server, for the project's tests and runs: matches documents
- * against a query (equality, $ne $gt $gte $lt $lte $in $nin $exists, $and $or, dotted paths, an
- * array field matching any element), sorts them, applies a field projection, and applies an update
- * ($set $unset, or a whole-document replace that keeps _id).
+ * against a query (equality, dotted paths, an array field matching any element), sorts them,
+ * applies a field projection, and applies an update ($set $unset, or a whole-document replace that
+ * keeps _id).
  */
 using System;
 using System.Collections.Generic;
@@ -18,12 +18,6 @@ namespace ValnoLio.Stubs.MongoStandIn
             if (query == null) return true;
             foreach (var element in query)
             {
-                if (element.Name == "$and" || element.Name == "$or")
-                {
-                    var parts = element.Value.AsBsonArray.Select(q => Matches(doc, q.AsBsonDocument));
-                    if (element.Name == "$and" ? !parts.All(m => m) : !parts.Any(m => m)) return false;
-                    continue;
-                }
                 BsonValue actual = GetPath(doc, element.Name);
                 bool matched = IsOperatorDocument(element.Value)
                     ? element.Value.AsBsonDocument.All(op => MatchOperator(actual, op.Name, op.Value))
@@ -41,24 +35,8 @@ namespace ValnoLio.Stubs.MongoStandIn
             switch (op)
             {
                 case "$eq": return ValueMatches(actual, operand);
-                case "$ne": return !ValueMatches(actual, operand);
-                case "$in": return operand.AsBsonArray.Any(v => ValueMatches(actual, v));
-                case "$nin": return !operand.AsBsonArray.Any(v => ValueMatches(actual, v));
-                case "$exists": return (actual != null) == operand.ToBoolean();
-                case "$gt": return Compares(actual, operand, c => c > 0);
-                case "$gte": return Compares(actual, operand, c => c >= 0);
-                case "$lt": return Compares(actual, operand, c => c < 0);
-                case "$lte": return Compares(actual, operand, c => c <= 0);
                 default: throw new NotSupportedException("query operator " + op + " is not supported by the stand-in");
             }
-        }
-
-        /// <summary>Order comparisons hold only between values of one kind (numbers with numbers, strings with strings).</summary>
-        private static bool Compares(BsonValue actual, BsonValue operand, Func<int, bool> test)
-        {
-            if (actual == null) return false;
-            if (actual.IsBsonArray) return actual.AsBsonArray.Any(v => Compares(v, operand, test));
-            return SameKind(actual, operand) && test(actual.CompareTo(operand));
         }
 
         /// <summary>Equality as MongoDB sees it: a missing field equals null, an array matches any of its elements.</summary>

@@ -278,25 +278,8 @@ namespace ValnoLio.Stubs.MongoStandIn
                     case "create":
                         GetCollection(db, first.Value.AsString, true);
                         return ok;
-                    case "drop":
-                        if (!databases.TryGetValue(db, out var collections) || !collections.Remove(first.Value.AsString))
-                        {
-                            return new BsonDocument { { "ok", 0.0 }, { "errmsg", "ns not found" } };
-                        }
-                        var indexes = GetCollection(db, "system.indexes", true);
-                        int was = indexes.RemoveAll(i => i["ns"] == db + "." + first.Value.AsString);
-                        return new BsonDocument { { "ns", db + "." + first.Value.AsString }, { "nIndexesWas", was }, { "ok", 1.0 } };
-                    case "dropdatabase":
-                        databases.Remove(db);
-                        return new BsonDocument { { "dropped", db }, { "ok", 1.0 } };
-                    case "listdatabases":
-                        var list = new BsonArray(databases.Keys.Select(d => new BsonDocument { { "name", d }, { "sizeOnDisk", 1.0 }, { "empty", false } }));
-                        return new BsonDocument { { "databases", list }, { "totalSize", (double)list.Count }, { "ok", 1.0 } };
                     case "filemd5":
                         return FileMd5(db, first.Value, command.GetValue("root", "fs").AsString);
-                    case "createindexes":
-                        foreach (var index in command["indexes"].AsBsonArray) AddIndex(db, ((BsonDocument)index.DeepClone()).Set("ns", db + "." + first.Value.AsString));
-                        return ok;
                     default:
                         return new BsonDocument { { "ok", 0.0 }, { "errmsg", "no such cmd: " + first.Name }, { "bad cmd", command } };
                 }

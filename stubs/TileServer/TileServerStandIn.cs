@@ -2,7 +2,7 @@
  * Stand-in for the map tile server (Google's khm servers can't be reached here), for the project's
  * tests and runs. An HttpListener on 127.0.0.1 answers any GET carrying x=, y= and z= in its URL
  * with a generated 256×256 PNG tile (image/png): a colour made from the tile's numbers and the text
- * "z/x/y". Requests without them get 404. Requests counts the tiles served.
+ * "z/x/y". Requests without them get 404.
  */
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,6 @@ namespace ValnoLio.Stubs.TileServer
     public class TileServerStandIn : IDisposable
     {
         private HttpListener listener;
-        private int requests;
 
         public TileServerStandIn(int port)
         {
@@ -25,8 +24,6 @@ namespace ValnoLio.Stubs.TileServer
         }
 
         public int Port { get; private set; }
-
-        public int Requests { get { return requests; } }
 
         public void Start()
         {
@@ -72,7 +69,6 @@ namespace ValnoLio.Stubs.TileServer
                 return;
             }
             byte[] tile = Tile(x, y, z);
-            Interlocked.Increment(ref requests);
             context.Response.ContentType = "image/png";
             context.Response.ContentLength64 = tile.Length;
             context.Response.OutputStream.Write(tile, 0, tile.Length);

@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.Data.Odbc;
 using System.Linq;
 using NHibernate.Criterion;
@@ -80,7 +81,7 @@ namespace ValnoLio.Tests.DataAccess
             using (var db = new DbOperator(new OdbcDB(conn)))
             {
                 db.Open();
-                db.ExecuteNonQuery(new[] { "INSERT INTO CLOUDWORK (CloudWorkName, CloudWorkNo) VALUES ('odbc', 8)" });
+                db.ExecuteNonQuery(new[] { "INSERT INTO CLOUDWORK (CloudWorkName, CloudWorkNo) VALUES (?, ?)" }, new DbParameter[,] { { new OdbcParameter("name", "odbc"), new OdbcParameter("no", 8) } });
                 Assert.Equal(8, db.ExecuteScalar("SELECT CloudWorkNo FROM CLOUDWORK WHERE CloudWorkName = ?", new OdbcParameter("name", "odbc")));
             }
         }

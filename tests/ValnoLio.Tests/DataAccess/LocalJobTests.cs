@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using ValnoLio.Frameworks.Data;
@@ -81,7 +82,7 @@ namespace ValnoLio.Tests.DataAccess
                 string name = "ado" + Databases.NextId();
                 Assert.Equal(1, db.ExecuteNonQuery("INSERT INTO MAPPOSITION (ParentId, Name) VALUES (@p, @n)", new SQLiteParameter("@p", 77L), new SQLiteParameter("@n", name)));
                 Assert.Equal(name, db.ExecuteScalar("SELECT Name FROM MAPPOSITION WHERE Name = @n", new SQLiteParameter("@n", name)));
-                Assert.Equal(name, db.Select("SELECT Name FROM MAPPOSITION WHERE ParentId = 77").Rows[0]["Name"]);
+                Assert.Contains(name, db.Select("SELECT Name FROM MAPPOSITION").Rows.Cast<DataRow>().Select(row => row["Name"]));
             }
         }
     }

@@ -102,7 +102,6 @@ namespace ValnoLio.Tests.GIS
             Assert.Equal(new[] { 116.39, 39.90, 116.40, 39.91 }, new[] { extent.Left, extent.Bottom, extent.Right, extent.Top });
 
             byte[] png = GISService.Current.GetPrintBox(new List<Bounds>(), "116.385,39.895,116.405,39.915", 200, 200, 0);
-            File.WriteAllBytes("GIS-print.png", png);
             using (var image = new Bitmap(new MemoryStream(png)))
             {
                 Assert.Equal(Color.Red.ToArgb(), image.GetPixel(50, 150).ToArgb()); // point a

@@ -54,7 +54,6 @@ namespace ValnoLio.Tests.GIS
             foreach (var t in missing) GoogleTileSystem.SaveGoogleTite(t.TX / 2, t.TY / 2, zoom - 1, TileServerStandIn.Tile(t.TX / 2, t.TY / 2, zoom - 1));
 
             Image map = SatellistePicService.GetSingleImage(new Bounds(116.38, 39.90, 116.40, 39.91), new SizeF(600, 400), null);
-            map.Save("GIS-basemap.png");
 
             Assert.Equal(new Size(600, 400), map.Size);
             var colours = new HashSet<Color>();

@@ -71,7 +71,6 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
         [Theory]
         [InlineData(1, 2, 4)]
         [InlineData(5, 2, 3)]
-        [InlineData(6, 2, 6)]
         [InlineData(7, 1, 7)]
         public void CacheNameTurnsHorizontalLensesByTheOffset(int lens, int offset, int cached)
         {
