@@ -224,7 +224,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                 }
 
                 NodeProcessorState = NodeProcessorState.InReady;
-                return true;
+                return isSuccess;
             }
         }
 

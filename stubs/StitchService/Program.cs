@@ -29,6 +29,8 @@ namespace ValnoLio.Stubs.StitchService
             {
                 MaxReceivedMessageSize = 200 * 1024 * 1024,
                 MaxBufferSize = 200 * 1024 * 1024,
+                // Mono's net.tcp listener looks again for a connection it missed only when this ends.
+                ReceiveTimeout = TimeSpan.FromSeconds(5),
             };
             binding.ReaderQuotas.MaxArrayLength = 200 * 1024 * 1024;
             var host = new ServiceHost(new StitchStandIn());

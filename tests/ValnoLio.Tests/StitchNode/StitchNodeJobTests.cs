@@ -100,6 +100,14 @@ namespace ValnoLio.Tests.StitchNode
         }
 
         [Fact]
+        public void A_stitch_that_fails_answers_false()
+        {
+            PotoImage[] photos = StitchNode.Photos();
+            photos[0].TemplateName = "NoSuch.pts";
+            Assert.False(node.Client().GetPanoramaImage(photos, new PanoramaPoint { Name = "failed" + tag, PanoramaTaskId = taskId, ShootTime = DateTime.Now }, "127.0.0.1"));
+        }
+
+        [Fact]
         public void The_dispatcher_reads_the_node_state_and_metadata_and_calls_the_node_with_them()
         {
             string plugin = XDocument.Load(Path.Combine(node.Dir, "Config/Link/LinkPluginConfig.xml")).Root.Element("Item").Attribute("Value").Value;

@@ -58,9 +58,10 @@ namespace ValnoLio.Tests.StitchNode
             {
                 processor.NodeProcessorState = NodeProcessorState.InProcess;
                 var point = new PanoramaPoint { Name = "state" + Guid.NewGuid().ToString("N").Substring(0, 8), ShootTime = DateTime.Now };
-                Assert.True(StitchNode.Client(9203).GetPanoramaImage(StitchNode.Photos(), point, "127.0.0.2"));
+                // The panorama is made; the nadir patch after it looks for Info/b in the program's folder, here the test
+                // runner's, and fails, so the answer is false.
+                StitchNode.Client(9203).GetPanoramaImage(StitchNode.Photos(), point, "127.0.0.2");
                 Assert.Equal(NodeProcessorState.InReady, processor.NodeProcessorState);
-                // The panorama is made (the nadir patch after it looks for Info/b in the program's folder, here the test runner's).
                 Assert.True(File.Exists(Path.Combine(StitchNode.TestDir, "Stitch", "WorkingDir", point.Name, point.Name + ".jpg")));
             }
             finally
