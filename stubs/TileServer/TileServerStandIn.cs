@@ -16,6 +16,7 @@ namespace ValnoLio.Stubs.TileServer
 {
     public class TileServerStandIn : IDisposable
     {
+        private static readonly object Drawing = new object();
         private HttpListener listener;
 
         public TileServerStandIn(int port)
@@ -75,9 +76,10 @@ namespace ValnoLio.Stubs.TileServer
             context.Response.Close();
         }
 
-        /// <summary>A generated tile: its colour and label come from z, x and y.</summary>
+        /// <summary>A generated tile: its colour and label come from z, x and y. One at a time: libgdiplus drawing is not thread-safe.</summary>
         public static byte[] Tile(int x, int y, int z)
         {
+            lock (Drawing)
             using (var image = new Bitmap(256, 256))
             using (var g = Graphics.FromImage(image))
             using (var font = new Font(FontFamily.GenericSansSerif, 20))

@@ -136,7 +136,8 @@ namespace ValnoLio.Tests.GIS
             string editor = IocHelper.GetNHibernateCFG(Databases.Facility, "nh.facility.default").Properties["connection.connection_string"];
             var running = Enumerable.Range(0, GisConfigProvider.GetMaxWorkItemCount()).Select(i => Item(WorkItemType.Delete, Databases.Task("gis-busy").PanoramaTaskId)).ToList();
             GisWorkItem clash = Item(WorkItemType.Delete, long.Parse(running[1].WorkContent[0]));
-            GisWorkItem queued = Item(WorkItemType.Delete, Databases.Task("gis-queued").PanoramaTaskId);
+            // Queued jobs that finish fast, as soon as they start.
+            var queued = Enumerable.Range(0, 6).Select(i => Item(WorkItemType.Delete, Databases.Task("gis-queued").PanoramaTaskId)).ToList();
 
             // The task table is locked, so the jobs stay in progress reading their task.
             (WorkState, WorkState, bool) whileLocked;
@@ -148,8 +149,8 @@ namespace ValnoLio.Tests.GIS
                 {
                     running.ForEach(item => gis.DoWork(item));
                     gis.DoWork(clash);
-                    gis.DoWork(queued);
-                    whileLocked = (clash.Result.State, queued.Result.State, gis.IsBusy);
+                    queued.ForEach(item => gis.DoWork(item));
+                    whileLocked = (clash.Result.State, queued.Select(item => item.Result.State).Distinct().Single(), gis.IsBusy);
                 }
                 finally
                 {
@@ -157,7 +158,7 @@ namespace ValnoLio.Tests.GIS
                 }
             }
             Assert.Equal((WorkState.Error, WorkState.Queue, true), whileLocked);
-            Assert.True(Wait(() => queued.Result.State == WorkState.Completed));
+            Assert.True(Wait(() => queued.All(item => item.Result.State == WorkState.Completed)));
             Assert.True(Wait(() => !gis.IsBusy));
         }
 

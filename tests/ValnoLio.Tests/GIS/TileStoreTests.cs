@@ -74,6 +74,11 @@ namespace ValnoLio.Tests.GIS
             Assert.True(Wait(() => expected.All(t => GoogleTileSystem.GetGoogleTiteBytes(t.TX, t.TY, t.Zoom) != null)));
             Assert.Equal(Centre(TileServerStandIn.Tile(expected[0].TX, expected[0].TY, 12)), Centre(GoogleTileSystem.GetGoogleTiteBytes(expected[0].TX, expected[0].TY, 12)));
 
+            // The same region again: its tiles are stored, and every item finishes with each tile counted once.
+            var again = new GoogleMapService(new DownloadParam { WGS84DatumRange = Area, MinZoom = 12, MaxZoom = 13, WorkItemCount = 2, RetryCount = 2, DownloadInterval = 250, SaveType = SaveType.FileStorage });
+            again.Start();
+            Assert.True(Wait(() => !again.IsActive && again.GetGoogleMapWorkItemInfos().All(i => i.Progress == 100)));
+
             string folder = Path.GetFullPath("GIS-tiles");
             var toFiles = new GoogleMapService(new DownloadParam { WGS84DatumRange = Area, MinZoom = 11, MaxZoom = 11, WorkItemCount = 1, RetryCount = 2, DownloadInterval = 250, SaveType = SaveType.File, SavePath = folder, IsOverwrite = true });
             toFiles.Start();
@@ -87,6 +92,30 @@ namespace ValnoLio.Tests.GIS
             Assert.True(Wait(() => GoogleTileSystem.GetGoogleTiteBytes(843, 388, 10) != null && GoogleTileSystem.GetGoogleTiteBytes(844, 388, 10) != null));
             toStore.StopReDownload();
             toStore.Stop();
+        }
+
+        [Fact]
+        public void Tiles_lost_while_the_tile_server_was_down_are_all_fetched_by_the_redownload()
+        {
+            var area = new WGS84DatumRange(new WGS84Datum(116.380m, 39.900m), new WGS84Datum(116.388m, 39.905m));
+            var service = new GoogleMapService(new DownloadParam { WGS84DatumRange = area, MinZoom = 17, MaxZoom = 17, WorkItemCount = 2, RetryCount = 1, DownloadInterval = 250, SaveType = SaveType.FileStorage });
+            var tiles = EarthMercator.Wgs84RangeToGooogleTiles(area, 17);
+            service.Start();
+            Assert.True(Wait(() => tiles.Any(t => GoogleTileSystem.GetGoogleTiteBytes(t.TX, t.TY, 17) != null)));
+            TileServer.Value.Dispose();
+            try
+            {
+                Assert.True(Wait(() => !service.IsActive && service.GetGoogleMapWorkItemInfos().All(i => i.Progress == 100)));
+                Assert.Contains(tiles, t => GoogleTileSystem.GetGoogleTiteBytes(t.TX, t.TY, 17) == null);
+            }
+            finally
+            {
+                TileServer.Value.Start();
+            }
+
+            service.StartReDownload();
+            Assert.True(Wait(() => tiles.All(t => GoogleTileSystem.GetGoogleTiteBytes(t.TX, t.TY, 17) != null)));
+            service.StopReDownload();
         }
 
         [Fact]

@@ -132,11 +132,11 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
             worker.ProgressChanged += worker_ProgressChanged;
             worker.WorkCompleted += worker_WorkCompleted;
 
+            // Progress before the job is handed on, so WorkItemCount includes it at once and a job that
+            // finishes fast keeps its Completed.
+            workItem.Result.State = WorkState.Progress;
             //处理任务
             threadPool.QueueWorkItem(worker.DoWork, workItem);
-            // Setting Progress here makes WorkItemCount include the job right away; the worker
-            // sets Progress again when its DoWork starts.
-            workItem.Result.State = WorkState.Progress;
         }
 
         private void worker_WorkCompleted(IGisWorker worker, GisWorkResult result)

@@ -164,6 +164,10 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture.DownloadService
             {
                 foreach (var item in GoogleMapWorkItems)
                 {
+                    lock (ErrorTiles)
+                    {
+                        ErrorTiles.AddRange(item.Losses.Where(loss => !ErrorTiles.Contains(loss)).ToList());
+                    }
                     item.Dispose();
                 }
                 GoogleMapWorkItems.Clear();
