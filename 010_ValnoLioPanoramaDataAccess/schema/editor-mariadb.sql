@@ -20,11 +20,6 @@ create table EXPRESSINGWALL (ExpressingId BIGINT NOT NULL AUTO_INCREMENT, Campus
 create table MESSAGE (MessageId BIGINT NOT NULL AUTO_INCREMENT, OpenId VARCHAR(255), Content TEXT, ContactDate DATETIME, IsDeal TINYINT(1), primary key (MessageId));
 create table SYSCOMMONTOOL (ToolId BIGINT NOT NULL AUTO_INCREMENT, ToolName VARCHAR(255), ToolUrl TEXT, primary key (ToolId));
 create table SYSMANAGER (ManagerId BIGINT NOT NULL AUTO_INCREMENT, OpenId VARCHAR(255), NickName VARCHAR(255), Sex TINYINT(1), CampusId BIGINT, AcademyId BIGINT, Telephone VARCHAR(255), Email VARCHAR(255), QQ VARCHAR(255), RegistDate DATETIME, primary key (ManagerId));
-alter table ALBUMINFO add index (BrowseId), add constraint FKE74FD061949987EC foreign key (BrowseId) references PANORAMABROWSE (Id);
-alter table PANOHOTSPOT add index (PanoramaPointId), add constraint FKCA8541C398FB4C6 foreign key (PanoramaPointId) references PANORAMAPOINT (PanoramaPointId);
-alter table PANORAMAPOINT add index (PanoramaTaskId), add constraint FK6E1007C983CCE1F5 foreign key (PanoramaTaskId) references PANORAMATASK (PanoramaTaskId);
-alter table PANORAMAREGION add index (BrowseId), add constraint FK44EC0142949987EC foreign key (BrowseId) references PANORAMABROWSE (Id);
-alter table PANORAMATASK add index (BrowseId), add constraint FKF9632CD2949987EC foreign key (BrowseId) references PANORAMABROWSE (Id);
 create table PANORAMAINFO (PanoramaInfoId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, ShootWorkId BIGINT, PanoramaNumber VARCHAR(64), Name TEXT, XmlUrl TEXT, Longitude DOUBLE, Latitude DOUBLE, Altitude DOUBLE, Horizontal DOUBLE, Vertical DOUBLE, Yaw DOUBLE, Pitch DOUBLE, Roll DOUBLE, ShootTime DATETIME, Status INTEGER, Remark TEXT, Xh BIGINT, primary key (PanoramaInfoId));
 create table PANORAMAPROGRAM (PanoramaProgramId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, PanoramaProgramNum VARCHAR(64), Name TEXT, CreateTime DATETIME, Remark TEXT, primary key (PanoramaProgramId));
 create table SHOOTWORK (ShootWorkId BIGINT NOT NULL AUTO_INCREMENT, Version BIGINT not null, PanoramaProgramId BIGINT, ShootWorkNum VARCHAR(64), Name TEXT, UploadTime DATETIME, Remark TEXT, primary key (ShootWorkId));

@@ -136,9 +136,9 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                  System.IO.FileStream fs = null;
                 try
                 {
-                    // The file name is "Item" followed by panoId, so panoId "7" maps to
-                    // skin\info\Item7.xml.
-                    string path = GetPathWithin(AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info", AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info\Item" + panoId + ".xml");
+                    // The file name is "item" followed by panoId, so panoId "7" maps to
+                    // skin\info\item7.xml.
+                    string path = GetPathWithin(AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info", AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info\item" + panoId + ".xml");
                     System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(KrItem));
                     fs = new System.IO.FileStream(path, System.IO.FileMode.Open);
                     editor = (KrItem)xs.Deserialize(fs);
@@ -168,7 +168,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
         {
             try
             {
-                string path = GetPathWithin(AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info", AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info\Item" + panoId + ".xml");
+                string path = GetPathWithin(AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info", AppDomain.CurrentDomain.BaseDirectory + @"Scripts\KrpanoPlayer-0.1\skin\info\item" + panoId + ".xml");
                 // SaveToXML logs and rethrows on failure, so a failed write is logged twice, the
                 // second time with the panoId.
                 return SaveToXML(path, typeof(KrItem), items);

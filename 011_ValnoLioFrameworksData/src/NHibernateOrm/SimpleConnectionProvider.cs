@@ -2,7 +2,7 @@
  * NHibernate connection provider that keeps one connection for its whole lifetime. GetConnection
  * creates it on first use from the configured driver and connection string, opens it whenever it
  * is not open, and returns the same object every time. CloseConnection leaves it open; only
- * Dispose closes it.
+ * Dispose closes it (not the finalizer: the connection may be finalized already).
  */
 using System;
 using System.Data;
@@ -67,7 +67,7 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
 
         protected override void Dispose(bool isDisposing)
         {
-            if (MySQLiteConn != null && MySQLiteConn.State != ConnectionState.Closed)
+            if (isDisposing && MySQLiteConn != null && MySQLiteConn.State != ConnectionState.Closed)
             {
                 MySQLiteConn.Close();
             }

@@ -98,10 +98,11 @@ namespace ValnoLio.Tests.DataAccess
             Assert.Equal(new[] { first.PanoramaRegionId, second }, PanoramaRegionProvider.FindByPanoramaProjectId(browse.Id).Select(r => r.PanoramaRegionId).OrderBy(i => i));
             Assert.Equal("hall", PanoramaRegionProvider.FindByFirstPanoName("region-job-p1").Single().Name);
             Assert.Equal("album", AlbumProvider.GetAlbumInfoByBrowseId(browse.Id, true).AlbumContent);
-            var spare = new PanoramaBrowse { ProjectName = "region-job-spare" };
-            PanoramaBrowseProvider.SaveBrowse(spare);
-            PanoramaBrowseProvider.DeleteBrowse(spare.Id);
-            Assert.Null(PanoramaBrowseProvider.FindBrowseById(spare.Id, true));
+
+            // A tour holding regions, a task and an album is deleted.
+            GenericProvider<PanoramaTask>.Save(new PanoramaTask { Code = "region-job", Name = "region-job", CreateTime = DateTime.Now, BrowseId = browse.Id });
+            PanoramaBrowseProvider.DeleteBrowse(browse.Id);
+            Assert.Null(PanoramaBrowseProvider.FindBrowseById(browse.Id, true));
         }
 
         [Fact]

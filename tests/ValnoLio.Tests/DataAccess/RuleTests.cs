@@ -63,7 +63,8 @@ namespace ValnoLio.Tests.DataAccess
         [Fact]
         public void AFailedWriteIsLoggedAndRethrownWithItsCause()
         {
-            var orphan = new PanoHotspot { PanoramaPoint = new PanoramaPoint { PanoramaPointId = long.MaxValue }, Name = "orphan" };
+            // Its point is not saved.
+            var orphan = new PanoHotspot { PanoramaPoint = new PanoramaPoint(), Name = "orphan" };
 
             var error = Assert.Throws<Exception>(() => GenericProvider<PanoHotspot>.Save(orphan));
             Assert.Equal("保存PanoHotspot Save()", error.Message);

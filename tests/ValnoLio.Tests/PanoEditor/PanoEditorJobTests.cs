@@ -235,6 +235,7 @@ namespace ValnoLio.Tests.PanoEditor
             Assert.NotNull(XmlEditorOperator.GetPublicItem(browseId));
             Assert.True(XmlEditorOperator.SavePublicItem(browseId, new KrItem { items = new List<item> { new item { name = "title", value = "tour" } } }));
             Assert.Equal("tour", XmlEditorOperator.GetPublicItem(browseId).items.Single().value);
+            Assert.Contains("\"tour\"", File.ReadAllText(Path.Combine(info, "item" + browseId + ".xml")));
         }
 
         [Fact]
