@@ -166,7 +166,7 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture.DownloadService
                 {
                     lock (ErrorTiles)
                     {
-                        ErrorTiles.AddRange(item.Losses.Where(loss => !ErrorTiles.Contains(loss)).ToList());
+                        ErrorTiles.AddRange(item.Losses.ToArray().Where(loss => !ErrorTiles.Contains(loss)).ToList());
                     }
                     item.Dispose();
                 }
