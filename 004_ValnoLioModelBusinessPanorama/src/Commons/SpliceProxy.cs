@@ -42,6 +42,8 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                 {
                     PotoImage[] poto = this.WorkItem.PotoImage;
                     byte[] mergedPic = GetPanoramaImage(poto);
+                    // Ends this job's session at the stitch service; each job has its own proxy.
+                    Close();
                     this.WorkItem.OutImage = mergedPic;
                     this.WorkItem.State = KmakeState.Completed;
                 }

@@ -2,10 +2,12 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Threading;
 using ValnoLio.Model.Business.Panorama.Commons;
 using ValnoLio.Model.Business.Panorama.DataEntity;
 using ValnoLio.Model.Business.Panorama.Proxy;
+using ValnoLio.Stubs.StitchService;
 using Xunit;
 
 namespace ValnoLio.Tests.PanoramaProvider
@@ -65,6 +67,21 @@ namespace ValnoLio.Tests.PanoramaProvider
                 Thread.Sleep(100);
             }
             Assert.True(File.Exists(Path.Combine(dir, n + ".xml")) && Directory.GetFiles(Path.Combine(dir, n + ".tiles")).Length > 0);
+        }
+
+        [Fact]
+        public void A_spliced_job_leaves_no_session_open_at_the_stitch_service()
+        {
+            Assert.True(proxy.PanoramaHandle("session", new PanoramaInfo { Name = "session " + tag }, ProviderHost.Photos(Color.Red), "session"));
+            Assert.Equal(KmakeState.Completed, ProviderHost.WaitForEnd("session", 1).Single().MontageState);
+            // Each job has its own proxy; open sessions pile up until the stitch service takes no more.
+            int port = new Uri(StitchStandIn.DefaultAddress).Port;
+            Func<bool> open = () => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Any(c => c.LocalEndPoint.Port == port && c.State == TcpState.Established);
+            for (int i = 0; i < 50 && open(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.False(open());
         }
 
         [Fact]
