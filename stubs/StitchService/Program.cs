@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Threading;
 using ValnoLio.Model.Business.Panorama.Commons;
 using ValnoLio.Model.Business.Panorama.DataEntity;
@@ -34,6 +35,8 @@ namespace ValnoLio.Stubs.StitchService
             };
             binding.ReaderQuotas.MaxArrayLength = 200 * 1024 * 1024;
             var host = new ServiceHost(new StitchStandIn());
+            // One session at a time, as 004's host (see its App.config).
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 1 });
             host.AddServiceEndpoint(typeof(IStitchService), binding, address);
             host.Open();
             return host;
