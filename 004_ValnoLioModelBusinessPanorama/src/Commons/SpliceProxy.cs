@@ -49,6 +49,11 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                 }
                 catch (Exception e)
                 {
+                    // A refused call ends its session too; a proxy that never opened has none.
+                    if (State == CommunicationState.Opened)
+                    {
+                        Abort();
+                    }
                     this.WorkItem.OutImage = null;
                     this.WorkItem.Message = string.Format("调用拼接服务失败，失败原因:{0}", e.Message);
                     this.WorkItem.State = KmakeState.Exception;

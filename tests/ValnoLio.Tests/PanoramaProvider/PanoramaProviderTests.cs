@@ -74,6 +74,10 @@ namespace ValnoLio.Tests.PanoramaProvider
         {
             Assert.True(proxy.PanoramaHandle("session", new PanoramaInfo { Name = "session " + tag }, ProviderHost.Photos(Color.Red), "session"));
             Assert.Equal(KmakeState.Completed, ProviderHost.WaitForEnd("session", 1).Single().MontageState);
+            // The stitch service refuses a job with no photos; the job after it must not wait on that session.
+            Assert.True(proxy.PanoramaHandle("refused", new PanoramaInfo { Name = "refused " + tag }, ProviderHost.Photos(), "refused"));
+            Assert.True(proxy.PanoramaHandle("refused", new PanoramaInfo { Name = "after " + tag }, ProviderHost.Photos(Color.Red), "after"));
+            Assert.Equal(new[] { KmakeState.Exception, KmakeState.Completed }, ProviderHost.WaitForEnd("refused", 2).OrderBy(s => s.PanoramaNumber).Select(s => s.MontageState));
             // Each job has its own proxy; open sessions pile up until the stitch service takes no more.
             int port = new Uri(StitchStandIn.DefaultAddress).Port;
             Func<bool> open = () => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Any(c => c.LocalEndPoint.Port == port && c.State == TcpState.Established);
