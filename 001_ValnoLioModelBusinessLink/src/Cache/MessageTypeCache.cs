@@ -69,7 +69,10 @@ namespace ValnoLio.Model.Business.Link.Cache
         /// <returns></returns>
         public List<string> GetMessageTypeList()
         {
-            return messageTypes;
+            lock (messageTypes)
+            {
+                return new List<string>(messageTypes);
+            }
         }
 
         private void OnMessageTypeChange()
