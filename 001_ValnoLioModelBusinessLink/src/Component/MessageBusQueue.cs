@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Threading;
 
 namespace ValnoLio.Model.Business.Link.Component
 {
@@ -83,7 +84,7 @@ namespace ValnoLio.Model.Business.Link.Component
                     _normalQueues.Enqueue(Message);
                     break;
             }
-            inMessageCount++;
+            Interlocked.Increment(ref inMessageCount);
         }
 
         /// <summary>
@@ -100,7 +101,7 @@ namespace ValnoLio.Model.Business.Link.Component
                     ret = _highQueues.Dequeue() as ILinkMessage;
                 }
             }
-            outMessageCount++;
+            if (ret != null) outMessageCount++;
             return ret;
         }
 
@@ -118,7 +119,7 @@ namespace ValnoLio.Model.Business.Link.Component
                     ret = _normalQueues.Dequeue() as ILinkMessage;
                 }
             }
-            outMessageCount++;
+            if (ret != null) outMessageCount++;
             return ret;
         }
 
@@ -136,7 +137,7 @@ namespace ValnoLio.Model.Business.Link.Component
                     ret = _lowQueues.Dequeue() as ILinkMessage;
                 }
             }
-             outMessageCount++;
+             if (ret != null) outMessageCount++;
             return ret;
 
         }
