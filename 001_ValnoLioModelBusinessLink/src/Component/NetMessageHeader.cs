@@ -236,9 +236,9 @@ namespace ValnoLio.Model.Business.Link.Component
             this.Token = NetMessageHelper.GetStrFromStream(data, nCurOffset, 4);
             nCurOffset += 4;
 
-            this.Receiver = NetMessageHelper.GetStrFromStream(data, nCurOffset, 20);
+            this.Receiver = NetMessageHelper.GetStrFromStream(data, nCurOffset, 20).TrimEnd('\0');
             nCurOffset += 20;
-            this.Sender = NetMessageHelper.GetStrFromStream(data, nCurOffset, 20);
+            this.Sender = NetMessageHelper.GetStrFromStream(data, nCurOffset, 20).TrimEnd('\0');
             nCurOffset += 20;
             this.ZipMe = BitConverter.ToBoolean(data, nCurOffset);
             nCurOffset += 4;
@@ -248,7 +248,7 @@ namespace ValnoLio.Model.Business.Link.Component
             nCurOffset += 4;
             this.MessageBodyLength = BitConverter.ToInt32(data, nCurOffset);
             nCurOffset += 8;
-            this.MessageType = NetMessageHelper.GetStrFromStream(data, nCurOffset, 150);
+            this.MessageType = NetMessageHelper.GetStrFromStream(data, nCurOffset, 150).TrimEnd('\0');
             nCurOffset += 150;
         }
         /// <summary>
