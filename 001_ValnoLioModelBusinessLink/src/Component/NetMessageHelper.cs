@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.IO;
 using System.Net.Sockets;
 using ValnoLio.Frameworks.Logger;
 using ValnoLio.Model.Business.Link.Commons;
@@ -111,6 +112,10 @@ namespace ValnoLio.Model.Business.Link.Component
                     if (exceptSize > 0)
                     {
                         bytesread = context.Read(buff, curOffset, exceptSize);
+                        if (bytesread <= 0)
+                        {
+                            throw new IOException("连接已关闭", new SocketException((int)SocketError.ConnectionReset));
+                        }
                     }
                     else
                     {

@@ -1,13 +1,17 @@
+using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using ValnoLio.Frameworks.Commons.Utility;
 using ValnoLio.Model.Business.Link;
 using ValnoLio.Model.Business.Link.Commons;
 using ValnoLio.Model.Business.Link.Component;
 using ValnoLio.Model.Business.Link.Ipc;
 using ValnoLio.Model.Business.Link.NodeManage;
+using ValnoLio.Model.Business.Link.Tcp;
 using Xunit;
 
 namespace ValnoLio.Tests.Link
@@ -81,6 +85,22 @@ namespace ValnoLio.Tests.Link
             Assert.Equal("hdr 3", back.MessageContractType + " " + back.MessageContent.Length);
             wire[0] = (byte)'#';
             Assert.False(NetMessageHelper.ValidateMessageToken(NetMessageHelper.ParseMessageHeader(wire, 0)));
+        }
+
+        [Fact]
+        public void ReceiveDataFailsWhenThePeerClosesMidMessage()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                using (Socket peer = listener.AcceptSocket()) peer.Send(new byte[] { 1, 2, 3 });
+                listener.Stop();
+                var context = new TcpContext(client, 16, "127.0.0.1", NetWorkType.A, TcpContextType.Client);
+                Task read = Task.Run(() => NetMessageHelper.ReceiveData(context, 10));
+                Assert.Throws<AggregateException>(() => read.Wait(5000));
+            }
         }
 
         [Fact]
