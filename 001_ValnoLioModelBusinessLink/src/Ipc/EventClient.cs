@@ -211,7 +211,11 @@ namespace ValnoLio.Model.Business.Link.Ipc
 
                 //根据消息类型名(因为存在命名空间的问题，类型名称也会存在差异)
                 string name = str.MessageContractType;
-                Type type = dictType[name]; //需要消息类型
+                Type type; //需要消息类型
+                lock (repeatDelegate.SyncRoot)
+                {
+                    type = dictType[name];
+                }
 
                 IMessage iMessage = MessageHelper.Convert(type, str);
                 MessageAvailableHandler handler = (MessageAvailableHandler)repeatDelegate[name];
