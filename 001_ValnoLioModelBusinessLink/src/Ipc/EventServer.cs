@@ -342,8 +342,8 @@ namespace ValnoLio.Model.Business.Link.Ipc
                 if (tcpServer == null)
                 {
                     tcpServer = new LinkTcpServer();
-                    tcpServer.ReceiverNetMessage += new NetMessageDelegate(tcpServer_ReceiverNetMessage);
                 }
+                tcpServer.ReceiverNetMessage += new NetMessageDelegate(tcpServer_ReceiverNetMessage);
 
                 nodeManager.Start();
                 tcpServer.Start();
@@ -798,8 +798,12 @@ namespace ValnoLio.Model.Business.Link.Ipc
         /// </summary>
         public void ReleaseNetwork()
         {
-            nodeManager.Stop();
-            tcpServer.Stop();
+            if (nodeManager != null) nodeManager.Stop();
+            if (tcpServer != null)
+            {
+                tcpServer.ReceiverNetMessage -= new NetMessageDelegate(tcpServer_ReceiverNetMessage);
+                tcpServer.Stop();
+            }
 
             nodeCache.ClearCache();
             logger.Debug("释放网络层资源：节点管理停止，Tcp服务器停止，清空节点缓存");
