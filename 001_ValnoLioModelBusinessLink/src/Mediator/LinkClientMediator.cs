@@ -83,6 +83,7 @@ namespace ValnoLio.Model.Business.Link.Mediator
                 {
                     logger.Error(string.Format("注销IPC客户端信道出现异常，具体原因：{0}", ex.Message));
                 }
+                clientChannel = null;
             }
         }
 

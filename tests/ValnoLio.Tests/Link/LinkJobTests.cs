@@ -40,6 +40,17 @@ namespace ValnoLio.Tests.Link
         }
 
         [Fact]
+        public void ClientChannelIsRegisteredAgainOnUseAfterItWasUnregistered()
+        {
+            string channel = "ipcclient" + Process.GetCurrentProcess().Id;
+            MessageAvailableHandler handler = (type, m, sub) => { };
+            LinkClient.UnSubscribeMessage<TestMessage>(handler);
+            LinkClient.UnRegisterIpcClientChannel();
+            LinkClient.UnSubscribeMessage<TestMessage>(handler);
+            Assert.Contains(ChannelServices.RegisteredChannels, c => c.ChannelName == channel);
+        }
+
+        [Fact]
         public void ServerSideSubscriberGetsRaisedMessages()
         {
             EventServer server = LinkServer.GetRemoteServer();
