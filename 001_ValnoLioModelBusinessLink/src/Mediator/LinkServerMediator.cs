@@ -58,6 +58,10 @@ namespace ValnoLio.Model.Business.Link.Mediator
         /// </summary>
         internal void StartMessageServer()
         {
+            if (serverChannel == null)
+            {
+                RegisterIpcServerChannel();
+            }
             RegisterServerType(typeof(EventServer));
         }
 
@@ -102,6 +106,7 @@ namespace ValnoLio.Model.Business.Link.Mediator
                 try
                 {
                     ChannelServices.UnregisterChannel(serverChannel);
+                    serverChannel = null;
                 }
                 catch (Exception ex)
                 {
@@ -155,6 +160,7 @@ namespace ValnoLio.Model.Business.Link.Mediator
                     eventSrv.Dispose();
                     RemotingServices.Disconnect(marshalByRefObject);
                 }
+                serverCollection.Remove(serverType.ToString());
             }
         }
         #endregion

@@ -65,6 +65,20 @@ namespace ValnoLio.Tests.Link
         }
 
         [Fact]
+        public void ServerSideSubscriberGetsRaisedMessagesAfterARestart()
+        {
+            LinkServer.StopMessageServer();
+            LinkServer.StartMessageServer();
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.subType);
+            server.SubscribeEvent("restart", handler);
+            server.RaiseEvent(new RawMessage("restart") { subType = "again" });
+            Assert.Equal(new[] { "again" }, LinkKit.Take(got, 1));
+            server.UnSubscribeEvent("restart", handler);
+        }
+
+        [Fact]
         public void CallNodesIsAnsweredWithTheNodeList()
         {
             var got = new BlockingCollection<RefreshNodeMessage>();
