@@ -99,7 +99,7 @@ namespace ValnoLio.Model.Business.Link.NodeManage
             NodeInfo updatedNodeInfo = null;//被更新的节点信息
             bool isNewNode = true;
             bool nodeIsExist = false;
-            NetWorkIP newNodeIP = null;
+            List<NetWorkIP> newNodeIPs = new List<NetWorkIP>();
             NodeInfo regeditnodeInfo;
             lock (nodeCollection)
             {
@@ -111,6 +111,7 @@ namespace ValnoLio.Model.Business.Link.NodeManage
                     isNewNode = false;
                     foreach (NetWorkIP key in nodeInfo.NodeIP)
                     {
+                        nodeIsExist = false;
                         foreach (NetWorkIP value in regeditnodeInfo.NodeIP)
                         {
                             if (value.Address == key.Address)
@@ -118,17 +119,13 @@ namespace ValnoLio.Model.Business.Link.NodeManage
                                 nodeIsExist = true;
                                 break;
                             }
-                            else
-                            {
-                                nodeIsExist = false;
-                                newNodeIP = key;
-                            }
+                        }
+                        if (!nodeIsExist)
+                        {
+                            newNodeIPs.Add(key);
                         }
                     }
-                    if (!nodeIsExist)
-                    {
-                        regeditnodeInfo.NodeIP.Add(newNodeIP);
-                    }
+                    regeditnodeInfo.NodeIP.AddRange(newNodeIPs);
                     //更新节点类型及节点树
                     regeditnodeInfo.MessageTypes.Clear();
                     regeditnodeInfo.MessageTypes.AddRange(nodeInfo.MessageTypes);
@@ -145,7 +142,7 @@ namespace ValnoLio.Model.Business.Link.NodeManage
                 }
                 else//对在线节点的新增IP进行连接
                 {
-                    if ((isNewNode == false) && (nodeIsExist == false))
+                    foreach (NetWorkIP newNodeIP in newNodeIPs)
                     {
                         ConnectRemoteNode(newNodeIP);
                     }
@@ -287,9 +284,12 @@ namespace ValnoLio.Model.Business.Link.NodeManage
             NodeInfo nodeInfo = null;
             try
             {
-                if (nodeCollection.ContainsKey(nodeName))
+                lock (nodeCollection)
                 {
-                    nodeInfo = nodeCollection[nodeName];
+                    if (nodeCollection.ContainsKey(nodeName))
+                    {
+                        nodeInfo = nodeCollection[nodeName];
+                    }
                 }
             }
             catch (Exception ex)
