@@ -113,7 +113,10 @@ namespace ValnoLio.Model.Business.Link.NodeManage
 
         private void OnConnectionChange()
         {
-            this.ConnectionCount = ConnectionList.Count;
+            lock (ConnectionList)
+            {
+                this.ConnectionCount = ConnectionList.Count;
+            }
         }
 
         public int ConnectionCount
