@@ -288,7 +288,9 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
         }
 
         private void Instance_MessageTypeChange(System.Collections.Generic.List<string> messageTypes) {
-            SendHeartMessage();
+            lock(syncObject) {
+                SendHeartMessage();
+            }
         }
 
         /// <summary>
@@ -308,7 +310,9 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                 }
                 else {
                     try {
-                        SendHeartMessage();
+                        lock(syncObject) {
+                            SendHeartMessage();
+                        }
                     }
                     catch(Exception ex) {
                         logger.Error("节点发送心跳时出错:", ex);
@@ -327,6 +331,7 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                     Thread.Sleep(500);
                 }
                 else {
+                    try {
                     IPEndPoint ipe = new IPEndPoint(IPAddress.Any, 0);
                     byte[] bBuffer = UdpServerInstance.Receive(ref ipe);
                     if(ipe != null) {
@@ -362,6 +367,10 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                             }
                         }
                     }
+                    }
+                    catch(Exception e) {
+                        logger.Error("消息总线接收心跳数据时出错", e);
+                    }
                     Thread.Sleep(1);
                 }
             }
@@ -392,9 +401,12 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
             {
                 if (bodyInfo.NodeName != hostName && ok)
                 {
-                    if (!nodeInfo.NodeList.Contains(bodyInfo.NodeName))
+                    lock (syncObject)
                     {
-                        nodeInfo.NodeList.Add(bodyInfo.NodeName);
+                        if (!nodeInfo.NodeList.Contains(bodyInfo.NodeName))
+                        {
+                            nodeInfo.NodeList.Add(bodyInfo.NodeName);
+                        }
                     }
                     if (header.DataType == DataTypeEnum.NodeOnline)
                     {
@@ -424,9 +436,27 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
         /// 启动节点管理
         /// </summary>
         public void Start() {
-            SendOnlineMessage();
+            if(UdpServerInstance == null) {
+                UdpServerInstance = new UdpClient(UdpPort);
+            }
+            if(UdpClientInstance == null) {
+                UdpClientInstance = new UdpClient() { EnableBroadcast = true };
+            }
+            lock(syncObject) {
+                SendOnlineMessage();
+            }
             IsGotoStop = false;
             IsGotoDispose = false;
+            if(SendHeartThread == null || !SendHeartThread.IsAlive) {
+                SendHeartThread = new Thread(new ThreadStart(DoSendHeart));
+                SendHeartThread.IsBackground = true;
+                SendHeartThread.Start();
+            }
+            if(ReceiveHeartThread == null || !ReceiveHeartThread.IsAlive) {
+                ReceiveHeartThread = new Thread(new ThreadStart(DoReceiverHeart));
+                ReceiveHeartThread.IsBackground = true;
+                ReceiveHeartThread.Start();
+            }
             onlineChecker.Start();
             logger.Info("节点管理启动成功");
         }
@@ -438,7 +468,17 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
             IsGotoStop = true;
             IsGotoDispose = true;
             onlineChecker.Stop();
-            SendOfflineMessage();
+            lock(syncObject) {
+                SendOfflineMessage();
+            }
+            if(UdpServerInstance != null) {
+                UdpServerInstance.Close();
+                UdpServerInstance = null;
+            }
+            if(UdpClientInstance != null) {
+                UdpClientInstance.Close();
+                UdpClientInstance = null;
+            }
             logger.Info("节点管理停止");
         }
 
@@ -506,18 +546,28 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
             if(OfflineMessage != null) {
                 try {
                     if(ANetAddress != null) UdpClientInstance.Send(OfflineMessage.ToStream(), OfflineMessage.Length, new IPEndPoint(ANetAddress, UdpPort));
-                    if(BNetAddress != null) UdpClientInstance.Send(OfflineMessage.ToStream(), OfflineMessage.Length, new IPEndPoint(BNetAddress, UdpPort));
-                    if(LinkConfig.Nets.Count > 0 && UdpClientInstance != null) {
-                        foreach(String ip in LinkConfig.Nets) {
-                            UdpClientInstance.Send(OfflineMessage.ToStream(), OfflineMessage.Length, new IPEndPoint(IPAddress.Parse(ip) , UdpPort));
-                            Thread.Sleep(1);
-                        }
-                    }
-                    logger.Debug("消息总线发出下线心跳消息");
                 }
                 catch(Exception ex) {
                     logger.Error("消息总线发送Udp下线消息出错", ex);
                 }
+                try {
+                    if(BNetAddress != null) UdpClientInstance.Send(OfflineMessage.ToStream(), OfflineMessage.Length, new IPEndPoint(BNetAddress, UdpPort));
+                }
+                catch(Exception ex) {
+                    logger.Error("消息总线发送Udp下线消息出错", ex);
+                }
+                if(LinkConfig.Nets.Count > 0 && UdpClientInstance != null) {
+                    foreach(String ip in LinkConfig.Nets) {
+                        try {
+                            UdpClientInstance.Send(OfflineMessage.ToStream(), OfflineMessage.Length, new IPEndPoint(IPAddress.Parse(ip) , UdpPort));
+                        }
+                        catch(Exception ex) {
+                            logger.Error("消息总线发送Udp下线消息出错", ex);
+                        }
+                        Thread.Sleep(1);
+                    }
+                }
+                logger.Debug("消息总线发出下线心跳消息");
             }
         }
 
