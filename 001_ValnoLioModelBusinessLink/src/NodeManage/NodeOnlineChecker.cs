@@ -143,7 +143,13 @@ namespace ValnoLio.Model.Business.Link.NodeManage
             foreach (object obje in expiredNodeNames)
             {
                 nodeName = (string)obje;
-                UnregisterNode(nodeName);
+                lock (htableUserState)
+                {
+                    object lastTime = this.htableUserState[nodeName];
+                    if (lastTime == null || !IsTimeOut((DateTime)lastTime))
+                        continue;
+                    this.htableUserState.Remove(nodeName);
+                }
                 if (NodeTimeOut != null)
                     NodeTimeOut(nodeName);
             }
