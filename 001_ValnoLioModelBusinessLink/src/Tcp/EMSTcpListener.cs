@@ -4,7 +4,7 @@
  * listener and launches DoListen in the background, but DoListen only accepts once Start clears
  * StateIsStop; until then, connections wait in the listener's backlog. DoListen polls every 100
  * ms, begins one accept when a connection is pending, and waits for the callback to signal the
- * shared event before looking again. Dispose stops the listener and ends the loop.
+ * listener's own event before looking again. Dispose stops the listener and ends the loop.
  */
 using System;
 using System.Net;
@@ -28,6 +28,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// Static, so this event is shared by every listener instance in the process.
         /// </summary>
         public static ManualResetEvent tcpClientConnected = new ManualResetEvent(false);
+        private readonly ManualResetEvent acceptCompleted = new ManualResetEvent(false);
         public EmsTcpListener(int port):this(port,string.Empty)
         {        
         }
@@ -71,11 +72,11 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     System.Threading.Thread.Sleep(100);
                     continue;
                 }
-                tcpClientConnected.Reset();
+                acceptCompleted.Reset();
                 tcpListener.BeginAcceptTcpClient(new AsyncCallback(DoAcceptTcpClientCallback), tcpListener);
                 // Waits at most LinkConfig.ConnectTimeout milliseconds for the callback; on
                 // timeout it logs a warning and goes back to polling.
-                if (!tcpClientConnected.WaitOne(LinkConfig.ConnectTimeout, false))
+                if (!acceptCompleted.WaitOne(LinkConfig.ConnectTimeout, false))
                 {
                     logger.Warn("TcpListener监听回调创建Socket连接时，出现超时现象，请检查网络");
                     continue;
@@ -90,9 +91,10 @@ namespace ValnoLio.Model.Business.Link.Tcp
         private void DoAcceptTcpClientCallback(IAsyncResult ar)
         {
             TcpListener listener = (TcpListener)ar.AsyncState;
+            TcpClient client = null;
             try
             {
-                TcpClient client = listener.EndAcceptTcpClient(ar);
+                client = listener.EndAcceptTcpClient(ar);
                 // With no handler attached, the accepted client is neither configured nor passed
                 // on.
                 if (TcpConnectionEstablished != null)
@@ -106,7 +108,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     client.ReceiveTimeout = LinkConfig.ReceiveTimeout;
                     client.SendBufferSize = LinkConfig.SendBufferSize;
                     client.SendTimeout = LinkConfig.SendTimeout;
-                    TcpConnectionEstablished(client);
+                    TcpClient accepted = client;
+                    client = null;
+                    TcpConnectionEstablished(accepted);
                 }
             }
             catch (Exception ex)
@@ -117,7 +121,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
             {
                 // Signalled on every path, errors included, so DoListen goes on as soon as a
                 // callback finishes instead of waiting out the timeout.
-                tcpClientConnected.Set();
+                if (client != null)
+                    client.Close();
+                acceptCompleted.Set();
             }
         }
         /// <summary>
@@ -145,6 +151,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
         public void Dispose()
         {
             this.Stop();
+            tcpListener.Stop();
             // Setting toDispose after Stop ends the DoListen loop within about 100 ms, since in
             // the stopped state the loop only sleeps and rechecks.
             this.toDispose = true;
