@@ -315,19 +315,23 @@ namespace ValnoLio.Model.Business.Link.Tcp
                             switch (sox.ErrorCode)
                             {
                                 case (int)SocketError.WouldBlock:
-                                    errorMessageCount++;
-                                    timeoutMessageCount++;
+                                    Interlocked.Increment(ref errorMessageCount);
+                                    Interlocked.Increment(ref timeoutMessageCount);
                                     logger.Error(String.Format("消息总线向节点{0}发送消息出错：发送超时，请检查网络是否稳定", node.NodeName));
                                     break;
                                 default:
-                                    errorMessageCount++;
-                                    socketErrorMessageCount++;
+                                    Interlocked.Increment(ref errorMessageCount);
+                                    Interlocked.Increment(ref socketErrorMessageCount);
                                     logger.Error(String.Format("消息总线向节点{0}发送消息出错:{1}，Socket错误码{2}", node.NodeName, ((SocketException)ex.InnerException).Message, ((SocketException)ex.InnerException).ErrorCode));
                                     // Storing the code lets a later failure on this same context
                                     // report it in the disposed-context branch.
                                     context.ErrorCode = sox.ErrorCode;
                                     break;
                             }
+                        }
+                        else
+                        {
+                            logger.Error(String.Format("消息总线向节点{0}发送消息出错", node.NodeName), ex);
                         }
                     }
                     finally
@@ -372,14 +376,14 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                         // leaves out the retry count.
                                         if (LinkConfig.HighRetryTimes > 0)
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：重试{2}次后所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType, linkmessage.RetryTimes.ToString()));
                                         }
                                         else
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                                         }
                                     }
@@ -398,14 +402,14 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                     {
                                         if (LinkConfig.NormalRetryTimes > 0)
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：重试{2}次后所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType, linkmessage.RetryTimes.ToString()));
                                         }
                                         else
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                                         }
                                     }
@@ -424,14 +428,14 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                     {
                                         if (LinkConfig.LowRetryTimes > 0)
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：重试{2}次后所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType, linkmessage.RetryTimes.ToString()));
                                         }
                                         else
                                         {
-                                            errorMessageCount++;
-                                            allTcpUsingMessageCount++;
+                                            Interlocked.Increment(ref errorMessageCount);
+                                            Interlocked.Increment(ref allTcpUsingMessageCount);
                                             logger.Warn(string.Format("向节点{0}发送消息失败：所有TcpContext对象在使用中，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                                         }
                                     }
@@ -446,26 +450,26 @@ namespace ValnoLio.Model.Business.Link.Tcp
                         // disposal itself.
                         if (context.ErrorCode > 0)
                         {
-                            errorMessageCount++;
-                            socketErrorMessageCount++;
+                            Interlocked.Increment(ref errorMessageCount);
+                            Interlocked.Increment(ref socketErrorMessageCount);
                             logger.Warn(string.Format("向节点{0}发送消息失败：Socket错误码：{2}，消息类型：{1}", node.NodeName, linkmessage.MessageContractType, context.ErrorCode.ToString()));
                         }
                         else if (!context.CanWrite)
                         {
-                            errorMessageCount++;
-                            socketErrorMessageCount++;
+                            Interlocked.Increment(ref errorMessageCount);
+                            Interlocked.Increment(ref socketErrorMessageCount);
                             logger.Warn(string.Format("向节点{0}发送消息失败：TcpContext对象不可写，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                         }
                         else if (context.IsDispose)
                         {
-                            errorMessageCount++;
-                            socketErrorMessageCount++;
+                            Interlocked.Increment(ref errorMessageCount);
+                            Interlocked.Increment(ref socketErrorMessageCount);
                             logger.Warn(string.Format("向节点{0}发送消息失败：TcpContext对象已经释放，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                         }
                         else
                         {
-                            errorMessageCount++;
-                            socketErrorMessageCount++;
+                            Interlocked.Increment(ref errorMessageCount);
+                            Interlocked.Increment(ref socketErrorMessageCount);
                             logger.Warn(string.Format("向节点{0}发送消息失败：未知异常，消息类型：{1}", node.NodeName, linkmessage.MessageContractType));
                         }
                     }
