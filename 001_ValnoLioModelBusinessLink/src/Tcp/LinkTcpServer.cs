@@ -32,6 +32,11 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// </summary>
         private event NetMessageDelegate dh;
         private EmsTcpListener tcplistener;
+        /// <summary>
+        /// The port and address the current listener was built with.
+        /// </summary>
+        private int listenerPort;
+        private string listenerAddress;
         private string ipAddress;
         /// <summary>
         /// The process-wide pool, shared with the outbound connect path, so disposing this server
@@ -147,8 +152,8 @@ namespace ValnoLio.Model.Business.Link.Tcp
         }
 
         /// <summary>
-        /// Runs from the constructor, so the listener is built from the port and address values
-        /// held at construction time.
+        /// Runs from the constructor; Start rebuilds the listener when the port or address has
+        /// changed since.
         /// </summary>
         private void Init()
         {
@@ -162,6 +167,8 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     tcplistener = new EmsTcpListener(this.port);
                 else
                     tcplistener = new EmsTcpListener(this.port, this.ipAddress);
+                listenerPort = this.port;
+                listenerAddress = this.ipAddress;
             }
             if (tcpContextManager == null)
                 tcpContextManager = TcpContextManager.Instance;
@@ -228,6 +235,17 @@ namespace ValnoLio.Model.Business.Link.Tcp
             // Calling Start while already running does nothing.
             if (!IsStopped)
                 return;
+            // The listener built in Init already holds the port, so it is replaced only when the
+            // port or address changed since then, after the old one has released its socket.
+            if (this.port != listenerPort || this.ipAddress != listenerAddress)
+            {
+                tcplistener.TcpConnectionEstablished -= new TcpClientDelegate(tcplistener_TcpConnectionEstablished);
+                tcplistener.Dispose();
+                tcplistener = string.IsNullOrEmpty(ipAddress) ? new EmsTcpListener(this.port) : new EmsTcpListener(this.port, this.ipAddress);
+                listenerPort = this.port;
+                listenerAddress = this.ipAddress;
+                tcplistener.TcpConnectionEstablished += new TcpClientDelegate(tcplistener_TcpConnectionEstablished);
+            }
             IsStopped = false;
             tcplistener.Start();
             taskThread.Start();
@@ -330,7 +348,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     if (!NetMessageHelper.ValidateMessageToken(msgHeader))
                     {
                         logger.Error("TcpServer接收消息时，验证消息头时出错！");
-                        return;
+                        break;
                     }
                     // Summed as long so a huge declared length cannot wrap: a body length of
                     // int.MaxValue would overflow an int sum to a negative number and pass the
@@ -340,6 +358,13 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     {
                         // Oversized messages are logged and not delivered.
                         logger.Warn(string.Format("TcpServer接收消息，发现消息超出限制大小，消息长度 {0} 大于 最大消息长度 {1},消息类型为{2}", totalLength.ToString(), MaxMessageSize.ToString(), msgHeader.MessageType));
+                        long remaining = msgHeader.MessageBodyLength;
+                        while (remaining > 0)
+                        {
+                            int chunk = (int)Math.Min(remaining, (long)context.Buffer.Length);
+                            NetMessageHelper.ReceiveData(context, context.Buffer, 0, chunk);
+                            remaining -= chunk;
+                        }
                     }
                     else
                     {

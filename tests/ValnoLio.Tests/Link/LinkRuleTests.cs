@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using ValnoLio.Frameworks.Commons.Utility;
 using ValnoLio.Model.Business.Link;
 using ValnoLio.Model.Business.Link.Commons;
+using ValnoLio.Model.Business.Link.DataEntity;
 using ValnoLio.Model.Business.Link.Component;
 using ValnoLio.Model.Business.Link.Ipc;
 using ValnoLio.Model.Business.Link.NodeManage;
@@ -70,6 +71,36 @@ namespace ValnoLio.Tests.Link
             string more;
             Assert.False(got.TryTake(out more, 500), more);
             server.UnSubscribeEvent("filter", handler);
+        }
+
+        [Fact]
+        public void AMessageOverTheSizeLimitIsSkippedAndTheNextOneStillArrives()
+        {
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.subType);
+            var peer = new NodeInfo { NodeName = "big-peer" };
+            peer.NodeIP.Add(new NetWorkIP(NetWorkType.A, "127.0.0.1"));
+            NodeCache.Instance.RegisteOrActiveNode(peer);
+            server.SubscribeEvent("size", handler);
+            try
+            {
+                using (var tcp = new TcpClient("127.0.0.1", LinkConfig.TcpPort) { SendTimeout = 10000 })
+                {
+                    var big = new RawMessage("size") { subType = "big", MessageContent = new byte[LinkConfig.MessageMaxSize] };
+                    foreach (RawMessage m in new[] { big, new RawMessage("size") { subType = "next" } })
+                    {
+                        byte[] wire = NetMessageHelper.PopulateNetMessage(m).ToStream();
+                        tcp.GetStream().Write(wire, 0, wire.Length);
+                    }
+                    Assert.Equal(new[] { "next" }, LinkKit.Take(got, 1));
+                }
+            }
+            finally
+            {
+                server.UnSubscribeEvent("size", handler);
+                NodeCache.Instance.UnregisteNode("big-peer");
+            }
         }
 
         [Fact]
