@@ -189,22 +189,26 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     }
                     break;
                 case 10054://主机强迫关闭了一个已建立的连接（远端主机失去连接）
-                    // These codes unregister the node's IP in the node cache but leave the context
-                    // in this pool.
+                    // These codes unregister the node's IP in the node cache and remove the context
+                    // from this pool.
                     NodeManage.NodeCache.Instance.UnregisteRemoteIP(tcpContext.RemoteIP);
+                    RemoveContextKey(tcpContext.Key);
                     logger.Error(string.Format("Tcp管理器检测到 远程IP{0}主机强迫关闭了一个现有的连接,socket错误码：{1},,注销节点", tcpContext.RemoteIP, 10054.ToString()));
                     break;
                 case 10064://主动断开连接
                     NodeManage.NodeCache.Instance.UnregisteRemoteIP(tcpContext.RemoteIP);
+                    RemoveContextKey(tcpContext.Key);
                     logger.Error(string.Format("Tcp管理器检测到 远程IP{0}主动断开连接,socket错误码：{1},注销节点", tcpContext.RemoteIP, 10064.ToString()));
                     break;
                 case 10060://主动方网络断开，等待被动方响应超时
                     NodeManage.NodeCache.Instance.UnregisteRemoteIP(tcpContext.RemoteIP);
+                    RemoveContextKey(tcpContext.Key);
                     logger.Error(string.Format("Tcp管理器检测到 远程IP{0}由于连接方在一段时间后没有正确答复或连接的主机没有反应，连接尝试失败，socket错误码：{1},注销节点", tcpContext.RemoteIP, 10060.ToString()));
   
                     break;
                 case 10065://目标主机无法到达
                     NodeManage.NodeCache.Instance.UnregisteRemoteIP(tcpContext.RemoteIP);
+                    RemoveContextKey(tcpContext.Key);
                     logger.Error(string.Format("Tcp管理器检测到 远程IP{0}无法连接,socket错误码：{1},注销节点", tcpContext.RemoteIP, 10065.ToString()));
                     break;
                 default:
@@ -301,7 +305,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
         }
 
         /// <summary>
-        /// Returns null and logs a warning when the key is absent; reads the dictionary without the
+        /// Returns null and logs a warning when the key is absent; reads the dictionary under the
         /// lock.
         /// </summary>
         public TcpContext GetContextKey(string key)
@@ -309,13 +313,16 @@ namespace ValnoLio.Model.Business.Link.Tcp
             TcpContext tc = null;
             try
             {
-                if (tcpContextCache.ContainsKey(key))
+                lock (tcpContextCache)
                 {
-                    tc = tcpContextCache[key];
-                }
-                else
-                {
-                    logger.Warn("从TcpContext缓存副本中获取对象时发现不存在Key：" + key);
+                    if (tcpContextCache.ContainsKey(key))
+                    {
+                        tc = tcpContextCache[key];
+                    }
+                    else
+                    {
+                        logger.Warn("从TcpContext缓存副本中获取对象时发现不存在Key：" + key);
+                    }
                 }
             }
             catch (Exception e)
@@ -392,6 +399,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                         logger.Error("释放TcpContext对象时出错", e);
                     }
                 }
+                tcpContextCache.Clear();
             }
             OnTcpCountChange();
         }
@@ -460,9 +468,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// <param name="ar"></param>
         private void ConnectCallback(IAsyncResult ar)
         {
+            TcpClient client = ar.AsyncState as TcpClient;
             try
             {
-                TcpClient client = ar.AsyncState as TcpClient;
                 // Throws when the connect failed, which sends control straight to the outer catch.
                 client.EndConnect(ar);
                 string remoteIP = string.Empty;
@@ -502,6 +510,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                         catch (Exception e)
                         {
                             logger.Error(string.Format("向节点{0} 创建TcpClient出现异常", nodeInfo.NodeName) + e.Message);
+                            client.Close();
                         }
 
                         if (keyContext != null)
@@ -513,16 +522,20 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     else
                     {
                         logger.Warn(string.Format("创建TcpContext时,发现NodeName为空，RemoteIP为{0}", remoteIP));
+                        client.Close();
                     }
                 }
                 else
                 {
                     logger.Warn(string.Format("创建TcpContext时，发现远程IP为空，请检查对方网络连接是否正常"));
+                    client.Close();
                 }
             }
             catch (Exception e)
             {
                 logger.Error("TcpClient连接指定节点的回调出错：" + e.Message);
+                if (client != null)
+                    client.Close();
             }
             finally
             {
