@@ -69,6 +69,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                     // Waits at most 90 seconds. Whether or not the tool has exited, the loop below
                     // then polls for its output.
                     pro.WaitForExit(1000 * 90);
+                    pro.Dispose();
                     string result = this.WorkItem.SubWorkingDir + "\\" + panoPoint.Name + ".html";
                     DateTime dt = DateTime.Now;
                     // Polls every 20 ms for <SubWorkingDir>\<point name>.html, for up to three
@@ -100,7 +101,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                     {
                         StitchHostLog.Logger.Debug("3.拆分工作成功 当前时间：" + DateTime.Now.ToString());
                         byte[] zipFiletoByte = ReadFile(this.WorkItem.SubWorkingDir + ".zip");
-                        if (zipFiletoByte != null)
+                        if (zipFiletoByte != null && zipFiletoByte.Length > 0)
                         {
                             StitchHostLog.Logger.Debug("文件转换成流成功！");
 
