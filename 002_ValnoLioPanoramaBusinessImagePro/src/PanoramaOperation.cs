@@ -57,25 +57,28 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
             try
             {
                 FileStream fs = new FileStream(tpPath, FileMode.Open);
-                StreamReader fdr = new StreamReader(fs);
-                string str = fdr.ReadLine();
-
-                FileStream fso = new FileStream(osPath, FileMode.OpenOrCreate);
-                StreamWriter wsr = new StreamWriter(fso);
-
-                while (str != null)
+                using (StreamReader fdr = new StreamReader(fs))
                 {
-                    // The length check keeps Substring from throwing on short lines. A line that
-                    // is exactly "o f2" is copied unchanged.
-                    if (str.Length > 4 && str.Substring(0, 4) == "o f2")
+                    string str = fdr.ReadLine();
+
+                    FileStream fso = new FileStream(osPath, FileMode.OpenOrCreate);
+                    using (StreamWriter wsr = new StreamWriter(fso))
                     {
-                        str = RotationImage(str, roll, pitch);
+                        while (str != null)
+                        {
+                            // The length check keeps Substring from throwing on short lines. A line that
+                            // is exactly "o f2" is copied unchanged.
+                            if (str.Length > 4 && str.Substring(0, 4) == "o f2")
+                            {
+                                str = RotationImage(str, roll, pitch);
+                            }
+                            wsr.WriteLine(str);
+                            str = fdr.ReadLine();
+                        }
+                        wsr.Close();
                     }
-                    wsr.WriteLine(str);
-                    str = fdr.ReadLine();
+                    fdr.Close();
                 }
-                wsr.Close();
-                fdr.Close();
                 return true;
             }
             catch (IOException)
@@ -92,11 +95,11 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
             try
             {
                 FileStream fs = new FileStream(tpPath, FileMode.Open);
-                StreamReader fdr = new StreamReader(fs);
+                using StreamReader fdr = new StreamReader(fs);
                 string str = fdr.ReadLine();
 
                 FileStream fso = new FileStream(osPath, FileMode.OpenOrCreate);
-                StreamWriter wsr = new StreamWriter(fso);
+                using StreamWriter wsr = new StreamWriter(fso);
 
                 while (str != null)
                 {
