@@ -59,11 +59,8 @@ namespace ValnoLio.Frameworks.FileStorage.Commons
                                 gridFileStream.GridFileInfo.ChunkSize = 1024 * 256;
 
                             }
-                            else
-                            {
-                                // The whole array is written from offset 0 in one call.
-                                gridFileStream.Write(byteFile, 0, byteFile.Length);
-                            }
+                            // The whole array is written from offset 0 in one call.
+                            gridFileStream.Write(byteFile, 0, byteFile.Length);
                         }
 
                     }
@@ -97,9 +94,9 @@ namespace ValnoLio.Frameworks.FileStorage.Commons
                 GridFile gridFile = GetGridFile(tableName, mongoDatabase);
                 // Removes every file record with this name before new content is saved under the
                 // same name.
-                gridFile.Delete(new Document("filename", filename));
                 if (byteFile != null)
                 {
+                    gridFile.Delete(new Document("filename", filename));
                     GridFsSave(tableName, byteFile, mongoDatabase, filename);
                 }
                 else
@@ -134,11 +131,13 @@ namespace ValnoLio.Frameworks.FileStorage.Commons
                 Document verifyresult = file.FindOne(verifyQuery);
                 if (verifyresult != null)
                 {
-                    GridFileStream myGridFileInfo = gridFile.OpenRead(filename);
-                    // The array is sized from the stored length and filled by one Read call; a
-                    // file with zero bytes yields an empty, non-null array.
-                    byteFile = new byte[myGridFileInfo.Length];
-                    myGridFileInfo.Read(byteFile, 0, byteFile.Length);
+                    using (GridFileStream myGridFileInfo = gridFile.OpenRead(filename))
+                    {
+                        // The array is sized from the stored length and filled by one Read call; a
+                        // file with zero bytes yields an empty, non-null array.
+                        byteFile = new byte[myGridFileInfo.Length];
+                        myGridFileInfo.Read(byteFile, 0, byteFile.Length);
+                    }
                 }
                 return byteFile;
             }

@@ -107,6 +107,16 @@ namespace ValnoLio.Tests.Storage
             Assert.Null(storage.FindById("b.png"));
         }
 
+        /// <summary>An update without content is refused and the stored file stays.</summary>
+        [Fact]
+        public void GridFsStorage_UpdateWithoutContentKeepsTheFile()
+        {
+            IFileStorage storage = StorageFactory.MongodbStorageCreate();
+            storage.Save("kept.png", Bytes("kept"));
+            Assert.Throws<Exception>(() => storage.Update("kept.png", null));
+            Assert.Equal("kept", Encoding.UTF8.GetString(storage.FindById("kept.png")));
+        }
+
         [Fact]
         public void NoSqlOperator_SaveQuerySortFieldsPageDelete()
         {
