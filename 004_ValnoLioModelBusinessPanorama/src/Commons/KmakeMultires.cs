@@ -3,8 +3,8 @@
  * KmakeItem's image and reports back through WorkCompleted. ToMultires is the thread-pool
  * callback: it marks the item in progress, starts the process with the quoted image path as its
  * only argument and redirected streams, and attaches handlers that append output lines to the
- * item's Message. It then sets the state and raises WorkCompleted in a finally block, so the
- * manager hears back whether the start succeeded or failed.
+ * item's Message, and waits for the tool to exit. It then sets the state and raises WorkCompleted
+ * in a finally block, so the manager hears back whether the run succeeded or failed.
  */
 using System;
 using System.Diagnostics;
@@ -31,6 +31,7 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         string krpanotools = ConfigurationManager.AppSettings["krpanotools"].ToString();
 
         KmakeItem workItem;
+        private readonly object messageLock = new object();
         public KmakeItem WorkItem
         {
             get { return workItem; }
@@ -63,13 +64,17 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                     info.RedirectStandardInput = true;
                     info.RedirectStandardError = true;
                     info.Arguments = toMultiresArgs;
+                    info.CreateNoWindow = true;
+                    info.WindowStyle = ProcessWindowStyle.Maximized;
                     Process pro = Process.Start(info);
-                    pro.StartInfo.CreateNoWindow = true;
-                    pro.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;
+                    // Nothing is typed to the tool: its input is closed, so a prompt such as the
+                    // droplet's pause after an error ends instead of holding WaitForExit below.
+                    pro.StandardInput.Close();
                     pro.OutputDataReceived += new DataReceivedEventHandler(pro_OutputDataReceived);
                     pro.ErrorDataReceived += new DataReceivedEventHandler(pro_ErrorDataReceived);
                     pro.BeginOutputReadLine();
                     pro.BeginErrorReadLine();
+                    pro.WaitForExit();
                     pro.Dispose();
                     this.WorkItem.State = KmakeState.Completed;
                 }
@@ -95,7 +100,10 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         /// </summary>
         void pro_OutputDataReceived(object sender, DataReceivedEventArgs e)
         {
-            this.WorkItem.Message += e.Data + Environment.NewLine;
+            lock (messageLock)
+            {
+                this.WorkItem.Message += e.Data + Environment.NewLine;
+            }
         }
 
         /// <summary>
@@ -105,8 +113,11 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Any line on standard error is appended to the same Message as normal output, and it
             // also sets the state to Completed.
-            this.WorkItem.Message += e.Data + Environment.NewLine;
-            this.WorkItem.State = KmakeState.Completed;
+            lock (messageLock)
+            {
+                this.WorkItem.Message += e.Data + Environment.NewLine;
+                this.WorkItem.State = KmakeState.Completed;
+            }
         }
     }
 }
