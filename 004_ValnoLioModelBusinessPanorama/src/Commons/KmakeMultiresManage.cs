@@ -60,7 +60,10 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Removes every tracked entry with that number, finished or not; workQueue is
             // untouched, so a queued item removed here can still be dequeued and run.
-            workItemList.RemoveAll(s => s.PanoramaNumber == panoramaNumber);
+            lock (workItemList)
+            {
+                workItemList.RemoveAll(s => s.PanoramaNumber == panoramaNumber);
+            }
         }
         /// <summary>
         /// 获取队列数
@@ -77,7 +80,10 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Clears only the tracking list; items still waiting in workQueue keep running as jobs
             // finish.
-            workItemList.Clear();
+            lock (workItemList)
+            {
+                workItemList.Clear();
+            }
         }
 
         /// <summary>
@@ -104,18 +110,24 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // The item is tracked before its state is set, so it appears in lookups even when it
             // ends up queued.
-            this.workItemList.Add(workItem);
+            lock (this.workItemList)
+            {
+                this.workItemList.Add(workItem);
+            }
             workItem.State = KmakeState.NewItem;
             // The limit is one running job. Example: the first call finds 0 in progress and starts
             // its job; a second call while that job runs finds 1 and queues.
-            if (WorkItemCount < 1)//判断线程是否忙限额
+            lock (workQueue.SyncRoot)
             {
-                QueueWorkItem(workItem);
-            }
-            else
-            {
-                workItem.State = KmakeState.Queue;
-                workQueue.Enqueue(workItem);
+                if (WorkItemCount < 1)//判断线程是否忙限额
+                {
+                    QueueWorkItem(workItem);
+                }
+                else
+                {
+                    workItem.State = KmakeState.Queue;
+                    workQueue.Enqueue(workItem);
+                }
             }
             return true;
         }
