@@ -68,13 +68,15 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                     using (var stream = new MemoryStream(imgByte))
                     {
                         //绘制全景图
-                        Bitmap bitMap = new Bitmap(stream);
-                        // Bytes that cannot be decoded as an image already threw on the line above
-                        // and leave the item in Exception state; the file name ends in .JPG
-                        // whatever the source format.
-                        bitMap.Save(pathName);
-                        //清除缓存
-                        bitMap.Dispose();
+                        using (Bitmap bitMap = new Bitmap(stream))
+                        {
+                            // Bytes that cannot be decoded as an image already threw on the line above
+                            // and leave the item in Exception state; the file name ends in .JPG
+                            // whatever the source format.
+                            bitMap.Save(pathName);
+                            //清除缓存
+                            bitMap.Dispose();
+                        }
                         stream.Dispose();
                     }
 
