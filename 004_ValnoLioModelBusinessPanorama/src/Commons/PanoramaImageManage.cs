@@ -70,11 +70,12 @@ namespace ValnoLio.Model.Business.Panorama.Commons
             // example, " P01 " removes items numbered "P01" but not " P01". Entries are removed
             // from workItemList only, so a matching item in workQueue is still dequeued and run
             // later. A null argument throws at Trim.
-            this.workItemList.RemoveAll(s => s.praInfo.PanoramaNumber == panoramaNumber.Trim());
+            lock (this.workItemList)
+                this.workItemList.RemoveAll(s => s.praInfo.PanoramaNumber == panoramaNumber.Trim());
         }
         public int GetQueueCount()
         {
-            return this.workQueue.Count();
+            return this.workQueue.Count;
         }
         /// <summary>
         /// 清除任务
@@ -83,7 +84,8 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Empties workItemList only; items waiting in workQueue are still started as earlier
             // jobs complete.
-            this.workItemList.Clear();
+            lock (this.workItemList)
+                this.workItemList.Clear();
         }
 
         #region 添加任务
@@ -94,18 +96,22 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // The item is listed before the check, but its NewItem state keeps it out of
             // WorkItemCount, so it does not block itself.
-            this.workItemList.Add(workItem);
-            workItem.State = KmakeState.NewItem;
-            // With no item in Progress the count is 0 and the item starts now; with one running,
-            // the count is 1 and the item waits in the queue.
-            if (WorkItemCount < 1) // 可以执行
+            lock (this.workQueue.SyncRoot)
             {
-                this.QueueWorkItem(workItem);
-            }
-            else // 否则添加到队列，等待执行
-            {
-                workItem.State = KmakeState.Queue;
-                this.workQueue.Enqueue(workItem);
+                lock (this.workItemList)
+                    this.workItemList.Add(workItem);
+                workItem.State = KmakeState.NewItem;
+                // With no item in Progress the count is 0 and the item starts now; with one running,
+                // the count is 1 and the item waits in the queue.
+                if (WorkItemCount < 1) // 可以执行
+                {
+                    this.QueueWorkItem(workItem);
+                }
+                else // 否则添加到队列，等待执行
+                {
+                    workItem.State = KmakeState.Queue;
+                    this.workQueue.Enqueue(workItem);
+                }
             }
             return true;
 
@@ -185,7 +191,7 @@ namespace ValnoLio.Model.Business.Panorama.Commons
             // Returns a snapshot of waiting items in queue order; changing the returned list does
             // not touch the queue.
             List<PanoramaItem> list = new List<PanoramaItem>();
-            lock (this.workItemList)
+            lock (this.workQueue.SyncRoot)
             {
                 list.AddRange(this.workQueue);
             }
