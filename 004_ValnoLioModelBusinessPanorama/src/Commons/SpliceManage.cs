@@ -64,7 +64,8 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Trims the argument but not stored numbers, and removes from workItemList only; a
             // queued match still runs when dequeued. A null argument throws at Trim.
-            this.workItemList.RemoveAll(s => s.PanoramaNumber == panoramaNumber.Trim());
+            lock (this.workItemList)
+                this.workItemList.RemoveAll(s => s.PanoramaNumber == panoramaNumber.Trim());
         }
 
         #region 清除任务
@@ -75,27 +76,33 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             // Clearing the queue too means waiting jobs never start; only the running job, if any,
             // will still complete and hand off.
-            this.workQueue.Clear();
-            this.workItemList.Clear();
+            lock (this.workItemList)
+            {
+                this.workQueue.Clear();
+                this.workItemList.Clear();
+            }
         }
         #endregion
 
         #region 添加任务
         public bool DoWork(SpliceItem workItem)
         {
-            // Listed with NewItem state so it is visible to queries but ignored by WorkItemCount.
-            this.workItemList.Add(workItem);
-            workItem.State = KmakeState.NewItem;
-            // For example, with one stitch running the count is 1, so this item is marked Queue
-            // and waits.
-            if (WorkItemCount < 1) // 可以执行
+            lock (this.workItemList)
             {
-                this.QueueWorkItem(workItem);
-            }
-            else // 否则添加到队列，等待执行
-            {
-                workItem.State = KmakeState.Queue;
-                this.workQueue.Enqueue(workItem);
+                // Listed with NewItem state so it is visible to queries but ignored by WorkItemCount.
+                this.workItemList.Add(workItem);
+                workItem.State = KmakeState.NewItem;
+                // For example, with one stitch running the count is 1, so this item is marked Queue
+                // and waits.
+                if (WorkItemCount < 1 && this.workQueue.Count == 0) // 可以执行
+                {
+                    this.QueueWorkItem(workItem);
+                }
+                else // 否则添加到队列，等待执行
+                {
+                    workItem.State = KmakeState.Queue;
+                    this.workQueue.Enqueue(workItem);
+                }
             }
             return true;
 
@@ -155,6 +162,7 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         {
             SpliceItem workItem;
             // The count check and Dequeue happen under one lock; an empty queue starts nothing.
+            lock (this.workItemList)
             lock (this.workQueue.SyncRoot)
             {
                 if (this.workQueue.Count > 0)
