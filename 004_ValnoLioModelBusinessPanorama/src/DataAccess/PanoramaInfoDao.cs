@@ -44,6 +44,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
                 // InnerException.
                 throw new Exception("查询所有全景信息时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
 
         /// <summary>
@@ -66,6 +70,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             catch (Exception ex)
             {
                 throw new Exception("根据拍摄工作Id(shootWorkId)查询所有全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
 
@@ -90,6 +98,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 throw new Exception("根据全景Id查询全景信息时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
 
         /// <summary>
@@ -111,6 +123,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             catch (Exception ex)
             {
                 throw new Exception("根据全景Name查询全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
 
@@ -136,6 +152,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
                 // database.
                 transaction.Rollback();
                 throw new Exception("保存全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
         }
 
@@ -163,6 +184,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 transaction.Rollback();
                 throw new Exception("保存一组全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
 
         }
@@ -193,6 +219,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 transaction.Rollback();
                 throw new Exception("更新全景信息状态时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
         }
         #endregion
