@@ -2,7 +2,8 @@
  * Reads and writes shoot projects the same way as the panorama point data access. Every call uses
  * a fresh NHibernate session and criteria queries by property name. Writes run in a transaction
  * that is rolled back on failure, and the error is rethrown inside a plain Exception. No query
- * here filters on a status, so every stored project is visible.
+ * here filters on a status, so every stored project is visible. The reads by id and of all projects
+ * leave their session open: the service's reply loads the lazy ShootWorks bag when it is serialized.
  */
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 throw new Exception("根据Id查询项目时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
 
 
@@ -106,6 +111,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
                 transaction.Rollback();
                 throw new Exception("保存项目时出现异常信息", ex);
             }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
+            }
         }
 
         /// <summary>
@@ -130,6 +140,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 transaction.Rollback();
                 throw new Exception("保存一组项目时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
         }
         #endregion
