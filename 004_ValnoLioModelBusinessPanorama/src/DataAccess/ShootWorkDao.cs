@@ -3,7 +3,8 @@
  * and PanoramaInfoDao finds a session's panorama points by ShootWorkId. Like the other data access
  * classes, each call opens its own NHibernate session and builds a criteria query by property
  * name. Writes run in a transaction that is rolled back before the error is rethrown as a plain
- * Exception with the original as InnerException.
+ * Exception with the original as InnerException. The reads that the service returns leave their
+ * session open: the reply loads the lazy PanoramaInfos bag when it is serialized.
  */
 using System;
 using System.Collections.Generic;
@@ -106,6 +107,10 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 throw new Exception("根据拍摄工作Id获取拍摄工作时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
 
 
@@ -129,6 +134,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 transaction.Rollback();
                 throw new Exception("保存一个拍摄工作时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
         }
 
@@ -154,6 +164,11 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 transaction.Rollback();
                 throw new Exception("保存一组拍摄工作时出现异常信息", ex);
+            }
+            finally
+            {
+                transaction.Dispose();
+                session.Dispose();
             }
         }
         #endregion
