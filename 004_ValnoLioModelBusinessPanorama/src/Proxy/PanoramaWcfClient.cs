@@ -3,7 +3,7 @@
  * IPanoramaProviderService endpoint. Every method opens the channel if it is not open and invokes
  * the matching service operation. The service reports failures through an out errorMessage string
  * rather than a fault, so a non-empty message is turned into an exception, and the client is
- * closed in finally. Because Close runs after every call, an instance serves exactly one
+ * closed in finally (aborted when the call faulted it). Because Close runs after every call, an instance serves exactly one
  * operation, and PanoramaProviderProxy creates a new one per request. The class has no access
  * modifier, so it is internal to its assembly.
  */
@@ -74,7 +74,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             {
                 // Runs on success and on failure, so the connection is never left open, and it
                 // also ends this instance's usable life.
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -110,7 +113,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -147,7 +153,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -169,6 +178,11 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
 
                 result = Channel.GetAllShootWorks(out errorMessage);
 
+                if (!string.IsNullOrEmpty(errorMessage))
+                {
+                    throw new Exception(errorMessage);
+                }
+
                 return result;
             }
             catch (Exception e)
@@ -177,7 +191,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -214,7 +231,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -251,7 +271,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -286,7 +309,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -323,7 +349,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -357,7 +386,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -392,7 +424,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -426,7 +461,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -460,7 +498,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -493,7 +534,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -525,7 +569,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -569,7 +616,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -608,7 +658,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             {
                 // The finally also runs after the return above, so the connection is closed once
                 // workItem has been read.
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -647,7 +700,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -685,7 +741,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -723,7 +782,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             }
             finally
             {
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
@@ -761,7 +823,10 @@ namespace ValnoLio.Model.Business.Panorama.Proxy
             finally
             {
                 // As elsewhere, closing here means this client cannot be used for a further call.
-                Close();
+                if (State == CommunicationState.Faulted)
+                    Abort();
+                else
+                    Close();
             }
         }
         #endregion
