@@ -82,7 +82,15 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.ServiceHosts
 							}
 
 							ServiceHost host = new ServiceHost(contract);
-							host.Open();
+							try
+							{
+								host.Open();
+							}
+							catch
+							{
+								host.Abort();
+								throw;
+							}
 
 							logger.Info(string.Format("Wcf服务【{0}】启动成功", item.Name.Trim()));
 
@@ -121,7 +129,15 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.ServiceHosts
 			{
 				foreach (ServiceHost host in hostList)
 				{
-					host.Close();
+					try
+					{
+						host.Close();
+					}
+					catch (Exception e)
+					{
+						host.Abort();
+						logger.Error("关闭Wcf服务时出现异常信息", e);
+					}
 				}
 			}
 		}
