@@ -80,8 +80,9 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.ServiceHosts
         {
             PanoramaProviderService.maxHandlerNumber = this.maxHandlerNumber;
             PanoramaProviderService.recoverTime = this.recoverTime;
-            // Each Star call adds another subscription, even while the timer is running; Stop
-            // removes one, and only while the timer is active.
+            // Any existing subscription is removed first, so the handler is attached only once;
+            // Stop removes it, and only while the timer is active.
+            this.timer.Tick -= new Frameworks.Threading.Timer.TickEventHandler(timer_Tick);
             this.timer.Tick += new Frameworks.Threading.Timer.TickEventHandler(timer_Tick);
             // Minutes to milliseconds: for example, 5 gives 5 × 60 × 1000 = 300000 ms.
             this.timer.Interval = this.recoverTime * 60 * 1000;
