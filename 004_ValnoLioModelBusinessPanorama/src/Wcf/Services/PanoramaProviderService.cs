@@ -50,6 +50,10 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
         /// 全景处理锁对象
         /// </summary>
         private static object objLock = new object();
+        /// <summary>
+        /// 上一个分配的全景编号
+        /// </summary>
+        private static string lastPanoramaNumber = string.Empty;
 
         ~PanoramaProviderService()
         {
@@ -430,7 +434,13 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                     {
                         logger.Debug("全景服务类开始执全景处理");
                         //赋值全景编号
-                        panoramaInfo.PanoramaNumber = DateTime.Now.ToString("yyyyMMddHHmmssff");
+                        string newNumber;
+                        do
+                        {
+                            newNumber = DateTime.Now.ToString("yyyyMMddHHmmssff");
+                        } while (newNumber == lastPanoramaNumber);
+                        lastPanoramaNumber = newNumber;
+                        panoramaInfo.PanoramaNumber = newNumber;
                         // PanoramaNumber is the local time formatted as a 16-digit string down to
                         // hundredths of a second. XmlUrl is a relative path of the form
                         // \<number>\<number>.xml, so each job's output sits in a folder named
@@ -505,6 +515,7 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
             catch (Exception e)
             {
                 logger.Error("全景服务类执行获取保存全景图片工作的数量时出现异常信息", e);
+                returnMsg = e.Message;
                 return 0;
             }
         }
@@ -519,6 +530,8 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
             returnMsg = string.Empty;
             IList<WorkItemState> itemState = new List<WorkItemState>();
             // With no tracked jobs, the managers are not consulted and an empty list is returned.
+            lock (objLock)
+            {
             if (tempWorkStates.Count > 0)
             {
                 try
@@ -605,11 +618,13 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                 }
                 catch(Exception e)
                 {
-                    // Errors are only logged and returnMsg stays empty. The caller gets whatever
+                    // Errors are logged and returned in returnMsg. The caller gets whatever
                     // was collected by then, which is the empty list if the failure came before
                     // FindAll.
                     logger.Error("全景服务类执行获取工作执行状态时出现异常信息", e);
+                    returnMsg = e.Message;
                 }
+            }
             }
             return itemState;
         }
@@ -623,10 +638,13 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
             {
                 // Empties the progress list and all three managers' item lists together, dropping
                 // every client's jobs, not only the caller's.
-                tempWorkStates.Clear();
-                SpliceManage.Instance.ClearWorkItem();
-                PanoramaImageManage.Instance.ClearWorkItem();
-                KmakeMultiresManage.Instance.ClearWorkItem();
+                lock (objLock)
+                {
+                    tempWorkStates.Clear();
+                    SpliceManage.Instance.ClearWorkItem();
+                    PanoramaImageManage.Instance.ClearWorkItem();
+                    KmakeMultiresManage.Instance.ClearWorkItem();
+                }
             }
             catch(Exception e)
             {
@@ -666,6 +684,8 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
         {
             // Internal and static, outside the service contract, so it runs only when invoked from
             // within the assembly. It uses the same recoverTime for both of its steps.
+            lock (objLock)
+            {
             if (tempWorkStates.Count > 0)
             {
                 // Step one drops entries whose EndDateTime is more than recoverTime minutes old.
@@ -683,7 +703,7 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                     KmakeItem item3 = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
                     if (item3 != null)
                     {
-                        if (item3.EndTime.AddMinutes(recoverTime) < DateTime.Now)
+                        if (item3.EndTime > item3.StartTime && item3.EndTime.AddMinutes(recoverTime) < DateTime.Now)
                         {
                             itemAppState.EndDateTime = item3.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
                             SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
@@ -692,6 +712,7 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                         }
                     }
                 }
+            }
             }
         }
     }
