@@ -112,9 +112,15 @@ namespace ValnoLio.Panorama.Business.GIS.Core
             // thread, its result is cast to GisWorkResult, and the worker is disposed before
             // returning.
             IGisWorker cellDivideWorker = ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl.GisWorkFactory.GetWorker(workItem);
-            GisWorkResult result = (GisWorkResult)cellDivideWorker.DoWork(workItem);
-            cellDivideWorker.Dispose();
-            return result;
+            try
+            {
+                GisWorkResult result = (GisWorkResult)cellDivideWorker.DoWork(workItem);
+                return result;
+            }
+            finally
+            {
+                cellDivideWorker.Dispose();
+            }
         }
 
         public GisWorkResult QueryWork(string workItemId)
