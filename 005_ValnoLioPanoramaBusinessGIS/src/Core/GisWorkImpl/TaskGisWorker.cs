@@ -71,11 +71,11 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                 {
                     var panoramaTask = GenericProvider<PanoramaTask>.FindById(long.Parse(itemId));
 
-                    if (WorkItem.WorkType == WorkItemType.Draw || WorkItem.WorkType == WorkItemType.Delete)
+                    if (WorkItem.WorkType == WorkItemType.Delete)
                     {
                         DeletePanoramaProject(panoramaTask);
                     }
-                    if (WorkItem.WorkType == WorkItemType.ReDraw)
+                    if (WorkItem.WorkType == WorkItemType.Draw || WorkItem.WorkType == WorkItemType.ReDraw)
                     {
                         DrawPanoramaProject(panoramaTask);
                     }
