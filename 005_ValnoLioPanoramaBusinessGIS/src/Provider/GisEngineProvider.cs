@@ -19,6 +19,8 @@ namespace ValnoLio.Panorama.Business.GIS.Provider
         /// </summary>
         private static IGISEngine gisEngine = null;
 
+        private static readonly object gisEngineLock = new object();
+
         /// <summary>
         /// 获取GIS图形引擎
         /// </summary>
@@ -45,8 +47,11 @@ namespace ValnoLio.Panorama.Business.GIS.Provider
             {
                 if (mode == GisEngineMode.Singleton)
                 {
-                    if (gisEngine == null)
-                        gisEngine = CreateNewGisEngine();
+                    lock (gisEngineLock)
+                    {
+                        if (gisEngine == null)
+                            gisEngine = CreateNewGisEngine();
+                    }
                 }
 
                 return gisEngine;
