@@ -53,8 +53,10 @@ namespace ValnoLio.Panorama.Business.GIS.Provider
             try
             {
                 //获取某些任务中的热点数量
+                PanoramaPoint pointAlias = null;
                 return session.QueryOver<PanoHotspot>()
-                    .WithSubquery.WhereProperty(s => s.PanoramaPoint.PanoramaTaskId)
+                    .JoinAlias(s => s.PanoramaPoint, () => pointAlias)
+                    .WithSubquery.WhereProperty(() => pointAlias.PanoramaTaskId)
                     .In(QueryOver.Of<PanoramaTask>()
                                  .WhereRestrictionOn(s => s.PanoramaTaskId).IsInG<long>(lstTaskId)
                                  .Select(s => s.PanoramaTaskId)
