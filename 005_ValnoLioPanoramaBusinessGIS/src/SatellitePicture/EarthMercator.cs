@@ -217,10 +217,10 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             // Needed mercator units per output pixel; a pixelCount of zero throws
             // DivideByZeroException.
             decimal currentResolution = range / pixelCount;
-            decimal r = 0;
+            decimal r = GetTileResolutionByZoom(0);
 
             // Records level z, then looks ahead to level z+1. The first pass records zoom 0 with
-            // Resolution 0. On exit, zoom holds the last level coarser than currentResolution, and
+            // its own resolution. On exit, zoom holds the last level coarser than currentResolution, and
             // z and r hold the first level at or below it, or z is 20.
             do
             {
@@ -233,8 +233,8 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
 
             // When currentResolution lies between levels 15 and 16, the loop leaves zoom at 15 and
             // z at 16. Here r minus currentResolution is at most zero while the recorded gap is
-            // positive, so isHD moves to 16. If only level 0 was recorded, its Resolution of 0
-            // keeps level 0.
+            // positive, so isHD moves to 16. If only level 0 was recorded, the same test can move
+            // to level 1.
             if (isHD && z <= 19 && (r - currentResolution) < (zoom.Resolution - currentResolution))
             {
                 zoom.zoom = z;

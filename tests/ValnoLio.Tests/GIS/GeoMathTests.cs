@@ -63,5 +63,14 @@ namespace ValnoLio.Tests.GIS
             // There is no parent above zoom 0 to rebuild a tile from.
             Assert.Null(GoogleTileSystem.GetZoomGoogleTiteBytes(0, 0, 0));
         }
+
+        [Fact]
+        public void Zoom_0_reports_its_own_resolution()
+        {
+            // A base map divides by this resolution.
+            var world = new WGS84DatumRange(new WGS84Datum(-179.9m, -85m), new WGS84Datum(179.9m, 85m));
+            Zoom coarsest = EarthMercator.GetZoom(world, 256, 256, false);
+            Assert.Equal((0, EarthMercator.GetTileResolutionByZoom(0)), (coarsest.zoom, coarsest.Resolution));
+        }
     }
 }
