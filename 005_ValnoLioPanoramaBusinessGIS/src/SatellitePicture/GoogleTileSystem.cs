@@ -137,9 +137,11 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             // The same tile list feeds both the merge and the tile-block bounds, which keeps
             // ClipBaseMap's offsets aligned with the canvas.
             var imgs = GetTileImages(tileInfos);
-            baseMap = MergerTiles(imgs);
-            PixelRange tileRange = GetTilesPixelRange(imgs);
-            baseMap = ClipBaseMap(baseMap, borderPixelRange, tileRange);
+            using (Bitmap mergedMap = MergerTiles(imgs))
+            {
+                PixelRange tileRange = GetTilesPixelRange(imgs);
+                baseMap = ClipBaseMap(mergedMap, borderPixelRange, tileRange);
+            }
 
             return baseMap;
         }
@@ -219,12 +221,17 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             // fixed-zoom variant.
             List<TileInfo> tileInfos = EarthMercator.PixelRangeToGoogleTiles(borderPixelRange, zoomInfo.zoom);
             List<TileImage> tileImages = GetTileImages(tileInfos);
-            baseMap = MergerTiles(tileImages);
-            PixelRange tileRange = GetTilesPixelRange(tileImages);
-            baseMap = ClipBaseMap(baseMap, borderPixelRange, tileRange);
+            using (Bitmap mergedMap = MergerTiles(tileImages))
+            {
+                PixelRange tileRange = GetTilesPixelRange(tileImages);
+                baseMap = ClipBaseMap(mergedMap, borderPixelRange, tileRange);
+            }
 
             //将底图缩放到目标大小
-            baseMap = ZoomMapBaseMap(baseMap, targetPixelXCount, targetPixelYCount);
+            using (Bitmap clippedMap = baseMap)
+            {
+                baseMap = ZoomMapBaseMap(clippedMap, targetPixelXCount, targetPixelYCount);
+            }
 
             return baseMap;
         }
@@ -253,7 +260,10 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             // not be empty, because merging and bounds use Min and Max over it.
             PixelRange borderPixelRange = EarthMercator.Wgs84RangeToPixelRange(wgs84DatumRange, zoom);
 
-            baseMap = ClipBaseMap(baseMap, borderPixelRange, tileRange);
+            using (Bitmap mergedMap = baseMap)
+            {
+                baseMap = ClipBaseMap(mergedMap, borderPixelRange, tileRange);
+            }
 
             return baseMap;
         }
@@ -326,22 +336,20 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
                 {
                     //获取上级瓦块图
                     Image img = null;
-                    using (MemoryStream memoryStream = new MemoryStream(perentTile))
-                    {
-                        img = Image.FromStream(memoryStream);
-                    }
+                    MemoryStream parentStream = new MemoryStream(perentTile);
+                    img = Image.FromStream(parentStream);
 
                     int offSetX = 0;
                     int offSetY = 0;
                     // An odd child column or row takes the parent's second half along that axis.
-                    // For tile (5, 6), x is odd, so offSetX is 127; y is even, so offSetY stays 0.
+                    // For tile (5, 6), x is odd, so offSetX is 128; y is even, so offSetY stays 0.
                     if (gx > 2 * parentTileX)
                     {
-                        offSetX += 127;
+                        offSetX += 128;
                     }
                     if (gy > 2 * parentTileY)
                     {
-                        offSetY += 127;
+                        offSetY += 128;
                     }
 
                     //截取上一级瓦块的4分之1
@@ -351,8 +359,11 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
                         // PNG bytes, whatever the parent's format.
                         var currt = CutOutTileImage(img, new Rectangle(offSetX, offSetY, 128, 128));
                         currt.Save(memoryStream, ImageFormat.Png);
+                        currt.Dispose();
                         bytes = memoryStream.ToArray();
                     }
+                    img.Dispose();
+                    parentStream.Dispose();
                 }
             }
             return bytes;
@@ -441,9 +452,9 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             }
             catch (Exception ex)
             {
-                // A SocketException whose message contains (404) returns null without logging;
+                // A WebException whose message contains (404) returns null without logging;
                 // every other exception is logged first.
-                if (ex.Message.IndexOf("(404)") != -1 && ex is System.Net.Sockets.SocketException)
+                if (ex.Message.IndexOf("(404)") != -1 && ex is WebException)
                 {
                     return null;
                 }
@@ -666,7 +677,10 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
                     TileImage tileImage = tiles.Where(t => t.TileInfo.TX == x && t.TileInfo.TY == y).FirstOrDefault();
                     if (tileImage != null && tileImage.TileInfo != null && tileImage.Tile != null)
                     {
-                        g.DrawImage(tileImage.GetTileImage(), (x - minX + 1) * 256 - 255, (y - minY + 1) * 256 - 255);
+                        using (Image tile = tileImage.GetTileImage())
+                        {
+                            g.DrawImage(tile, (x - minX) * 256, (y - minY) * 256);
+                        }
                     }
                 }
             }

@@ -65,6 +65,23 @@ namespace ValnoLio.Tests.GIS
             Assert.Contains(Centre(TileServerStandIn.Tile(missing[0].TX / 2, missing[0].TY / 2, zoom - 1)), colours);
         }
 
+        private class GeneratedTiles : ITileImageProvider
+        {
+            public List<TileImage> GetTileImages(List<TileInfo> tileInfos)
+            {
+                return tileInfos.Select(t => new TileImage(TileServerStandIn.Tile(t.TX, t.TY, t.Zoom), t)).ToList();
+            }
+        }
+
+        [Fact]
+        public void A_base_map_starting_on_a_tile_edge_starts_with_that_tile()
+        {
+            // Longitude 0.001 lies in the first pixel column of tile 1 at zoom 1.
+            var range = new WGS84DatumRange(new WGS84Datum(0.001m, 10m), new WGS84Datum(90m, 40m));
+            using (Bitmap map = GoogleTileSystem.GetGoogleBaseMap(range, 1, new GeneratedTiles()))
+                Assert.NotEqual(Color.White.ToArgb(), map.GetPixel(0, map.Height / 2).ToArgb());
+        }
+
         [Fact]
         public void Tiles_of_a_region_downloaded_into_MongoDB_and_into_files()
         {
