@@ -63,10 +63,9 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             Image image = null;
             if (tileBytes != null)
             {
-                using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(tileBytes))
-                {
-                    image = System.Drawing.Image.FromStream(memoryStream);
-                }
+                // The image reads from this stream for its whole lifetime, so the stream stays open.
+                System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(tileBytes);
+                image = System.Drawing.Image.FromStream(memoryStream);
             }
             return image;
         }
