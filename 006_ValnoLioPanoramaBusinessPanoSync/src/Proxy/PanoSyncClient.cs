@@ -3,7 +3,7 @@
  * each public method. Every method runs the same sequence. It opens the channel if it is not
  * already open and invokes the matching operation. Where the operation has a returnMessage, a
  * non-empty one becomes an exception. Any exception is wrapped in a new one that keeps its message
- * and holds the original as the inner exception, and the client is closed in finally. Because of
+ * and holds the original as the inner exception, and the client is closed (aborted when faulted) in finally. Because of
  * that closing step an instance serves a single call, so PanoSyncProxy builds a fresh client for
  * every operation. AddPanoPoint alone rewrites the endpoint address before opening.
  */
@@ -67,7 +67,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             {
                 // Runs after the return value has been computed, so the result is still delivered
                 // and the channel is released on both the success and the failure path.
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -102,7 +102,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -134,7 +134,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -170,7 +170,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -195,7 +195,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -219,7 +219,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -243,7 +243,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -265,7 +265,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -288,7 +288,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -312,7 +312,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -335,7 +335,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -358,7 +358,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -380,7 +380,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -402,7 +402,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -426,7 +426,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -448,7 +448,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -470,7 +470,7 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
             }
         }
 
@@ -493,7 +493,23 @@ namespace ValnoLio.Panorama.Business.PanoSync.Proxy
             }
             finally
             {
-                this.Close();
+                this.CloseOrAbort();
+            }
+        }
+
+        private void CloseOrAbort()
+        {
+            try
+            {
+                if (State == CommunicationState.Faulted)
+                    this.Abort();
+                else
+                    this.Close();
+            }
+            catch (Exception)
+            {
+                this.Abort();
+                throw;
             }
         }
 
