@@ -82,7 +82,15 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.ServiceHosts
                                 // ServiceHost(Type) takes its endpoints from the config service
                                 // element whose name matches the type's full name.
                                 ServiceHost host = new ServiceHost(service);
-                                host.Open();
+                                try
+                                {
+                                    host.Open();
+                                }
+                                catch
+                                {
+                                    host.Abort();
+                                    throw;
+                                }
                                 logger.Info(string.Format("Wcf服务【{0}】启动成功", item.Name.Trim()));
                                 hostList.Add(host);
                             }
@@ -115,7 +123,15 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.ServiceHosts
                 foreach (ServiceHost item in hostList)
                 {
                     // Closes hosts in start order. The list keeps its entries afterwards.
-                    item.Close();
+                    try
+                    {
+                        item.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error("关闭Wcf服务时出现异常信息", ex);
+                        item.Abort();
+                    }
                 }
             }
         }
