@@ -112,5 +112,13 @@ namespace ValnoLio.Tests.PanoSync
             Assert.Throws<Exception>(() => proxy.AddPanoPoint(SyncHost.Package("x" + tag), new PanoramaPoint { Name = "x" + tag, PanoramaTaskId = -1 }, "127.0.0.1"));
             Assert.Null(host.Point("x" + tag));
         }
+
+        [Fact]
+        public void A_package_that_does_not_unzip_reaches_the_caller()
+        {
+            PanoramaTask task = host.Task("broken " + tag, "google");
+            Assert.Throws<Exception>(() => proxy.AddPanoPoint(new byte[] { 1, 2, 3 }, new PanoramaPoint { Name = "z" + tag, PanoramaTaskId = task.PanoramaTaskId }, "127.0.0.1"));
+            Assert.Null(host.Point("z" + tag));
+        }
     }
 }

@@ -161,6 +161,10 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
                         GenericProvider<PanoramaPoint>.Save(p);
                     }
                 }
+                else
+                {
+                    throw new Exception("全景压缩包解压失败");
+                }
             }
             catch (Exception ex)
             {
@@ -429,6 +433,10 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
                 Directory.CreateDirectory(path);
             }
 
+            if (string.IsNullOrEmpty(fileName) || fileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || fileName.IndexOf('\\') >= 0 || fileName.Trim('.', ' ').Length == 0)
+            {
+                throw new ArgumentException("全景点名称无效", "fileName");
+            }
             //文件夹路径
             string DirecoryPath = string.Format("{0}\\{1}\\", path, fileName);
             if (Directory.Exists(DirecoryPath))
@@ -470,9 +478,10 @@ namespace ValnoLio.Panorama.Business.PanoSync.WCF.Services
                 pFileStream = new FileStream(fileName, FileMode.OpenOrCreate);
                 pFileStream.Write(pReadByte, 0, pReadByte.Length);
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                logger.Error(string.Format("写入压缩包异常，异常码{0}", ex.Message), ex);
+                throw;
             }
             finally
             {
