@@ -77,7 +77,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             try
             {
                 IList<string> strArrayVersion = CommonHelper.GetInfoText(partitionName + @"\MISC\version.txt");
-                if (strArrayVersion.Count > 6)
+                if (strArrayVersion.Count > 5)
                 {
                     if (strArrayVersion[5].Contains("wifi mac"))
                     {
