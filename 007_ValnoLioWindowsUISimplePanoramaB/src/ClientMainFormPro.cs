@@ -439,13 +439,13 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
 
         /// <summary>
         /// Opens DeleteOptionForm with the seven photo paths followed by the info path, in that
-        /// order. The guard tests boxes one to six and the info box for non-empty text.
+        /// order. The guard tests boxes one to seven and the info box for non-empty text.
         /// </summary>
         private void deleteBtn_Click(object sender, EventArgs e)
         {
             if (photoPathText1.Text != "" && photoPathText2.Text != ""
                 && photoPathText3.Text != "" && photoPathText4.Text != ""
-                && photoPathText5.Text != "" && photoPathText6.Text != "" && photoInfoPathText.Text != "")
+                && photoPathText5.Text != "" && photoPathText6.Text != "" && photoPathText7.Text != "" && photoInfoPathText.Text != "")
             {
                 ArrayList list = new ArrayList();
                 list.Add(photoPathText1.Text);
@@ -593,22 +593,24 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                             {
                                 if (photoInfoPathText.Text == "")
                                 {
-                                    this.isDistinguish = true;
-                                    this.photoInfoPathText.Text = name;
                                     string mycameraVersionPath = name + @"\CameraVersion.txt";
                                     IList<string> cameraInfoArray = CommonHelper.GetInfoText(mycameraVersionPath);
-                                    sn = cameraInfoArray[0];
                                     // The table is replaced rather than updated. CameraVersion.txt
-                                    // must have at least eight lines; fewer makes an Add throw,
-                                    // which the outer catch swallows for this tick.
-                                    this.sdHashTable = new Hashtable();
-                                    this.sdHashTable.Add("sd1", cameraInfoArray[1]);
-                                    this.sdHashTable.Add("sd2", cameraInfoArray[2]);
-                                    this.sdHashTable.Add("sd3", cameraInfoArray[3]);
-                                    this.sdHashTable.Add("sd4", cameraInfoArray[4]);
-                                    this.sdHashTable.Add("sd5", cameraInfoArray[5]);
-                                    this.sdHashTable.Add("sd6", cameraInfoArray[6]);
-                                    this.sdHashTable.Add("sd7", cameraInfoArray[7]);
+                                    // must have at least eight lines; fewer makes a read throw,
+                                    // which the outer catch swallows for this tick, leaving the
+                                    // info box empty so the card is read again on a later tick.
+                                    Hashtable table = new Hashtable();
+                                    table.Add("sd1", cameraInfoArray[1]);
+                                    table.Add("sd2", cameraInfoArray[2]);
+                                    table.Add("sd3", cameraInfoArray[3]);
+                                    table.Add("sd4", cameraInfoArray[4]);
+                                    table.Add("sd5", cameraInfoArray[5]);
+                                    table.Add("sd6", cameraInfoArray[6]);
+                                    table.Add("sd7", cameraInfoArray[7]);
+                                    sn = cameraInfoArray[0];
+                                    this.sdHashTable = table;
+                                    this.isDistinguish = true;
+                                    this.photoInfoPathText.Text = name;
 
                                     // The delete button is revealed once, and only when
                                     // CommonHelper.Is7CameraModel accepts the serial.
