@@ -62,7 +62,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             byte[] Buffer = new byte[65535];
             // The return value counts characters copied, so twice that many bytes are decoded as
             // UTF-16. A missing key returns the empty default.
-            int bufLen = NTKernel32.GetPrivateProfileString(section, key, "", Buffer, Buffer.Length, inipath);
+            int bufLen = NTKernel32.GetPrivateProfileString(section, key, "", Buffer, Buffer.Length / 2, inipath);
             string s = Encoding.Unicode.GetString(Buffer, 0, bufLen * 2);
             return s.TrimEnd('\0');
         }
