@@ -81,6 +81,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 panoramaLogger.Debug("开始拼合视频！");
                 p.Start();
                 p.WaitForExit();
+                p.Dispose();
                 panoramaLogger.Debug("视频拼合结束！");
                 // Success means the output file exists; ffmpeg's exit code is not consulted.
                 if (File.Exists(imgPath + "\\" + videoName))
@@ -130,6 +131,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 };
                 p.Start();
                 p.WaitForExit();
+                p.Dispose();
                 // Both inputs are deleted only once video.mp4 exists. With no video or no audio
                 // file present, nothing runs and false is returned.
                 if (File.Exists(videoName))
@@ -172,7 +174,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 //如果音频和视频长度一致，直接复制出音频
                 File.Copy(audioPath, newNameAudio, true);
             }
-            else if (audioLength > videoLength)
+            else if (audioLength > videoLength || audioLength == 0)
             {
                 //如果音频长度大于视频长度，裁剪掉多余音频
                 CutOutAudio(audioPath, videoLength, newNameAudio);
@@ -181,7 +183,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             {
                 // copyNum is the ceiling of videoLength / audioLength. For example, 100 s of video
                 // and 30 s of audio give 4 copies, 120 s in all, which are trimmed back to 100. An
-                // audioLength of 0 makes the modulo throw DivideByZeroException.
+                // audioLength of 0 never reaches here; it goes to the trimming branch above.
                 int copyNum = 0;
                 //计算出视频需要的音频数量
                 if (videoLength % audioLength == 0)
@@ -237,6 +239,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     // The list file is removed right after the concat. The loop copies are removed
                     // only when the joined audio_s file exists.
                     audioSyntheticProcess.WaitForExit();
+                    audioSyntheticProcess.Dispose();
                     //删除用于合成音频的文本
                     File.Delete(outPath + "\\audiolist.txt");
                     if (File.Exists(audioName))
@@ -289,6 +292,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             // checked here, and the method returns true regardless.
             audioCutOutProcess.Start();
             audioCutOutProcess.WaitForExit();
+            audioCutOutProcess.Dispose();
             return true;
         }
         /// <summary>

@@ -146,5 +146,27 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void VideoMusicUnderHalfASecondIsTakenAsItIs()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "spb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string music = Path.Combine(dir, "music.mp3");
+                Process.Start("ffmpeg", "-loglevel error -f lavfi -i sine=duration=0.3 \"" + music + "\"").WaitForExit();
+                using (new ProgramUi())
+                {
+                    ffmpegOperation.JoinAudio(music, 2, dir);
+                }
+
+                Assert.True(File.Exists(Path.Combine(dir, "audio.mp3")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
