@@ -7,6 +7,7 @@
  * them.
  */
 using System;
+using System.Globalization;
 
 namespace ValnoLio.Panorama.DataEntity.Gis
 {
@@ -78,10 +79,10 @@ namespace ValnoLio.Panorama.DataEntity.Gis
             double temp = 0.0;
             for (int i = 0; i < strArray.Length; i++)
             {
-                // Each part is parsed with the current culture. Surrounding spaces are accepted,
+                // Each part is parsed with the invariant culture. Surrounding spaces are accepted,
                 // but an empty or non-numeric part throws. "90,32.12,120,34" gives Left 90, Bottom
                 // 32.12, Right 120, Top 34.
-                if (double.TryParse(strArray[i], out temp))
+                if (double.TryParse(strArray[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out temp))
                 {
                     lonlat[i] = temp;
                 }
@@ -180,7 +181,7 @@ namespace ValnoLio.Panorama.DataEntity.Gis
         /// <returns></returns>
         public override string ToString()
         {
-            return string.Format("{0},{1},{2},{3}", this.Left, this.Bottom, this.Right, this.Top);
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", this.Left, this.Bottom, this.Right, this.Top);
         }
 
         /// <summary>
