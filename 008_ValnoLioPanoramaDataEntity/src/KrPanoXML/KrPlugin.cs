@@ -186,12 +186,11 @@ namespace ValnoLio.Panorama.DataEntity.KrPanoXML
         }
 
         /// <summary>
-        /// Krx and Kry map to rx and ry. A file's x or y attributes are not captured by any
-        /// property here and are lost on read.
+        /// Krx and Kry map to the x and y attributes and keep their text as written.
         /// </summary>
         private string _krx;
 
-        [XmlAttribute("rx")]
+        [XmlAttribute("x")]
         public string Krx
         {
             get { return _krx; }
@@ -200,7 +199,7 @@ namespace ValnoLio.Panorama.DataEntity.KrPanoXML
 
         private string _kry;
 
-        [XmlAttribute("ry")]
+        [XmlAttribute("y")]
         public string Kry
         {
             get { return _kry; }

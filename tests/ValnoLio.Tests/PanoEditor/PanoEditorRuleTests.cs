@@ -92,6 +92,18 @@ namespace ValnoLio.Tests.PanoEditor
         }
 
         [Fact]
+        public void SyncXmlKeepsThePlacementOfTheEditorsPlugins()
+        {
+            PanoramaPoint a = Tour.Make(("a", 120, 30, 0)).PanoramaPoints[0];
+            File.WriteAllText(Editor(a), "<krpano><plugin name=\"logo\" align=\"lefttop\" x=\"10\" y=\"20\" /></krpano>");
+
+            PanoramaPointSync.SyncXml(a);
+
+            XElement logo = EditorXml(a).Element("plugin");
+            Assert.Equal(("10", "20"), ((string)logo.Attribute("x"), (string)logo.Attribute("y")));
+        }
+
+        [Fact]
         public void AnalysisLinksNeighboursCloserThanTheLimitOnce()
         {
             // a-b about 29 m apart, b-c about 58 m, c-d 10 m but d deleted.
