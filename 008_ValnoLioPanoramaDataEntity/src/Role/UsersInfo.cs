@@ -125,7 +125,7 @@ namespace ValnoLio.Panorama.DataEntity.Role
                     // field or IsChanged changes.
                     if (value.Length > 6)
                     {
-                        throw new ArgumentOutOfRangeException("PassWord:用户密码无效！超过最大长度", value, value.ToString());
+                        throw new ArgumentOutOfRangeException("PassWord:用户密码无效！超过最大长度", value.Length, "PassWord:用户密码无效！超过最大长度");
                     }
                 }
 
