@@ -9,12 +9,14 @@ using System.Runtime.Serialization;
 namespace ValnoLio.Panorama.DataEntity.WeiXin.ButtonManager
 {
     /// <summary>
-    /// Declaring the subtypes as known lets the serializer write and read CommonButton and
-    /// ComplexityButton wherever the declared type is button, including inside sub_button lists.
+    /// Declaring the subtypes as known lets the serializer write and read CommonButton,
+    /// ComplexityButton and ViewButton wherever the declared type is button, including inside
+    /// sub_button lists.
     /// </summary>
     [DataContract]
     [KnownType(typeof(CommonButton))]
     [KnownType(typeof(ComplexityButton))]
+    [KnownType(typeof(ViewButton))]
     public class button
     {
         private string parName;
