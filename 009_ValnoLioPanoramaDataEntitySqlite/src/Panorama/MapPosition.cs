@@ -239,7 +239,7 @@ namespace ValnoLio.Panorama.DataEntity.Sqlite.Panorama
             }
 
             var other = (MapPosition)obj;
-            return other.GetHashCode() == this.GetHashCode();
+            return k_Id != 0L && other.k_Id == k_Id;
         }
 
         public override int GetHashCode()
