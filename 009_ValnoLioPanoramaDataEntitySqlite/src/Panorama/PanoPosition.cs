@@ -154,7 +154,7 @@ namespace ValnoLio.Panorama.DataEntity.Sqlite.Panorama
             }
 
             var other = (PanoPosition)obj;
-            return other.GetHashCode() == this.GetHashCode();
+            return k_Id != 0L && other.Id == k_Id;
         }
 
         public override int GetHashCode()
