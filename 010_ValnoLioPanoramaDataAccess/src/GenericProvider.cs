@@ -56,21 +56,24 @@ namespace ValnoLio.Panorama.DataAccess
         public static T FindById(long id, bool IsSessionClose)
         {
             var t = default(T);
+            IDao<T> dao = null;
             try
             {
-                IDao<T> dao = DaoFactory.NHibernateDaoCreate<T>();
+                dao = DaoFactory.NHibernateDaoCreate<T>();
                 t = dao.FindById(id);
-                // Close sits inside the try, not in a finally, so it is reached only when the
-                // lookup itself did not throw.
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindById()",(typeof(T)).Name),ex);
                 throw new Exception(string.Format("查询{0} FindById()",(typeof(T)).Name), ex);
+            }
+            finally
+            {
+                // Close sits in a finally, so it is reached whether or not the lookup threw.
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return t;
         }
