@@ -22,22 +22,26 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// <returns></returns>
         public static AlbumInfo GetAlbumInfoByBrowseId(long borwseId, bool IsSessionClose)
         {
+            IDao<AlbumInfo> dao = null;
             try
             {
-                IDao<AlbumInfo> dao = DaoFactory.NHibernateDaoCreate<AlbumInfo>();
+                dao = DaoFactory.NHibernateDaoCreate<AlbumInfo>();
                 // SingleOrDefault returns null when no album has that BrowseId and throws when
                 // several do; that throw is logged and rewrapped like any other failure.
                 var entity = dao.FindByQuery(string.Format("from AlbumInfo where BrowseId={0}", borwseId)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
                 return entity;
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} GetAlbumInfoByBrowseId()",(typeof(AlbumInfo)).Name),ex);
                 throw new Exception(string.Format("查询{0} GetAlbumInfoByBrowseId()", (typeof(AlbumInfo)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
         }
     }
