@@ -78,7 +78,8 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
 
             // A new session is opened only to borrow its ADO.NET connection; the command and
             // reader are then used directly rather than through a DAO.
-            IDbConnection connection = NHSessionFactory.OpenSession().Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
+            ISession session = NHSessionFactory.OpenSession();
+            IDbConnection connection = session.Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
             try
             {
                 // The entity is created before the query, so when no row matches, the method
@@ -102,13 +103,14 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
 
                 IDataReader dataReaderf = dbCommandf.ExecuteReader(); //开始执行命令语句并返回查询结果
 
-                // Only PanoHotspotId and PanoramaPointId are copied, and each matching row
+                // PanoHotspotId, PanoramaPointId and LinkedPanoramaPointId are copied, and each matching row
                 // overwrites the previous one, so the last row read wins; a DBNull column turns
                 // into an empty string, which long.Parse rejects.
                 while (dataReaderf.Read())
                 {
                     panohotspot.PanoHotspotId = long.Parse(dataReaderf["PanoHotspotId"].ToString());
                     panohotspot.PanoramaPointId = long.Parse(dataReaderf["PanoramaPointId"].ToString());
+                    panohotspot.LinkedPanoramaPointId = long.Parse(dataReaderf["LinkedPanoramaPointId"].ToString());
                 }
 
                 return panohotspot;
@@ -117,6 +119,10 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByLinkedId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByLinkedId()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
 
@@ -128,7 +134,8 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// <returns></returns>
         public static void DeleteHotspotByTaskId(long id)
         {
-            IDbConnection connection = NHSessionFactory.OpenSession().Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
+            ISession session = NHSessionFactory.OpenSession();
+            IDbConnection connection = session.Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
             try
             {
                 // Filters on PANORAMATASKID stored on the hotspot row itself, whereas
@@ -149,6 +156,10 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 PanoEditorLog.Logger.Error(string.Format("删除{0} DeleteHotspotByTaskId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("删除{0} DeleteHotspotByTaskId()", (typeof(PanoHotspot)).Name), ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
 
         /// <summary>
@@ -158,7 +169,8 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// <returns></returns>
         public static PanoHotspot FindByPanoHotspotId(long id)
         {
-            IDbConnection connection = NHSessionFactory.OpenSession().Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
+            ISession session = NHSessionFactory.OpenSession();
+            IDbConnection connection = session.Connection;    //获取连接接口链接（SessionFactory与session是生成与关闭，获取接口是由Session管理的）
             try
             {
                 // As in FindBySqlLinkedId, an unset entity comes back when no row has this id;
@@ -194,6 +206,10 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoHotspotId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoHotspotId()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
         /// <summary>
@@ -290,13 +306,15 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             // subqueries. A hotspot is deleted when either end is a point of the task, so links
             // from other tasks into it go too. Example: if points 5 and 6 belong to task 3,
             // hotspots 5→9 and 9→6 are both deleted, while 8→9 stays.
-            ISession session = NHSessionFactory.OpenSession();
-            const string strSql = @"delete panohotspot t
+            using (ISession session = NHSessionFactory.OpenSession())
+            {
+                const string strSql = @"delete panohotspot t
  where t.panoramapointid       in (select p.panoramapointid from panoramapoint p where p.panoramataskid = :taskId)
     or t.linkedpanoramapointid in (select p.panoramapointid from panoramapoint p where p.panoramataskid = :taskId)";
-            var query = session.CreateSQLQuery(strSql);
-            query.SetParameter("taskId", panoramaTaskId);
-            query.ExecuteUpdate();
+                var query = session.CreateSQLQuery(strSql);
+                query.SetParameter("taskId", panoramaTaskId);
+                query.ExecuteUpdate();
+            }
         }
     }
 }

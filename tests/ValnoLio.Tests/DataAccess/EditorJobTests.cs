@@ -155,6 +155,16 @@ namespace ValnoLio.Tests.DataAccess
         }
 
         [Fact]
+        public void AHotspotFoundBySqlCarriesItsLinkedPoint()
+        {
+            var task = Databases.Task("hs-sql", ("hsq1", 120, 30), ("hsq2", 120.1, 30));
+            PanoramaPoint from = task.PanoramaPoints[0], to = task.PanoramaPoints[1];
+            GenericProvider<PanoHotspot>.Save(new PanoHotspot { PanoramaPoint = from, LinkedPanoramaPointId = to.PanoramaPointId, PanoramataskId = task.PanoramaTaskId, Name = "hs", Style = "streetview_gotopano" });
+
+            Assert.Equal(to.PanoramaPointId, PanoHotspotProvider.FindBySqlLinkedId(from.PanoramaPointId, to.PanoramaPointId).LinkedPanoramaPointId);
+        }
+
+        [Fact]
         public void UsersLogInChangePasswordAndAreDeleted()
         {
             var users = new UsersInfoProvider();
