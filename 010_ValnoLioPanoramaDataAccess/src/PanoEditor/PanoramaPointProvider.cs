@@ -138,9 +138,9 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             // both bases, so longitude falls in [123.4, 124.4), latitude in [43.4, 44.4), and
             // every point lies on one diagonal; a = 0.25 gives (123.65, 43.65).
             List<PanoramaPoint> points = new List<PanoramaPoint>();
+            Random r = new Random(DateTime.Now.Millisecond);
             for (int i = 0; i < 100; i++)
             {
-                Random r = new Random(DateTime.Now.Millisecond);
                 double a = r.NextDouble();
                 // Rounds to eight decimals, so 123.4 + 0.123456789 becomes 123.52345679.
                 double Longitude = Math.Round(123.4000 + a, 8);
@@ -396,12 +396,14 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// </summary>
         public static void UpdateStatus(int panoramaId, long regionId, int isDelete)
         {
+            ISession session = null;
             try
             {
                 // Sets the deletion flag and the region in one statement. isDelete is written as a
                 // bare number such as 1 or 0, and the id is compared as a quoted literal.
                 string updateSql = string.Format("UPDATE PANORAMAPOINT T SET T.ISDELETE={0},T.panoramaregionid={1} WHERE T.PANORAMAPOINTID='{2}'", isDelete, regionId, panoramaId);
-                IDbConnection connection = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession().Connection;
+                session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                IDbConnection connection = session.Connection;
                 if (connection.State != ConnectionState.Open)
                 {
                     connection.Open();
@@ -418,16 +420,25 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 PanoEditorLog.Logger.Error(string.Format("执行更新{0} UpdateStatus()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("执行更新{0} UpdateStatus()", typeof(PanoramaPoint).Name), ex);
             }
+            finally
+            {
+                if (session != null)
+                {
+                    session.Dispose();
+                }
+            }
         }
         #endregion
 
         public static void UpdateYaw(int panoId,double yaw)
         {
+            ISession session = null;
             try
             {
                 // Overwrites only the yaw and leaves every other column as it is.
                 string sql = string.Format("UPDATE PANORAMAPOINT  SET YAW={0} WHERE PANORAMAPOINTID='{1}'", yaw, panoId);
-                IDbConnection connection = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession().Connection;
+                session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                IDbConnection connection = session.Connection;
                 if (connection.State != ConnectionState.Open)
                 {
                     connection.Open();
@@ -442,11 +453,19 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 PanoEditorLog.Logger.Error(string.Format("执行更新{0}.UpdateYaw方法时出现异常信息", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("执行更新{0}.UpdateYaw方法时出现异常信息", typeof(PanoramaPoint).Name), ex);
             }
+            finally
+            {
+                if (session != null)
+                {
+                    session.Dispose();
+                }
+            }
         }
         #region 根据全景点返回任务Id
         public static long GetPanosTaskIdByPanosId(long id)
         {
-            IDbConnection connection = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession().Connection;
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+            IDbConnection connection = session.Connection;
             try
             {
                 string sql = string.Format("SELECT PANORAMATASKID FROM PANORAMAPOINT T WHERE T.PANORAMAPOINTID={0}", id);
@@ -468,6 +487,10 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 PanoEditorLog.Logger.Error(string.Format("根据全景点编辑获取任务Id时出现异常{0} GetPanosTaskIdByPanosId()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("根据全景点编辑获取任务Id时出现异常{0} GetPanosTaskIdByPanosId()", typeof(PanoramaPoint).Name), ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
 
         }
         #endregion
@@ -476,7 +499,8 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         /// </summary>
         public static void UpdateStatus(long panoramaId, int isDelete)
         {
-            IDbConnection connection = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession().Connection;
+            ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+            IDbConnection connection = session.Connection;
             IDbTransaction tran = connection.BeginTransaction();
             try
             {
@@ -501,15 +525,21 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 PanoEditorLog.Logger.Error(string.Format("执行更新{0} UpdateStatus()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("执行更新{0} UpdateStatus()", typeof(PanoramaPoint).Name), ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
         public static void UpdateLonLat(long panoramaId, double lon, double lat)
         {
+            ISession session = null;
             try
             {
                 // Writes both coordinates in a single statement, so this call never updates just
                 // one of them.
                 string sql = string.Format("UPDATE PANORAMAPOINT T SET T.LONGITUDE={0} ,T.LATITUDE={1} WHERE T.PANORAMAPOINTID='{2}'", lon, lat, panoramaId);
-                IDbConnection connection = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession().Connection;
+                session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                IDbConnection connection = session.Connection;
                 if (connection.State != ConnectionState.Open)
                 {
                     connection.Open();
@@ -523,6 +553,13 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             {
                 PanoEditorLog.Logger.Error(string.Format("执行更新{0} UpdateLonLat()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("执行更新{0} UpdateLonLat()", typeof(PanoramaPoint).Name), ex);
+            }
+            finally
+            {
+                if (session != null)
+                {
+                    session.Dispose();
+                }
             }
         }
         /// <summary>
