@@ -183,8 +183,16 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             }
             catch (Exception ex)
             {
+                if (transaction.IsActive)
+                {
+                    transaction.Rollback();
+                }
                 PanoEditorLog.Logger.Error(string.Format("更新{0} UpdateTask()", typeof(PanoramaTask)), ex);
                 throw new Exception(string.Format("更新{0} UpdateTask()", typeof(PanoramaTask)), ex);
+            }
+            finally
+            {
+                session.Close();
             }
         }
 
