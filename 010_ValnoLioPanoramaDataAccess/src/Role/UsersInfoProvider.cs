@@ -98,7 +98,7 @@ namespace ValnoLio.Panorama.DataAccess.Role
         {
             try
             {
-                NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                using (NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession())
                 using (IDbConnection conn = session.Connection)
                 {
                     // Opens the connection only if the session has not already done so.
@@ -141,7 +141,7 @@ namespace ValnoLio.Panorama.DataAccess.Role
         {
             try
             {
-                NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                using (NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession())
                 using (IDbConnection conn = session.Connection)
                 {
                     if (conn.State != ConnectionState.Open)
@@ -177,7 +177,7 @@ namespace ValnoLio.Panorama.DataAccess.Role
         {
             try
             {
-                NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession();
+                using (NHibernate.ISession session = ValnoLio.Frameworks.Data.NHibernateOrm.NHSessionFactory.OpenSession())
                 using (IDbConnection conn = session.Connection)
                 {
                     if (conn.State != ConnectionState.Open)
