@@ -40,6 +40,10 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             {
                 throw new Exception("查询所有全景信息时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
         #endregion
 
@@ -58,6 +62,10 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             catch (Exception ex)
             {
                 throw new Exception("根据拍摄工作Id(shootWorkId)查询所有全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
         #endregion
@@ -79,6 +87,10 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             {
                 throw new Exception("根据全景Id查询全景信息时出现异常信息", ex);
             }
+            finally
+            {
+                session.Dispose();
+            }
         }
         #endregion
 
@@ -97,6 +109,10 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             catch (Exception ex)
             {
                 throw new Exception("根据全景Name查询全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                session.Dispose();
             }
         }
         #endregion
@@ -117,6 +133,11 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             {
                 tx.Rollback();
                 throw new Exception("保存全景信息时出现异常信息", ex);
+            }
+            finally
+            {
+                tx.Dispose();
+                session.Dispose();
             }
         }
         #endregion
@@ -142,6 +163,11 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
                 tx.Rollback();
                 throw new Exception("保存一组全景信息时出现异常信息", ex);
             }
+            finally
+            {
+                tx.Dispose();
+                session.Dispose();
+            }
         }
         #endregion
 
@@ -166,6 +192,11 @@ namespace ValnoLio.Panorama.DataAccess.TEDataAccess
             {
                 tx.Rollback();
                 throw new Exception("更新全景信息状态时出现异常信息", ex);
+            }
+            finally
+            {
+                tx.Dispose();
+                session.Dispose();
             }
         }
 
