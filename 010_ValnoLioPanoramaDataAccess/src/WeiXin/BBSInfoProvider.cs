@@ -28,7 +28,7 @@ namespace ValnoLio.Panorama.DataAccess.WeiXin
         {
             IList<BBSInfo> list = new List<BBSInfo>();
             // recordCount is assigned before the try because an out parameter must be set on every
-            // path. This method applies no paging, so recordCount always stays 0.
+            // path. Without paging, recordCount stays 0.
             recordCount = 0;
             try
             {
@@ -38,6 +38,13 @@ namespace ValnoLio.Panorama.DataAccess.WeiXin
                     // MatchMode.Anywhere wraps the title in % on both sides, so "exam" matches
                     // "Final exam notes". Matching posts from every campus are returned.
                     criteria.Add(Restrictions.Like("Title", query.Title, MatchMode.Anywhere));
+                    if (query.isPage)
+                    {
+                        ICriteria countcriteria = CriteriaTransformer.TransformToRowCount(criteria);
+                        recordCount = countcriteria.UniqueResult<int>();
+                        criteria.SetFirstResult((query.CurrentIndex - 1) * query.PageSize);
+                        criteria.SetMaxResults(query.PageSize);
+                    }
                     list = criteria.List<BBSInfo>();
                 }
             }

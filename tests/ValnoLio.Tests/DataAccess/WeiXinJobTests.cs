@@ -39,6 +39,19 @@ namespace ValnoLio.Tests.DataAccess
         }
 
         [Fact]
+        public void ForumPostsFoundByTitleArePaged()
+        {
+            string title = "paged " + Databases.NextId();
+            foreach (string t in new[] { " a", " b", " c" })
+            {
+                BBSInfoProvider.SaveBBSInfo(new BBSInfo { Title = title + t, Content = "c", Type = BBSInfoType.Article, PublishDate = DateTime.Now });
+            }
+            int count;
+            Assert.Single(BBSInfoProvider.FindBBSInfoByTitle(new BBSInfoQuery { Title = title, isPage = true, CurrentIndex = 2, PageSize = 2 }, out count));
+            Assert.Equal(3, count);
+        }
+
+        [Fact]
         public void ActivitiesWallMessagesToolsAndManagersAreSavedAndQueried()
         {
             long campus = Databases.NextId();
