@@ -72,6 +72,7 @@ namespace ValnoLio.Panorama.DataAccess.WeiXin
                 catch (Exception)
                 {
                     tx.Rollback();
+                    throw;
                 }
                 finally
                 {
