@@ -62,6 +62,10 @@ namespace ValnoLio.Panorama.DataAccess.WeiXin
             {
                 throw new Exception(string.Format("保存{0} SaveMessage()", typeof(SysManager).Name), ex);
             }
+            finally
+            {
+                session.Close();
+            }
         }
         #endregion
     }
