@@ -1,12 +1,12 @@
 /*
  * Runs SQL text, parameterised statements, stored procedures and multi-statement batches through a
  * single DbTypeBase, which supplies one connection and one command that every method reuses. Each
- * call overwrites the command's text, and calls that take parameters also clear and refill its
- * parameter list, so calls must not overlap on one instance. The caller opens the connection with
- * Open before executing and closes it with Close or Dispose. Select fills through a data adapter,
- * which does not need the connection opened first. Single statements run in their own new
- * transaction when IsTransaction is set, while the array overloads always run all statements in
- * one transaction.
+ * call overwrites the command's text and clears its parameter list, which calls that take
+ * parameters then refill, so calls must not overlap on one instance. The caller opens the
+ * connection with Open before executing and closes it with Close or Dispose. Select fills through
+ * a data adapter, which does not need the connection opened first. Single statements run in their
+ * own new transaction when IsTransaction is set, while the array overloads always run all
+ * statements in one transaction.
  */
 using System;
 using System.Collections.Generic;
@@ -236,6 +236,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                         // such as SqlClient reject a command run on a connection with a pending
                         // transaction that is not assigned to it.
                         this.keyDbType.Command.Transaction = tran;
+                        this.keyDbType.Command.Parameters.Clear();
 
                         result = this.keyDbType.Command.ExecuteNonQuery();
 
@@ -260,6 +261,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                         // Without IsTransaction the statement is executed directly, and no
                         // transaction is begun here.
                         this.keyDbType.Command.CommandText = sql;
+                        this.keyDbType.Command.Parameters.Clear();
 
                         result = this.keyDbType.Command.ExecuteNonQuery();
                     }
@@ -285,6 +287,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                 if (sql != null)
                 {
                     this.keyDbType.Command.CommandText = sql;
+                    this.keyDbType.Command.Parameters.Clear();
                     // The reader is returned still open, and the caller must close it. The
                     // connection must already be open, because ExecuteReader does not open it.
                     dr = this.keyDbType.Command.ExecuteReader();
@@ -310,6 +313,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                 if (sql != null)
                 {
                     this.keyDbType.Command.CommandText = sql;
+                    this.keyDbType.Command.Parameters.Clear();
                     // With CommandBehavior.CloseConnection, closing the returned reader also
                     // closes the shared connection, so a later call needs Open again.
                     dr = this.keyDbType.Command.ExecuteReader(behavior);
@@ -330,6 +334,7 @@ namespace ValnoLio.Frameworks.Data.Ado
         public object ExecuteScalar(string sql)
         {
             this.keyDbType.Command.CommandText = sql;
+            this.keyDbType.Command.Parameters.Clear();
 
             // Returns the first column of the first row, or null when the result set is empty. A
             // database NULL comes back as DBNull.Value.
@@ -473,8 +478,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                 this.keyDbType.Command.Parameters.Add(sqlParam);
             }
 
-            // This overload replaces the whole parameter list before executing, unlike the
-            // parameterless ExecuteScalar.
+            // This overload replaces the whole parameter list before executing.
             return this.keyDbType.Command.ExecuteScalar();
         }
 
@@ -539,6 +543,7 @@ namespace ValnoLio.Frameworks.Data.Ado
                 {
                     this.keyDbType.Command.CommandText = sql;
                     this.keyDbType.Command.Transaction = tran;
+                    this.keyDbType.Command.Parameters.Clear();
                     this.keyDbType.Command.ExecuteNonQuery();
                 }
 
@@ -569,10 +574,10 @@ namespace ValnoLio.Frameworks.Data.Ado
                     this.keyDbType.Command.Transaction = tran;
                     this.keyDbType.Command.Parameters.Clear();
                     // Row i of sqlParams holds the parameters of sqls[i], and the number of
-                    // columns is Length divided by the number of statements. For 3 statements and
-                    // a [3,4] array, Length is 12 and 12 / 3 gives 4 slots per statement. Null
-                    // slots are skipped, so a statement can take fewer than 4 parameters.
-                    for (int j = 0; j < sqlParams.Length / sqls.Length; j++)
+                    // columns is the array's second dimension. For a [3,4] array this gives 4
+                    // slots per statement. Null slots are skipped, so a statement can take fewer
+                    // than 4 parameters.
+                    for (int j = 0; j < sqlParams.GetLength(1); j++)
                     {
                         if (sqlParams[i, j] != null)
                         {
