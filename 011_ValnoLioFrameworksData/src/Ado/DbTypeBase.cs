@@ -90,9 +90,8 @@ namespace ValnoLio.Frameworks.Data.Ado
         {
             try
             {
-                // A connection that is already Closed is neither disposed nor set to null. Only a
-                // connection in some other state is closed, disposed and cleared here.
-                if (this.Connection != null && this.Connection.State != ConnectionState.Closed)
+                // Any existing connection, whatever its state, is closed, disposed and cleared here.
+                if (this.Connection != null)
                 {
                     this.Connection.Close();
                     this.Connection.Dispose();
