@@ -95,9 +95,15 @@ namespace ValnoLio.Frameworks.Data.Ado.OdpNet
                 Array valuesArray = columnParams[0].Value as Array;
                 arrayBindCount=valuesArray.Length ;
                 oraDbType.ArrayBindCount = arrayBindCount;
-                result = dbOperator.ExecuteNonQuery(sql,columnParams);
-                // Reset so that later statements on the shared command run only once again.
-                oraDbType.ArrayBindCount = 0;
+                try
+                {
+                    result = dbOperator.ExecuteNonQuery(sql,columnParams);
+                }
+                finally
+                {
+                    // Reset so that later statements on the shared command run only once again.
+                    oraDbType.ArrayBindCount = 0;
+                }
             }
             return result;
         }
