@@ -125,6 +125,10 @@ namespace ValnoLio.Frameworks.Data
             // Expects the matched factory to have a settings child whose items carry key
             // attributes. Returns the value of the item keyed connection.connection_string
             // (matched case-insensitively), or an empty string when no item has that key.
+            if (connectionConfig == null)
+            {
+                return strConnectString;
+            }
             IConfiguration settingsConfig = connectionConfig.Children["settings"];
             foreach (IConfiguration conn in settingsConfig.Children)
             {
