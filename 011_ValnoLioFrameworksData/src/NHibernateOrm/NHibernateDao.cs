@@ -599,9 +599,10 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
             }
             finally
             {
-                // With caching off, the Session is closed once the list is built; the returned
-                // entities are then detached, and their lazy associations can no longer load.
-                if (!CacheEnabled)
+                // With caching off and no transaction open, the Session is closed once the list is
+                // built; the returned entities are then detached, and their lazy associations can
+                // no longer load.
+                if (!CacheEnabled && !IsTransaction)
                 {
                     Close();
                 }
@@ -812,8 +813,8 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
         public virtual void Delete(IList list)
         {
             // Works on an untyped IList, so the elements need not be T. Unlike Delete(T), it skips
-            // GetOpenSession, ResetMark and the transaction rollback, and calls Session.Delete on
-            // each element directly.
+            // ResetMark and the transaction rollback, and calls Session.Delete on each element
+            // directly.
             if (list == null)
             {
                 return;
@@ -821,6 +822,7 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
 
             try
             {
+                GetOpenSession();
                 IEnumerator ie = list.GetEnumerator();
                 while (ie.MoveNext())
                 {
@@ -918,8 +920,9 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
             }
             finally
             {
-                // When caching is off, closing here means the next call starts with a new Session.
-                if (!CacheEnabled)
+                // When caching is off, closing here means the next call starts with a new Session;
+                // a Session holding an open transaction is kept for it.
+                if (!CacheEnabled && !IsTransaction)
                 {
                     Close();
                 }
@@ -1157,9 +1160,9 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
 
         private ISession GetOpenSession()
         {
-            // With caching off, every operation starts by closing the previous Session, so loaded
-            // entities do not stay cached from one call to the next.
-            if (!CacheEnabled)
+            // With caching off, every operation outside a transaction starts by closing the
+            // previous Session, so loaded entities do not stay cached from one call to the next.
+            if (!CacheEnabled && !IsTransaction)
             {
                 Close();
             }
@@ -1177,10 +1180,10 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
         #region 成员
 
         /// <summary>
-        /// Because this is a static field of a generic class, each closed type such as
-        /// NHibernateDao&lt;X&gt; gets its own lock object.
+        /// Holds the open generic type, which is one object shared by every closed type such as
+        /// NHibernateDao&lt;X&gt;, so all of them use the same lock.
         /// </summary>
-        private static readonly object initializeLock = new object();
+        private static readonly object initializeLock = typeof(NHibernateDao<>);
 
         #endregion
 

@@ -53,6 +53,19 @@ namespace ValnoLio.Tests.DataAccess
         }
 
         [Fact]
+        public void AnUncachedDaoKeepsItsSessionForItsTransaction()
+        {
+            string name = "uncached-" + Databases.NextId();
+            INHibernateDao<CloudWork> dao = DaoFactory.NHibernateDaoCreate<CloudWork>();
+            dao.CacheEnabled = false;
+            dao.BeginTransaction();
+            dao.Insert(new CloudWork { CloudWorkName = name });
+            dao.RollbackTransaction();
+
+            Assert.Null(dao.FindWithCriteria(new ICriterion[] { Restrictions.Eq("CloudWorkName", name) }));
+        }
+
+        [Fact]
         public void SessionsAndContainerSettingsAreFoundByAlias()
         {
             Assert.Contains("Database=valnolio_test", IocHelper.GetConnectString(Databases.Facility, "nh.factory"));
