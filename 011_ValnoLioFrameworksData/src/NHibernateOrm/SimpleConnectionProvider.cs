@@ -56,6 +56,7 @@ namespace ValnoLio.Frameworks.Data.NHibernateOrm
                 // If Open fails, the connection object is disposed and the original exception is
                 // rethrown unchanged.
                 MySQLiteConn.Dispose();
+                MySQLiteConn = null;
                 throw;
             }
             return MySQLiteConn;
