@@ -150,6 +150,18 @@ namespace ValnoLio.Tests.Storage
             Assert.Equal(read["_id"].ToString(), op.Find("points").FirstOrDefault()["_id"].ToString());
         }
 
+        /// <summary>A number is found and deleted as the number it was saved as.</summary>
+        [Fact]
+        public void NoSqlOperator_QueryAndDeleteByANumber()
+        {
+            var op = new MongoDbOperator("NoSqlNumbers", mongo.ConnectString);
+            op.Save("points", JObject.FromObject(new { Name = "p5", Xh = 5 }));
+
+            Assert.Equal(1, op.Find("points").SetQuery(DbQuery.Equal("Xh", new JValue(5))).Count());
+            op.Delete("points", DbQuery.Equal("Xh", new JValue(5)));
+            Assert.Equal(0, op.Find("points").Count());
+        }
+
         /// <summary>An absent id: find gives null, update throws, delete does nothing, in both backends.</summary>
         [Fact]
         public void AbsentIds()

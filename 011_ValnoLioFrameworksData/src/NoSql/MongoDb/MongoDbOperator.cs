@@ -190,12 +190,17 @@ namespace ValnoLio.Frameworks.Data.NoSql.MongoDb
             IMongoQuery query = null;
 
             // Only EqualQuery is translated; any other IDbQuery, or null, leaves query null and
-            // nothing is removed. The value is matched by its string form, so a Value of 5 matches
-            // a stored "5" but not the number 5.
+            // nothing is removed. A number or boolean keeps its BSON type, as Save stores it, so a
+            // Value of 5 matches the number 5; other values are matched by their string form.
             EqualQuery equalQuery = dbQuery as EqualQuery;
             if (equalQuery != null)
             {
-                query = Query.EQ(equalQuery.Field, equalQuery.Value.ToString());
+                BsonValue value;
+                JTokenType type = equalQuery.Value.Type;
+                if ((type != JTokenType.Integer && type != JTokenType.Float && type != JTokenType.Boolean)
+                    || !BsonTypeMapper.TryMapToBsonValue(equalQuery.Value.Value, out value))
+                    value = equalQuery.Value.ToString();
+                query = Query.EQ(equalQuery.Field, value);
             }
 
             if (query != null)
