@@ -93,12 +93,16 @@ namespace ValnoLio.Frameworks.Data.NoSql.MongoDb
             bsonDocuments = null;
 
             query = null;
-            // As in MongoDbOperator.Delete, only EqualQuery becomes a filter, compared as a
-            // string, and anything else leaves query null.
+            // As in MongoDbOperator.Delete, only EqualQuery becomes a filter (a number or boolean
+            // compared by its BSON value, any other value as a string), and anything else leaves
+            // query null.
             EqualQuery equalQuery = dbQuery as EqualQuery;
             if (equalQuery != null)
             {
-                query = Query.EQ(equalQuery.Field, equalQuery.Value.ToString());
+                BsonValue bsonValue;
+                JTokenType type = equalQuery.Value.Type;
+                query = Query.EQ(equalQuery.Field, (type == JTokenType.Integer || type == JTokenType.Float || type == JTokenType.Boolean)
+                    && BsonTypeMapper.TryMapToBsonValue(equalQuery.Value.Value, out bsonValue) ? bsonValue : equalQuery.Value.ToString());
             }
 
             s = new SortByDocument();
