@@ -32,7 +32,7 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
             if (Str.IndexOf(start) > 0) {
                 strTemp = Str.Substring(Str.IndexOf(start) + start.Length);
             }
-            if (Str.IndexOf(end) > 0) {
+            if (strTemp.IndexOf(end) >= 0) {
                 strTemp = strTemp.Substring(0, strTemp.IndexOf(end));
             }
             return strTemp; 
