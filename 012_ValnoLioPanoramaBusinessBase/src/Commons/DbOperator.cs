@@ -90,14 +90,16 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
         public DataTable Select(string sql) {
             try {
                 DataTable dt = new DataTable();
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                // The connection is opened here and closed right after Fill, so nothing stays open
-                // between calls; Fill loads all rows into memory.
-                conn.Open();
-                SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd);
-                adp.Fill(dt);
-                conn.Close();
-                return dt;
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    // The connection is opened here and closed right after Fill, so nothing stays open
+                    // between calls; Fill loads all rows into memory.
+                    conn.Open();
+                    using (SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd)) {
+                        adp.Fill(dt);
+                    }
+                    conn.Close();
+                    return dt;
+                }
             } catch (Exception ex) {
                 // Closing before rethrowing keeps a failed query from leaving the connection open
                 // for the next call.
@@ -113,18 +115,20 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
         public DataTable Select(string sql, params SQLiteParameter[] sqlParams) {
             try {
                 DataTable dt = new DataTable();
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                // Null entries are skipped, so callers can pass arrays with unused slots.
-                foreach (SQLiteParameter para in sqlParams) {
-                    if (para != null) {
-                        cmd.Parameters.Add(para);
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    // Null entries are skipped, so callers can pass arrays with unused slots.
+                    foreach (SQLiteParameter para in sqlParams) {
+                        if (para != null) {
+                            cmd.Parameters.Add(para);
+                        }
                     }
+                    using (SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd)) {
+                        adp.Fill(dt);
+                    }
+                    conn.Close();
+                    return dt;
                 }
-                SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd);
-                adp.Fill(dt);
-                conn.Close();
-                return dt;
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("执行查询时出错:", ex);
@@ -160,19 +164,21 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
             try {
                 DataSet ds = new DataSet();
                 DataTable dt = new DataTable();
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                foreach (SQLiteParameter para in sqlParams) {
-                    if (para != null) {
-                        cmd.Parameters.Add(para);
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    foreach (SQLiteParameter para in sqlParams) {
+                        if (para != null) {
+                            cmd.Parameters.Add(para);
+                        }
                     }
+                    using (SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd)) {
+                        adp.Fill(dt);
+                    }
+                    conn.Close();
+                    // The DataSet holds just this one filled table.
+                    ds.Tables.Add(dt);
+                    return ds;
                 }
-                SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd);
-                adp.Fill(dt);
-                conn.Close();
-                // The DataSet holds just this one filled table.
-                ds.Tables.Add(dt);
-                return ds;
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("执行查询时出错:", ex);
@@ -187,13 +193,15 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
             try {
                 DataSet ds = new DataSet();
                 DataTable dt = new DataTable();
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd);
-                adp.Fill(dt);
-                conn.Close();
-                ds.Tables.Add(dt);
-                return ds;
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    using (SQLiteDataAdapter adp = new SQLiteDataAdapter(cmd)) {
+                        adp.Fill(dt);
+                    }
+                    conn.Close();
+                    ds.Tables.Add(dt);
+                    return ds;
+                }
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("执行查询时出错:", ex);
@@ -207,10 +215,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
         public int ExecuteNonQuery(string sql) {
             int result = 0;
             try {
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                result = cmd.ExecuteNonQuery();
-                conn.Close();
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    result = cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
             } catch (Exception ex) {
                 conn.Close();
                 // The caught exception's text is concatenated into the message rather than kept as
@@ -228,13 +237,15 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
                 conn.Open();
                 // All statements share one transaction: if any one throws, Commit is never reached
                 // and none of this call's changes are committed.
-                SQLiteTransaction tx = conn.BeginTransaction();
-                foreach (string sql in sqls) {
-                    SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                    cmd.Transaction = tx;
-                    cmd.ExecuteNonQuery();
+                using (SQLiteTransaction tx = conn.BeginTransaction()) {
+                    foreach (string sql in sqls) {
+                        using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                            cmd.Transaction = tx;
+                            cmd.ExecuteNonQuery();
+                        }
+                    }
+                    tx.Commit();
                 }
-                tx.Commit();
                 conn.Close();
             } catch (Exception ex) {
                 conn.Close();
@@ -253,32 +264,34 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
                 // empty transaction.
                 for (int q = 0; q < 1 + sqls.Length / 1000; q++) {
                     conn.Open();
-                    SQLiteTransaction tx = conn.BeginTransaction();
-                    int ii;
-                    if (sqls.Length - q * 1000 < 1000) {
-                        ii = sqls.Length - q * 1000;
-                    } else {
-                        ii = 1000;
-                    }
-                    for (int w = 0; w < ii; w++) {
-                        SQLiteCommand cmd = new SQLiteCommand(sqls[q * 1000 + w], conn);
-                        // sqlParams.Length counts every element of the two-dimensional array, so
-                        // dividing by the statement count gives the columns per row: 3 statements
-                        // with a [3,4] array give 12 / 3 = 4 parameters per statement. The first
-                        // dimension must therefore equal sqls.Length.
-                        for (int i = 0; i < sqlParams.Length / sqls.Length; i++) {
-                            // Row q * 1000 + w of sqlParams belongs to the statement at the same
-                            // index.
-                            if (sqlParams[q * 1000 + w, i] != null) {
-                                cmd.Parameters.Add(sqlParams[q * 1000 + w, i]);
+                    using (SQLiteTransaction tx = conn.BeginTransaction()) {
+                        int ii;
+                        if (sqls.Length - q * 1000 < 1000) {
+                            ii = sqls.Length - q * 1000;
+                        } else {
+                            ii = 1000;
+                        }
+                        for (int w = 0; w < ii; w++) {
+                            using (SQLiteCommand cmd = new SQLiteCommand(sqls[q * 1000 + w], conn)) {
+                                // sqlParams.Length counts every element of the two-dimensional array, so
+                                // dividing by the statement count gives the columns per row: 3 statements
+                                // with a [3,4] array give 12 / 3 = 4 parameters per statement. The first
+                                // dimension must therefore equal sqls.Length.
+                                for (int i = 0; i < sqlParams.Length / sqls.Length; i++) {
+                                    // Row q * 1000 + w of sqlParams belongs to the statement at the same
+                                    // index.
+                                    if (sqlParams[q * 1000 + w, i] != null) {
+                                        cmd.Parameters.Add(sqlParams[q * 1000 + w, i]);
+                                    }
+                                }
+                                cmd.Transaction = tx;
+                                cmd.ExecuteNonQuery();
                             }
                         }
-                        cmd.Transaction = tx;
-                        cmd.ExecuteNonQuery();
+                        // Each batch commits on its own, so a failure in a later batch leaves earlier
+                        // batches committed.
+                        tx.Commit();
                     }
-                    // Each batch commits on its own, so a failure in a later batch leaves earlier
-                    // batches committed.
-                    tx.Commit();
                     conn.Close();
                 }
             } catch (Exception ex) {
@@ -296,11 +309,12 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
             // returns no rows, so this initial object is never what callers receive.
             object obj = new object();
             try {
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                obj = cmd.ExecuteScalar();
-                conn.Close();
-                return obj;
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    obj = cmd.ExecuteScalar();
+                    conn.Close();
+                    return obj;
+                }
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("执行SQL返回结果集第一行第一列时出错：" + ex);
@@ -314,15 +328,16 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
         public int ExecuteNonQuery(string sql, params SQLiteParameter[] sqlParams) {
             int result = 0;
             try {
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                foreach (SQLiteParameter para in sqlParams) {
-                    if (para != null) {
-                        cmd.Parameters.Add(para);
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    foreach (SQLiteParameter para in sqlParams) {
+                        if (para != null) {
+                            cmd.Parameters.Add(para);
+                        }
                     }
+                    result = cmd.ExecuteNonQuery();
+                    conn.Close();
                 }
-                result = cmd.ExecuteNonQuery();
-                conn.Close();
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("带参数执行SQL时出错：" + ex);
@@ -337,16 +352,17 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
         public object ExecuteScalar(string sql, params SQLiteParameter[] sqlParams) {
             try {
                 object obj = new object();
-                SQLiteCommand cmd = new SQLiteCommand(sql, conn);
-                conn.Open();
-                foreach (SQLiteParameter para in sqlParams) {
-                    if (para != null) {
-                        cmd.Parameters.Add(para);
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, conn)) {
+                    conn.Open();
+                    foreach (SQLiteParameter para in sqlParams) {
+                        if (para != null) {
+                            cmd.Parameters.Add(para);
+                        }
                     }
+                    obj = cmd.ExecuteScalar();
+                    conn.Close();
+                    return obj;
                 }
-                obj = cmd.ExecuteScalar();
-                conn.Close();
-                return obj;
             } catch (Exception ex) {
                 conn.Close();
                 throw new Exception("带参数执行SQL返回结果集第一行第一列时出错：" + ex);
