@@ -65,7 +65,7 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
             char[] utf8Chars = new char[dstEncoding.GetCharCount(dstBytes, 0, dstBytes.Length)];
             // With dstEncoding UTF-8, as GetUTF8StringFromGB2312 passes, these chars spell the
             // same text as srcString after any "?" substitutions.
-            utf8.GetChars(dstBytes, 0, dstBytes.Length, utf8Chars, 0);
+            dstEncoding.GetChars(dstBytes, 0, dstBytes.Length, utf8Chars, 0);
             string result = new string(utf8Chars);
             return result;
         }

@@ -85,6 +85,7 @@ namespace ValnoLio.Tests.BusinessBase
         {
             var stream = new MemoryStream(Encoding.GetEncoding("gb2312").GetBytes("全景拼接 Info"));
             Assert.Equal("全景拼接 Info", EncodingHelper.GetUTF8StringFromGB2312(stream));
+            Assert.Equal("全景", EncodingHelper.GetEncodingString("全景", Encoding.GetEncoding("gb2312"), Encoding.Unicode));
         }
 
         [Fact]
