@@ -141,12 +141,16 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
 
                 case "System.DateTime":
                     // A null token or empty text reads as default(DateTime), the same value
-                    // WriteJson writes as an empty string; other text goes through
-                    // Convert.ToDateTime under the current culture.
+                    // WriteJson writes as an empty string; other text is read with DateTimeFormat,
+                    // falling back to Convert.ToDateTime under the current culture.
                     if (string.IsNullOrEmpty(Convert.ToString(reader.Value))) {
                         return default(DateTime);
-                    } else
+                    } else {
+                        DateTime parsed;
+                        if (DateTime.TryParseExact(Convert.ToString(reader.Value), DateTimeFormat, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out parsed))
+                            return parsed;
                         return Convert.ToDateTime(reader.Value);
+                    }
 
                 case "System.Int32":
                     int intValue = -1;

@@ -58,6 +58,13 @@ namespace ValnoLio.Tests.BusinessBase
         }
 
         [Fact]
+        public void JsonHelperReadsDatesInTheFormatItIsGiven()
+        {
+            var shot = new Shot { Taken = new DateTime(2019, 5, 1, 8, 30, 0) };
+            Assert.Equal(shot.Taken, JsonHelper.DeserializeObject<Shot>(JsonHelper.SerializeObject(shot, "yyyyMMddHHmmss"), "yyyyMMddHHmmss").Taken);
+        }
+
+        [Fact]
         public void ZipHelperZipsFilesBytesAndAFolder()
         {
             Directory.CreateDirectory(dir + "/pano/a");
