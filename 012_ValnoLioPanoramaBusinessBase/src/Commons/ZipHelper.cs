@@ -160,8 +160,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
                 //列出文件夹中子文件夹    
                 foreach (DirectoryInfo f in MyFolder.GetDirectories())
                 {
-                    ZipEntry zipEntry = new ZipEntry(ShortDir(filePath, f.FullName) + "\\");
-                    u.PutNextEntry(zipEntry);
+                    if (f.GetDirectories().Length > 0)
+                    {
+                        ZipEntry zipEntry = new ZipEntry(ShortDir(filePath, f.FullName) + "\\");
+                        u.PutNextEntry(zipEntry);
+                    }
                     FilePath = ShortDir(filePath, f.FullName);
                     this.AddZipEntry(filePath, FilePath, u, out u, ref t, id);
                 }
@@ -185,12 +188,18 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             {
                 u.SetLevel(9);
                 FileStream fs = File.OpenRead(FilePath);
-                byte[] setByte = new byte[fs.Length];
-                fs.Read(setByte, 0, setByte.Length);
-                ZipEntry zipEntry = new ZipEntry(ShortDir(filePath, FilePath));
-                u.PutNextEntry(zipEntry);
-                u.Write(setByte, 0, setByte.Length);
-                fs.Close();
+                try
+                {
+                    byte[] setByte = new byte[fs.Length];
+                    fs.Read(setByte, 0, setByte.Length);
+                    ZipEntry zipEntry = new ZipEntry(ShortDir(filePath, FilePath));
+                    u.PutNextEntry(zipEntry);
+                    u.Write(setByte, 0, setByte.Length);
+                }
+                finally
+                {
+                    fs.Close();
+                }
             }
             // j always receives the same stream that came in as u. The recursive calls pass u for
             // both, so one stream collects every entry.
