@@ -58,7 +58,7 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                 // is skipped.
                 if (markIdInfo[0] != null)
                 {
-                    System.Threading.ParameterizedThreadStart ParStart = new System.Threading.ParameterizedThreadStart(CopyCacheSinglePhoto);
+                    System.Threading.ParameterizedThreadStart ParStart = new System.Threading.ParameterizedThreadStart(p => { try { CopyCacheSinglePhoto(p); } catch (Exception) { } });
                     System.Threading.Thread threadItem = new System.Threading.Thread(ParStart);
                     threadItem.Priority = System.Threading.ThreadPriority.Highest;
                     threadItem.Start(pars);
@@ -162,7 +162,7 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                 if (markIdInfo[0] != null)
                 {
                     System.Threading.ParameterizedThreadStart ParStart =
-                        new System.Threading.ParameterizedThreadStart(CopyCachePhoto);
+                        new System.Threading.ParameterizedThreadStart(p => { try { CopyCachePhoto(p); } catch (Exception) { } });
                     System.Threading.Thread threadItem = new System.Threading.Thread(ParStart);
                     threadItem.Start(parsNew);
                 }
@@ -315,9 +315,8 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                         }
                         else
                         {
-                            // In this branch the first non-JPG file in any subfolder ends the
-                            // method, while the flat branch skips such files.
-                            return;
+                            // Files other than JPGs are passed over, as in the flat branch.
+                            continue;
                         }
                     }
                 }

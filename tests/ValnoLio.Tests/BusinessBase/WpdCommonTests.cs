@@ -75,6 +75,18 @@ namespace ValnoLio.Tests.BusinessBase
         }
 
         [Fact]
+        public void CopyCacheGoesPastOtherFilesOfANestedCamera()
+        {
+            Photo(Path.GetFullPath(ConfigurationManager.AppSettings["PortableDevicesFolder"]), @"usb#vid_2672&pid_000c#CAMA1/Storage/DCIM/100GOPRO/G0001.THM");
+            string a = Path.Combine(outDir, "A");
+            Directory.CreateDirectory(a);
+            WpdCommon.CopyCache(new Hashtable { { "sd1", "CAMA1,1" } }, new List<string[]> { new[] { "2", a } });
+
+            WaitFor(() => File.Exists(a + "/1.~!@#$.JPG") && !Directory.Exists(a + "/1"));
+            Assert.Equal("G0003.JPG", File.ReadAllText(a + "/1.~!@#$.JPG"));
+        }
+
+        [Fact]
         public void BatchCopyResumesFromTheSavedLog()
         {
             // A run that stopped after two files of camera 1 saved its state; the next run reads
