@@ -48,10 +48,9 @@ namespace ValnoLio.Panorama.Business.PanoEditor
                 fs = new FileStream(xmlUrl, FileMode.Open);
                 xmlMenu = (CampusMap)serializer.Deserialize(fs);
                 // Takes the first position type whose Id equals id, in file order, so a duplicate
-                // id later in the file is never reached; if no type matches, FirstOrDefault yields
-                // null and reading MapPositions throws NullReferenceException, which is logged and
-                // rethrown.
-                mapMenus = xmlMenu.PositionType.Where(p => p.Id == id).FirstOrDefault().MapPositions;
+                // id later in the file is never reached; if no type matches, an empty list is
+                // returned.
+                mapMenus = xmlMenu.PositionType.Where(p => p.Id == id).Select(p => p.MapPositions).FirstOrDefault() ?? new List<MapPosition>();
                 return mapMenus;
             }
             catch (Exception e)
@@ -181,7 +180,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
             }
             catch (Exception e)
             {
-                TELog.Logger.Error(string.Format("XmlPositionOperator.FindAllMapPositionName调用异常", e));
+                TELog.Logger.Error(string.Format("XmlPositionOperator.FindAllMapPositionName调用异常"), e);
                 throw e;
             }
             finally
@@ -208,12 +207,12 @@ namespace ValnoLio.Panorama.Business.PanoEditor
             try
             {
                 // Reads the panorama map file instead of the campus map and otherwise follows
-                // GetXmlByParentId, including the exception when no type has the id.
+                // GetXmlByParentId, including the empty list when no type has the id.
                 string xmlUrl = AppDomain.CurrentDomain.BaseDirectory + "DataBase\\panomap.xml";
                 XmlSerializer serializer = new XmlSerializer(typeof(PanoMap));
                 fs = new FileStream(xmlUrl, FileMode.Open);
                 panoMap = (PanoMap)serializer.Deserialize(fs);
-                mapMenus = panoMap.PositionType.Where(p => p.Id == id).FirstOrDefault().PanoPositions;
+                mapMenus = panoMap.PositionType.Where(p => p.Id == id).Select(p => p.PanoPositions).FirstOrDefault() ?? new List<PanoPosition>();
                 return mapMenus;
             }
             catch (Exception e)
@@ -363,7 +362,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
             }
             catch (Exception e)
             {
-                TELog.Logger.Error(string.Format("XmlPositionOperator.FindAllMapPositionName调用异常", e));
+                TELog.Logger.Error(string.Format("XmlPositionOperator.FindAllMapPositionName调用异常"), e);
                 throw e;
             }
             finally
@@ -471,7 +470,7 @@ namespace ValnoLio.Panorama.Business.PanoEditor
             }
             catch (Exception e)
             {
-                TELog.Logger.Error(string.Format("XmlPositionOperator.FindMapMainMenuByXml调用异常", e));
+                TELog.Logger.Error(string.Format("XmlPositionOperator.FindMapMainMenuByXml调用异常"), e);
                 throw e;
             }
             finally

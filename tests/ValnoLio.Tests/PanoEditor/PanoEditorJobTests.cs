@@ -364,6 +364,7 @@ namespace ValnoLio.Tests.PanoEditor
                 Assert.Empty(XmlPositionOperator.FindAllMapPositionName());
                 Assert.Empty(XmlPositionOperator.FindAllPanoPointByXml());
                 Assert.Empty(XmlPositionOperator.FindAllTextOverlays());
+                Assert.Empty(XmlPositionOperator.GetXmlByParentId(1));
                 File.WriteAllText(Path.Combine(db, "campusmap.xml"), "<CampusMap><PositionType id=\"1\" parentid=\"0\" name=\"campus\"><mapposition id=\"7\" name=\"library\" lon=\"120.1\" lat=\"30.2\" /></PositionType>"
                     + "<PositionType id=\"2\" parentid=\"1\" name=\"halls\"><mapposition id=\"8\" name=\"hall\" /></PositionType></CampusMap>");
                 File.WriteAllText(Path.Combine(db, "panomap.xml"), "<PanoMap><PositionType id=\"3\" PanelId=\"1\" parentid=\"0\" name=\"tour\"><panoposition id=\"9\" name=\"gate\" panoname=\"p1\" /></PositionType></PanoMap>");
