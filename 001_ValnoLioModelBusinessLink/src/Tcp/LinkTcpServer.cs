@@ -188,6 +188,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
             if (string.IsNullOrEmpty(ipAddress))
             {
                 logger.Warn(string.Format("TcpListener监听到IP空的试图连接,RemoteEndPoint : {0}", tcpClient.Client.RemoteEndPoint.ToString()));
+                tcpClient.Close();
                 return;
             }
             TcpContext keyContext = null;
