@@ -49,8 +49,9 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                 }
                 catch (Exception e)
                 {
-                    // A refused call ends its session too; a proxy that never opened has none.
-                    if (State == CommunicationState.Opened)
+                    // A refused call ends its session too, and a faulted channel is released;
+                    // a proxy that never opened has none.
+                    if (State == CommunicationState.Opened || State == CommunicationState.Faulted)
                     {
                         Abort();
                     }
