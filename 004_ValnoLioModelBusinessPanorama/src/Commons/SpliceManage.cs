@@ -208,7 +208,7 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         public int GetQueueCount()
         {
             // Counts only waiting items, not the running one.
-            return this.workQueue.Count();
+            return this.workQueue.Count;
         }
 
         /// <summary>
