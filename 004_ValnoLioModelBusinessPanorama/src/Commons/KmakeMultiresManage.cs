@@ -187,7 +187,7 @@ namespace ValnoLio.Model.Business.Panorama.Commons
         public List<KmakeItem> GetQueue()
         {
             List<KmakeItem> workItemList = new List<KmakeItem>();
-            lock (this.workItemList)
+            lock (workQueue.SyncRoot)
             {
                 // Copies only the waiting jobs into a new list, so changes to the result do not
                 // affect workQueue.
