@@ -116,10 +116,11 @@ namespace ValnoLio.Model.Business.Panorama.Commons
             }
             workItem.State = KmakeState.NewItem;
             // The limit is one running job. Example: the first call finds 0 in progress and starts
-            // its job; a second call while that job runs finds 1 and queues.
+            // its job; a second call while that job runs finds 1 and queues, as does a call that
+            // finds jobs waiting.
             lock (workQueue.SyncRoot)
             {
-                if (WorkItemCount < 1)//判断线程是否忙限额
+                if (WorkItemCount < 1 && workQueue.Count == 0)//判断线程是否忙限额
                 {
                     QueueWorkItem(workItem);
                 }

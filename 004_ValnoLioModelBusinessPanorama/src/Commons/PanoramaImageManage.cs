@@ -101,9 +101,9 @@ namespace ValnoLio.Model.Business.Panorama.Commons
                 lock (this.workItemList)
                     this.workItemList.Add(workItem);
                 workItem.State = KmakeState.NewItem;
-                // With no item in Progress the count is 0 and the item starts now; with one running,
-                // the count is 1 and the item waits in the queue.
-                if (WorkItemCount < 1) // 可以执行
+                // With no item in Progress and none waiting the item starts now; with one running,
+                // the count is 1 and the item waits in the queue, as it does behind waiting items.
+                if (WorkItemCount < 1 && this.workQueue.Count == 0) // 可以执行
                 {
                     this.QueueWorkItem(workItem);
                 }
