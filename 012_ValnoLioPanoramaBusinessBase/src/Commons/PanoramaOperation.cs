@@ -76,11 +76,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             try
             {
                 FileStream OriginalFS = new FileStream(tpPath, FileMode.Open);
-                StreamReader sr = new StreamReader(OriginalFS);
+                using StreamReader sr = new StreamReader(OriginalFS);
                 string line = sr.ReadLine();
 
                 FileStream OpFs = new FileStream(osPath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(OpFs);
+                using StreamWriter sw = new StreamWriter(OpFs);
 
                 while (line != null)
                 {
@@ -113,11 +113,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             try
             {
                 FileStream OriginalFS = new FileStream(tpPath, FileMode.Open);
-                StreamReader sr = new StreamReader(OriginalFS);
+                using StreamReader sr = new StreamReader(OriginalFS);
                 string line = sr.ReadLine();
 
                 FileStream OpFs = new FileStream(osPath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(OpFs);
+                using StreamWriter sw = new StreamWriter(OpFs);
 
                 while (line != null)
                 {
@@ -154,11 +154,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             try
             {
                 FileStream OriginalFS = new FileStream(tpPath, FileMode.Open);
-                StreamReader sr = new StreamReader(OriginalFS);
+                using StreamReader sr = new StreamReader(OriginalFS);
                 string line = sr.ReadLine();
 
                 FileStream OpFs = new FileStream(osPath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(OpFs);
+                using StreamWriter sw = new StreamWriter(OpFs);
 
                 while (line != null)
                 {
@@ -194,11 +194,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             try
             {
                 FileStream OriginalFS = new FileStream(tpPath, FileMode.Open);
-                StreamReader sr = new StreamReader(OriginalFS);
+                using StreamReader sr = new StreamReader(OriginalFS);
                 string line = sr.ReadLine();
 
                 FileStream OpFs = new FileStream(osPath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(OpFs);
+                using StreamWriter sw = new StreamWriter(OpFs);
 
                 while (line != null)
                 {
@@ -272,11 +272,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             try
             {
                 FileStream OriginalFS = new FileStream(tpPath, FileMode.Open);
-                StreamReader sr = new StreamReader(OriginalFS);
+                using StreamReader sr = new StreamReader(OriginalFS);
                 string line = sr.ReadLine();
 
                 FileStream OpFs = new FileStream(osPath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(OpFs);
+                using StreamWriter sw = new StreamWriter(OpFs);
 
                 while (line != null)
                 {
