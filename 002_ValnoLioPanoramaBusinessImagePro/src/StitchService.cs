@@ -260,6 +260,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                 pProcess1.Start();
 
                 pProcess1.WaitForExit();
+                pProcess1.Dispose();
 
                 PREMIUM_WIDTH = 1900;
                 PREMIUM_HEIGHT = 1900;
@@ -294,6 +295,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                 pProcess2.Start();
 
                 pProcess2.WaitForExit();
+                pProcess2.Dispose();
 
                 File.Copy(imagePath + "\\\\" + imageName + "_sphere.jpg", imagePath + "\\" + imageName + ".jpg", true);
                 File.Delete(imagePath + "\\\\" + imageName + "_sphere.jpg");
