@@ -131,20 +131,22 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                                 {
                                     orgImage = new Bitmap(ms);
                                 }
-                                if (potoImageInfo.CameraRotateFlipType != RotateFlipType.RotateNoneFlipNone)
+                                using (orgImage)
                                 {
-                                    // 无论什么情况下都能搞对了 
-                                    orgImage.RotateFlip(potoImageInfo.CameraRotateFlipType);
-                                }
-                                else
-                                {
-                                    orgImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                                    orgImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                                }
+                                    if (potoImageInfo.CameraRotateFlipType != RotateFlipType.RotateNoneFlipNone)
+                                    {
+                                        // 无论什么情况下都能搞对了 
+                                        orgImage.RotateFlip(potoImageInfo.CameraRotateFlipType);
+                                    }
+                                    else
+                                    {
+                                        orgImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                                        orgImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                                    }
 
-                                string ext = string.Format("{0}.~!@#$.JPG", i);                                
-                                orgImage.Save(System.IO.Path.Combine(subWorkDIr, ext), ImageFormat.Jpeg);
-                                orgImage.Dispose();
+                                    string ext = string.Format("{0}.~!@#$.JPG", i);                                
+                                    orgImage.Save(System.IO.Path.Combine(subWorkDIr, ext), ImageFormat.Jpeg);
+                                }
                             }
                         }
                     }
@@ -271,10 +273,10 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                     premiumRoll = roll;
                 }
 
-                Image result = CommonHelper.CombinImage(imagePath + "\\" + imageName + "_d.jpg", premiumImagePath, premiumPitch, premiumRoll, PREMIUM_WIDTH, PREMIUM_HEIGHT);
-
-                result.Save(Path.GetFullPath(imagePath + "\\" + imageName + "Premium_d.jpg"));
-                result.Dispose();
+                using (Image result = CommonHelper.CombinImage(imagePath + "\\" + imageName + "_d.jpg", premiumImagePath, premiumPitch, premiumRoll, PREMIUM_WIDTH, PREMIUM_HEIGHT))
+                {
+                    result.Save(Path.GetFullPath(imagePath + "\\" + imageName + "Premium_d.jpg"));
+                }
 
                 Process pProcess2 = new Process();
 
