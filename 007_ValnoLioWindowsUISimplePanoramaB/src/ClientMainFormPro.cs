@@ -90,7 +90,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         }
 
         /// <summary>
-        /// Reads partitionName\MISC\version.txt. When the file has more than six lines and line
+        /// Reads partitionName\MISC\version.txt. When the file has at least six lines and line
         /// index 5 contains "wifi mac", it returns the characters starting two past the first colon
         /// and ending before the line's last two characters. Any exception, such as a missing file,
         /// is swallowed and the result stays empty, so callers see an empty string for cards
@@ -102,7 +102,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             try
             {
                 IList<string> versionInfoArray = CommonHelper.GetInfoText(partitionName + @"\MISC\version.txt");
-                if (versionInfoArray.Count > 6 && versionInfoArray[5].Contains("wifi mac"))
+                if (versionInfoArray.Count > 5 && versionInfoArray[5].Contains("wifi mac"))
                 {
                     int index = versionInfoArray[5].IndexOf(":");
                     // The start is index+2 and the length is Length-index-4, so the end falls at
