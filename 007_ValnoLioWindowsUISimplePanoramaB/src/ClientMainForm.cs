@@ -626,18 +626,21 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                                     //判断path是否有值，如果没有值则赋值
                                     if (photoInfoPathText.Text == "")
                                     {
-                                        isDistinguish = true;
-                                        photoInfoPathText.Text = name;
                                         string cameraVersionFilePath = name + @"\CameraVersion.txt";
                                         IList<string> arrayCameraVersion = CommonHelper.GetInfoText(cameraVersionFilePath);
+                                        // A file shorter than seven lines throws below before the
+                                        // info box is filled, so the card is read again next tick.
+                                        System.Collections.Hashtable table = new System.Collections.Hashtable();
+                                        table.Add("sd1", arrayCameraVersion[1]);
+                                        table.Add("sd2", arrayCameraVersion[2]);
+                                        table.Add("sd3", arrayCameraVersion[3]);
+                                        table.Add("sd4", arrayCameraVersion[4]);
+                                        table.Add("sd5", arrayCameraVersion[5]);
+                                        table.Add("sd6", arrayCameraVersion[6]);
                                         sn = arrayCameraVersion[0];
-                                        sdHashTable = new System.Collections.Hashtable();
-                                        sdHashTable.Add("sd1", arrayCameraVersion[1]);
-                                        sdHashTable.Add("sd2", arrayCameraVersion[2]);
-                                        sdHashTable.Add("sd3", arrayCameraVersion[3]);
-                                        sdHashTable.Add("sd4", arrayCameraVersion[4]);
-                                        sdHashTable.Add("sd5", arrayCameraVersion[5]);
-                                        sdHashTable.Add("sd6", arrayCameraVersion[6]);
+                                        sdHashTable = table;
+                                        isDistinguish = true;
+                                        photoInfoPathText.Text = name;
                                         // The delete button is only ever shown, never hidden
                                         // again. It appears only for models that
                                         // CommonHelper.IsCameraModel accepts or whose string
