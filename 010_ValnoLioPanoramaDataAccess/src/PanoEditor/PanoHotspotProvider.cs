@@ -45,22 +45,26 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoHotspot FindByLinkedId(long PanoramaPointId, long LinkedPanoramaPointId, bool IsSessionClose)
         {
             PanoHotspot v = null;
+            IDao<PanoHotspot> dao = null;
             try
             {
-                IDao<PanoHotspot> dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
                 // Both ids must match, so this finds the hotspot from one point to one specific
                 // other point; SingleOrDefault gives null when none exists and throws, which is
                 // then logged and rewrapped, when several do.
                 v = dao.FindByQuery(string.Format("from PanoHotspot where PanoramaPointId ={0} and LinkedPanoramaPointId ={1}", PanoramaPointId, LinkedPanoramaPointId)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByLinkedId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByLinkedId()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
@@ -223,19 +227,23 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
             // logged and v stays null, so callers receive null instead of an exception, unlike the
             // other lookups here.
             List<PanoHotspot> v = null;
+            IDao<PanoHotspot> dao = null;
             try
             {
-                IDao<PanoHotspot> dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
                 v = dao.FindByQuery(string.Format("from PanoHotspot where 1 = 1")).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
 
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindAllPanoHot()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
@@ -248,22 +256,26 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoHotspot> FindByPanoramaPointId(long id, bool IsSessionClose = false)
         {
             List<PanoHotspot> v = null;
+            IDao<PanoHotspot> dao = null;
             try
             {
-                IDao<PanoHotspot> dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
                 // Matches only rows whose PanoramaPointId equals the id; rows that carry it only
                 // in LinkedPanoramaPointId are not included. ToList yields an empty list, not
                 // null, when none match.
                 v = dao.FindByQuery(string.Format("from PanoHotspot where PanoramaPointId ={0}", id)).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoramaPointId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoramaPointId()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
@@ -276,21 +288,25 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoHotspot> FindByPanoramataskId(long id, bool IsSessionClose = false)
         {
             List<PanoHotspot> v = null;
+            IDao<PanoHotspot> dao = null;
             try
             {
-                IDao<PanoHotspot> dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoHotspot>();
                 // Filters on the hotspot's own PanoramataskId property, not on the task of its
                 // points; an empty list comes back when nothing matches.
                 v = dao.FindByQuery(string.Format("from PanoHotspot where PanoramataskId ={0}", id)).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoramataskId()", (typeof(PanoHotspot)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoramataskId()", (typeof(PanoHotspot)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
