@@ -27,22 +27,26 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoramaTask> FindProjectNotBrowse(bool IsSessionClose=false)
         {
             List<PanoramaTask> v = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 // The 'is null' test on the PanoramaBrowse association selects tasks whose
                 // reference is unset.
                 v = dao.FindByQuery(string.Format("from PanoramaTask p where p.PanoramaBrowse is null")).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
 
                 PanoEditorLog.Logger.Error(string.Format("查询 FindProjectNotBrowse()", new object[0]), ex);
                 throw new Exception(string.Format("查询 FindProjectNotBrowse()", new object[0]), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
@@ -73,23 +77,27 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaBrowse FindByPanoramaBrowseName(string projectname,bool IsSessionClose)
         {
             PanoramaBrowse v = null;
+            IDao<PanoramaBrowse> dao = null;
             try
             {
-                IDao<PanoramaBrowse> dao = DaoFactory.NHibernateDaoCreate<PanoramaBrowse>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaBrowse>();
                 // A null name is treated as empty, and single quotes are doubled so they stay
                 // inside the HQL literal, e.g. Lake's Edge becomes Lake''s Edge; SingleOrDefault
                 // throws if two browses share a name.
                 v = dao.FindByQuery(string.Format("from PanoramaBrowse where ProjectName ='{0}'", (projectname ?? string.Empty).Replace("'", "''"))).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
 
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoramaBrowseName()", (typeof(PanoramaBrowse)).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoramaBrowseName()", (typeof(PanoramaBrowse)).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return v;
         }
