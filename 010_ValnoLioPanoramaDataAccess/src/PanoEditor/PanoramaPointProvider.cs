@@ -46,18 +46,15 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaPoint FindByPanoramaInfoId(long id, bool IsSessionClose)
         {
             PanoramaPoint info = default(PanoramaPoint);
+            IDao<PanoramaPoint> dao = null;
             try
             {
-                IDao<PanoramaPoint> dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
 
                 // The id goes into the HQL as a plain number. SingleOrDefault gives null when no
                 // point has this info id and throws when more than one does; that throw is caught
                 // below and rewrapped.
                 info = dao.FindByQuery(string.Format("from PanoramaPoint where IPanoramaInfoId ={0}", id)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
@@ -67,6 +64,13 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 // pattern.
                 throw new Exception(string.Format("查询{0} FindByPanoramaInfoId()", typeof(PanoramaPoint).Name), ex);
             }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
+            }
             return info;
         }
         #endregion
@@ -74,24 +78,28 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaPoint FindPanoramaByPanoName(string panoName, bool IsSessionClose)
         {
             PanoramaPoint point = null;
+            IDao<PanoramaPoint> dao = null;
             try
             {
-                IDao<PanoramaPoint> dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
                 // Null becomes an empty name, and each single quote is doubled so that a name such
                 // as a'b stays inside the quoted HQL literal instead of ending it.
                 string safeName = (panoName ?? string.Empty).Replace("'", "''");
                 // This is an exact whole-name match, and more than one point with the same name
                 // makes SingleOrDefault throw.
                 point = dao.FindByQuery(string.Format("from PanoramaPoint where NAME ='{0}'", safeName)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindPanoramaByPanoName()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("查询{0} FindPanoramaByPanoName()", typeof(PanoramaPoint).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return point;
         }
@@ -103,10 +111,11 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoramaPoint> FindByRang(double minLongitude, double maxLongitude, double minLatitude, double maxLatitude, bool IsSessionClose = false)
         {
             List<PanoramaPoint> points = new List<PanoramaPoint>();
+            IDao<PanoramaPoint> dao = null;
             try
             {
 
-                IDao<PanoramaPoint> dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
                 // Between is inclusive at both ends, so a point exactly on an edge is returned,
                 // for example one whose longitude equals maxLongitude. Bounds must be passed min
                 // first; swapped bounds match nothing.
@@ -114,16 +123,18 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 // Deleted points are still fetched from the database but are dropped in memory, so
                 // they are never returned.
                 points = dao.FindByQuery(hql).Where(p => !p.IsDelete).ToList();
-
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByRang()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByRang()", typeof(PanoramaPoint).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return points;
         }
@@ -161,23 +172,27 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoramaPoint> FindByTaskId(long TaskId, bool IsSessionClose = false)
         {
             List<PanoramaPoint> points = new List<PanoramaPoint>();
+            IDao<PanoramaPoint> dao = null;
             try
             {
-                IDao<PanoramaPoint> dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaPoint>();
                 // Unlike the paged overloads, this one also returns deleted and removed points.
                 string hql = string.Format("from PanoramaPoint where PanoramaTaskId ={0} order by name asc", TaskId);
                 // The database already sorts by name. The in-memory OrderBy sorts again with the
                 // default string comparer, and its order is the one returned.
                 points = dao.FindByQuery(hql).OrderBy(n => n.Name).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByTaskId()", typeof(PanoramaPoint).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByTaskId()", typeof(PanoramaPoint).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
             return points;
         }
@@ -569,24 +584,30 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static IList<PanoPoint> FindAllPanoPoint()
         {
             IList<PanoPoint> points = new List<PanoPoint>();
+            IDao<PanoPoint> dao = null;
             try
             {
                 // The sqliteFactory key selects a separate session factory, so these points are
                 // read from the local database rather than the one behind PanoramaPoint.
-                IDao<PanoPoint> dao = DaoFactory.NHibernateDaoCreate<PanoPoint>("sqliteFactory");
+                dao = DaoFactory.NHibernateDaoCreate<PanoPoint>("sqliteFactory");
 
                 // Reads only points whose IsDelete is 0; with no arguments, string.Format returns
                 // the text unchanged.
                 string sql = string.Format("from PanoPoint where IsDelete =0");
                 points = dao.FindByQuery(sql).ToList();
-                // Unlike the other DAO lookups, this one always closes its DAO after a successful
-                // query.
-                dao.Close();
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindAllPanoPoint()", typeof(PanoPoint).Name), ex);
                 throw new Exception(string.Format("查询{0} FindAllPanoPoint()", typeof(PanoPoint).Name), ex);
+            }
+            finally
+            {
+                // Unlike the other DAO lookups, this one always closes its DAO.
+                if (dao != null)
+                {
+                    dao.Close();
+                }
             }
             return points;
         }
