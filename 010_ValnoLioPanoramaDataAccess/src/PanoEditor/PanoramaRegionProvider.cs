@@ -28,19 +28,14 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaRegion FindByPanoramaRegionId(long id, bool IsSessionClose)
         {
             PanoramaRegion panoramaRegion = null;
+            IDao<PanoramaRegion> dao = null;
 
             try
             {
-                IDao<PanoramaRegion> dao = DaoFactory.NHibernateDaoCreate<PanoramaRegion>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaRegion>();
                 // SingleOrDefault returns null when no row matches and throws when more than one
                 // does; the catch below logs that throw and rethrows it.
                 panoramaRegion = dao.FindByQuery(string.Format("from PanoramaRegion where PanoramaRegionId={0}", id)).SingleOrDefault();
-
-                // When IsSessionClose is false the DAO is left open for the caller.
-                if ( IsSessionClose )
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
@@ -48,6 +43,14 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
                 // cause beneath the generic message.
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoramaRegionId()", typeof(PanoramaRegion).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoramaRegionId()", typeof(PanoramaRegion).Name), ex);
+            }
+            finally
+            {
+                // When IsSessionClose is false the DAO is left open for the caller.
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return panoramaRegion;
