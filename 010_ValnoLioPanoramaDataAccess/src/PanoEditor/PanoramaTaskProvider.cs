@@ -30,19 +30,23 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static List<PanoramaTask> FindByProjectId(long id,bool IsSessionClose=false)
         {
             List<PanoramaTask> list = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 list = dao.FindByQuery(string.Format("from PanoramaTask where PanoramaProjectId ={0}", id)).ToList();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByShootWorkId()", typeof(PanoramaTask).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByShootWorkId()", typeof(PanoramaTask).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return list;
@@ -51,21 +55,25 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaTask FindByShootWorkId(long id, bool IsSessionClose = false)
         {
             PanoramaTask panoramaTask = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 // SingleOrDefault yields null when nothing matches and throws when two tasks share
                 // the shoot work id; that throw is logged and rewrapped.
                 panoramaTask = dao.FindByQuery(string.Format("from PanoramaTask where IShootWorkId ={0}",id)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByShootWorkId()", typeof(PanoramaTask).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByShootWorkId()", typeof(PanoramaTask).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return panoramaTask;
@@ -74,22 +82,26 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaTask FindByName(string name, bool IsSessionClose = false)
         {
             PanoramaTask panoramaTask = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 // Doubles any single quote and wraps the value in quotes to form an HQL string
                 // literal, treating null as an empty name; for example a'b becomes 'a''b'.
                 string sname = "'" + (name ?? string.Empty).Replace("'", "''") + "'";
                 panoramaTask = dao.FindByQuery(string.Format("from PanoramaTask where Name ={0}", sname)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByName()", typeof(PanoramaTask).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByName)", typeof(PanoramaTask).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return panoramaTask;
@@ -98,21 +110,25 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaTask FindByCode(string code, bool IsSessionClose = false)
         {
             PanoramaTask panoramaTask = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 // Same quoting as FindByName, applied to the task code.
                 string sname = "'" + (code ?? string.Empty).Replace("'", "''") + "'";
                 panoramaTask = dao.FindByQuery(string.Format("from PanoramaTask where Code ={0}", sname)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByCode()", typeof(PanoramaTask).Name), ex);
                 throw new Exception(string.Format("查询{0} FindByCode()", typeof(PanoramaTask).Name), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return panoramaTask;
@@ -121,19 +137,23 @@ namespace ValnoLio.Panorama.DataAccess.PanoEditor
         public static PanoramaTask FindByPanoramaTaskId(long id, bool IsSessionClose = false)
         {
             PanoramaTask panoramaTask = null;
+            IDao<PanoramaTask> dao = null;
             try
             {
-                IDao<PanoramaTask> dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
+                dao = DaoFactory.NHibernateDaoCreate<PanoramaTask>();
                 panoramaTask = dao.FindByQuery(string.Format("from PanoramaTask where PanoramaTaskId ={0}", id)).SingleOrDefault();
-                if (IsSessionClose)
-                {
-                    dao.Close();
-                }
             }
             catch (Exception ex)
             {
                 PanoEditorLog.Logger.Error(string.Format("查询{0} FindByPanoramaTaskId()", typeof(PanoramaTask)), ex);
                 throw new Exception(string.Format("查询{0} FindByPanoramaTaskId()", typeof(PanoramaTask)), ex);
+            }
+            finally
+            {
+                if (IsSessionClose && dao != null)
+                {
+                    dao.Close();
+                }
             }
 
             return panoramaTask;
