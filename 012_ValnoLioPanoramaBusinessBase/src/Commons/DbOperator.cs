@@ -273,11 +273,9 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
                         }
                         for (int w = 0; w < ii; w++) {
                             using (SQLiteCommand cmd = new SQLiteCommand(sqls[q * 1000 + w], conn)) {
-                                // sqlParams.Length counts every element of the two-dimensional array, so
-                                // dividing by the statement count gives the columns per row: 3 statements
-                                // with a [3,4] array give 12 / 3 = 4 parameters per statement. The first
-                                // dimension must therefore equal sqls.Length.
-                                for (int i = 0; i < sqlParams.Length / sqls.Length; i++) {
+                                // The second dimension gives the columns per row: 3 statements with a
+                                // [3,4] array give 4 parameters per statement.
+                                for (int i = 0; i < sqlParams.GetLength(1); i++) {
                                     // Row q * 1000 + w of sqlParams belongs to the statement at the same
                                     // index.
                                     if (sqlParams[q * 1000 + w, i] != null) {
