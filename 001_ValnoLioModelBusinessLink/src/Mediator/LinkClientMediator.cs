@@ -56,7 +56,7 @@ namespace ValnoLio.Model.Business.Link.Mediator
                         BinaryClientFormatterSinkProvider clientFormatterSinkProvider = new BinaryClientFormatterSinkProvider();
                         try
                         {
-                            clientChannel = new IpcChannel(Propc, clientFormatterSinkProvider, null);
+                            clientChannel = new IpcChannel(ClientChannelProperties, clientFormatterSinkProvider, null);
                             ChannelServices.RegisterChannel(clientChannel, false);
                         }
                         catch (Exception ex)

@@ -86,7 +86,7 @@ namespace ValnoLio.Model.Business.Link.Mediator
                 BinaryServerFormatterSinkProvider serverFormatterSinkProvider = new BinaryServerFormatterSinkProvider();
                 serverFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Full;
                 //实例化管道对象
-                serverChannel = new IpcChannel(Props, null, serverFormatterSinkProvider);
+                serverChannel = new IpcChannel(ServerChannelProperties, null, serverFormatterSinkProvider);
                 //注册通道管道
                 ChannelServices.RegisterChannel(serverChannel, false);
             }

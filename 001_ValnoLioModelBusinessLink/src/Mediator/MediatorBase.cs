@@ -9,22 +9,22 @@ namespace ValnoLio.Model.Business.Link.Mediator
 {
     internal class MediatorBase
     {
-        private IDictionary propc;
-        private IDictionary props;
+        private IDictionary clientChannelProperties;
+        private IDictionary serverChannelProperties;
         private string objectUrl;
-        public IDictionary Props
+        public IDictionary ServerChannelProperties
         {
-            get { return props; }
-            set { props = value; }
+            get { return serverChannelProperties; }
+            set { serverChannelProperties = value; }
         }
 
         /// <summary>
         /// 通信客户端属性
         /// </summary>
-        public IDictionary Propc
+        public IDictionary ClientChannelProperties
         {
-            get { return propc; }
-            set { propc = value; }
+            get { return clientChannelProperties; }
+            set { clientChannelProperties = value; }
         }
 
         private string objectFullUrl;
@@ -86,18 +86,18 @@ namespace ValnoLio.Model.Business.Link.Mediator
             this.objectFullUrl = string.Format("ipc://{0}/{1}", LinkConfig.ServerPortName, LinkConfig.ObjectUri);
             this.objectUrl = LinkConfig.ObjectUri;
 
-            this.propc = new System.Collections.Hashtable();
-            propc["name"] = "ipcclient" + Process.GetCurrentProcess().Id.ToString();
-            propc["portName"] = propc["portName"] +  Process.GetCurrentProcess().Id.ToString();
-            propc["authorizedGroup"] = LinkConfig.AuthorizedGroup;
-            propc["exclusiveAddressUse"] = LinkConfig.ExclusiveAddressUse;
+            this.clientChannelProperties = new System.Collections.Hashtable();
+            clientChannelProperties["name"] = "ipcclient" + Process.GetCurrentProcess().Id.ToString();
+            clientChannelProperties["portName"] = clientChannelProperties["portName"] +  Process.GetCurrentProcess().Id.ToString();
+            clientChannelProperties["authorizedGroup"] = LinkConfig.AuthorizedGroup;
+            clientChannelProperties["exclusiveAddressUse"] = LinkConfig.ExclusiveAddressUse;
 
-            this.props = new System.Collections.Hashtable();
-            props["connectionTimeout"] = -1;//-1代表永不超时
-            props["name"] = "ipcserver" + Process.GetCurrentProcess().Id.ToString();
-            props["portName"] = LinkConfig.ServerPortName;
-            props["authorizedGroup"] = LinkConfig.AuthorizedGroup;
-            props["exclusiveAddressUse"] = LinkConfig.ExclusiveAddressUse;
+            this.serverChannelProperties = new System.Collections.Hashtable();
+            serverChannelProperties["connectionTimeout"] = -1;//-1代表永不超时
+            serverChannelProperties["name"] = "ipcserver" + Process.GetCurrentProcess().Id.ToString();
+            serverChannelProperties["portName"] = LinkConfig.ServerPortName;
+            serverChannelProperties["authorizedGroup"] = LinkConfig.AuthorizedGroup;
+            serverChannelProperties["exclusiveAddressUse"] = LinkConfig.ExclusiveAddressUse;
         }
     }
 }
