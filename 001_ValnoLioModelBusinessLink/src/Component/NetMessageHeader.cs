@@ -161,22 +161,22 @@ namespace ValnoLio.Model.Business.Link.Component
             byte[] tmp = new byte[GetStreamLength()];
 
             int offset = 0;
-            byte[] tt = NetMessageHelper.GetBytesFromStr(this.Token);
-            for (int i = 0; i < tt.Length; i++)
+            byte[] tokenBytes = NetMessageHelper.GetBytesFromStr(this.Token);
+            for (int i = 0; i < tokenBytes.Length; i++)
             {
-                tmp[offset + i] = tt[i];
+                tmp[offset + i] = tokenBytes[i];
             }
             offset += 4;
-            byte[] aa = NetMessageHelper.GetBytesFromStr(this.Receiver);
-            for (int i = 0; i < aa.Length; i++)
+            byte[] receiverBytes = NetMessageHelper.GetBytesFromStr(this.Receiver);
+            for (int i = 0; i < receiverBytes.Length; i++)
             {
-                tmp[offset + i] = aa[i];
+                tmp[offset + i] = receiverBytes[i];
             }
             offset += 20;
-            byte[] bb = NetMessageHelper.GetBytesFromStr(this.Sender);
-            for (int i = 0; i < bb.Length; i++)
+            byte[] senderBytes = NetMessageHelper.GetBytesFromStr(this.Sender);
+            for (int i = 0; i < senderBytes.Length; i++)
             {
-                tmp[offset + i] = bb[i];
+                tmp[offset + i] = senderBytes[i];
             }
             offset += 20;
             byte[] zipMe = BitConverter.GetBytes(this.ZipMe);
