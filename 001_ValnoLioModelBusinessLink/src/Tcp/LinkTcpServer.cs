@@ -30,7 +30,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// Backing delegate for ReceiverNetMessage, invoked by ReceiveMessage on whichever thread
         /// is running ReceiveData.
         /// </summary>
-        private event NetMessageDelegate dh;
+        private event NetMessageDelegate receiverNetMessage;
         private EmsTcpListener tcplistener;
         /// <summary>
         /// The port and address the current listener was built with.
@@ -55,8 +55,8 @@ namespace ValnoLio.Model.Business.Link.Tcp
 
         public event NetMessageDelegate ReceiverNetMessage
         {
-            add { dh += value; }
-            remove { dh -= value; }
+            add { receiverNetMessage += value; }
+            remove { receiverNetMessage -= value; }
         }
 
         /// <summary>
@@ -424,9 +424,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// </summary>
         private void ReceiveMessage(NetMessage msg)
         {
-            if (dh != null)
+            if (receiverNetMessage != null)
             {
-                dh(msg);
+                receiverNetMessage(msg);
             }
         }
         #endregion

@@ -34,11 +34,11 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// <summary>
         /// Backing delegate for ConnectCountChanged, invoked with the current pool size.
         /// </summary>
-        private event SimpleIntDelegate dh;
+        private event SimpleIntDelegate connectCountChanged;
         public event SimpleIntDelegate ConnectCountChanged
         {
-            add { dh += value; }
-            remove { dh -= value; }
+            add { connectCountChanged += value; }
+            remove { connectCountChanged -= value; }
         }
         /// <summary>
         /// Tcp连接池对象
@@ -409,9 +409,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// </summary>
         private void OnTcpCountChange()
         {
-            if (dh != null)
+            if (connectCountChanged != null)
             {
-                dh(ConnectCount);
+                connectCountChanged(ConnectCount);
             }
         }
 
