@@ -100,8 +100,8 @@ namespace ValnoLio.Model.Business.Link.Ipc
         /// </summary>
         public EventServer()
         {
-            AnsyRaiseInner = new RaiseInnerMessageHandler(RaiseInner);
-            AnsyRaiseNetwork = new RaiseNetworkMessageHandler(RaiseNetwork);
+            asyncRaiseInner = new RaiseInnerMessageHandler(RaiseInner);
+            asyncRaiseNetwork = new RaiseNetworkMessageHandler(RaiseNetwork);
            
             //初始化服务器监控线程
             InitEventServer();
@@ -337,7 +337,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
                     nodeManager.NodeOnline += new NodeManager.NodeDelegateHandler(nodeManager_NodeOnline);
                     nodeManager.NodeOffline += new NodeManager.NodeDelegateHandler(nodeManager_NodeOffline);
                     nodeManager.NodeTimeout += new SimpleStrDelegate(nodeManager_NodeTimeout);
-                    nodeManager.NodeHeart += new NodeManager.NodeDelegateHandler(nodeManager_NodeHeat);
+                    nodeManager.NodeHeart += new NodeManager.NodeDelegateHandler(nodeManager_NodeHeart);
                 }
                 if (tcpServer == null)
                 {
@@ -385,7 +385,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
             logger.Debug(string.Format("节点{0}上线，向系统管理发送", nodeInfo.NodeName));
         }
 
-        private void nodeManager_NodeHeat(NodeInfo nodeInfo)
+        private void nodeManager_NodeHeart(NodeInfo nodeInfo)
         {
         }
 
@@ -415,7 +415,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
             {
                 logger.Debug(string.Format("网络层收到消息事件通知，消息类型:{0},消息接收者：{1},消息发送者:{2}", message.MessageContractType, message.Receiver, message.Sender));
                 //应用层接收网络层消息采用异步的方式接收消息
-                AnsyRaiseInner.BeginInvoke(message, null, null);
+                asyncRaiseInner.BeginInvoke(message, null, null);
             }
             else
             {
@@ -635,7 +635,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
         /// <summary>
         /// 声明应用层异步接收网络层消息的方法的委托
         /// </summary>
-        private RaiseInnerMessageHandler AnsyRaiseInner;
+        private RaiseInnerMessageHandler asyncRaiseInner;
         /// <summary>
         /// 遍历保存在delegateMap的委托,存储的为常规的订阅在消息总线中的响应方法,
         /// 对应的有IPC方式和TCP方式
@@ -743,7 +743,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
         /// <summary>
         /// 声明网络节点异步接收网络层消息的方法的委托
         /// </summary>
-        private RaiseNetworkMessageHandler AnsyRaiseNetwork;
+        private RaiseNetworkMessageHandler asyncRaiseNetwork;
 
         /// <summary>
         /// 通过Tcp客户端将消息发送到网络层
