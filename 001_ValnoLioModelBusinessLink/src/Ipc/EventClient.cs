@@ -187,7 +187,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
                     {
                         try
                         {
-                            stp.QueueWorkItem(new WorkItemCallback(DoExcecuteDelegate), iMessage);
+                            stp.QueueWorkItem(new WorkItemCallback(DoExecuteDelegate), iMessage);
                         }
                         catch (Exception ex)
                         {
@@ -203,7 +203,7 @@ namespace ValnoLio.Model.Business.Link.Ipc
         /// 使用线程池执行应用端订阅消息方法
         /// </summary>
         /// <param name="args"></param>
-        private object DoExcecuteDelegate(object args)
+        private object DoExecuteDelegate(object args)
         {
             try
             {
