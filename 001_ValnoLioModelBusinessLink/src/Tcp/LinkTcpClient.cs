@@ -146,9 +146,9 @@ namespace ValnoLio.Model.Business.Link.Tcp
         /// Guards both the length fields and the rate fields, so a timer tick never runs in the
         /// middle of an update.
         /// </summary>
-        private static object caculateObject = new object();
+        private static object calculateLock = new object();
 
-        private static Timer caculateTimer;
+        private static Timer calculateTimer;
 
         private static double MbLength = 1048576.0;
         private static double KbLength = 1024.0;
@@ -164,12 +164,12 @@ namespace ValnoLio.Model.Business.Link.Tcp
         {
             // Due time 0 and period 1000 ms: the first rate is computed at once, then every second
             // for the life of the process.
-            caculateTimer = new Timer(DoTimerCallback, null, 0, 1000);
+            calculateTimer = new Timer(DoTimerCallback, null, 0, 1000);
         }
 
         private static void DoTimerCallback(object state)
         {
-            lock (caculateObject)
+            lock (calculateLock)
             {
                 // The rate is read and the window reset under one lock, so bytes added by
                 // IncreaseEndLength land either in this second's rate or the next, and none fall
@@ -188,8 +188,8 @@ namespace ValnoLio.Model.Business.Link.Tcp
         {
             // The timer is static, so finalizing any instance stops the rate updates for every
             // caller.
-            if (caculateTimer != null)
-                caculateTimer.Dispose();
+            if (calculateTimer != null)
+                calculateTimer.Dispose();
         }
 
         /// <summary>
@@ -484,7 +484,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
         private static void IncreaseEndLength(NetWorkType netType, long _endLength)
         {
             // Any network type other than A is counted as B.
-            lock (caculateObject)
+            lock (calculateLock)
             {
                 if (netType == NetWorkType.A)
                     aendLength += _endLength;
