@@ -136,15 +136,12 @@ namespace ValnoLio.Model.Business.Link.Component
 
         public int GetStreamLength()
         {
-            byte[] tmp = this.ToStream();
-            int guessSize = tmp.Length;
-            return guessSize;
+            return this.ToStream().Length;
         }
 
         public byte[] ToStream()
         {
-            byte[] tmp = SerializeHelper.SerializeObject(this);
-            return tmp;
+            return SerializeHelper.SerializeObject(this);
         }
 
         public void ToStream(byte[] buff, int offset)
