@@ -332,41 +332,41 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                 }
                 else {
                     try {
-                    IPEndPoint ipe = new IPEndPoint(IPAddress.Any, 0);
-                    byte[] bBuffer = UdpServerInstance.Receive(ref ipe);
-                    if(ipe != null) {
-                        if(bBuffer.Length < NetMessageHelper.MessageHeaderLength) {
-                            logger.Error("收到错误的心跳数据,消息头小于指定长度");
-                            continue;
-                        }
+                        IPEndPoint ipe = new IPEndPoint(IPAddress.Any, 0);
+                        byte[] bBuffer = UdpServerInstance.Receive(ref ipe);
+                        if(ipe != null) {
+                            if(bBuffer.Length < NetMessageHelper.MessageHeaderLength) {
+                                logger.Error("收到错误的心跳数据,消息头小于指定长度");
+                                continue;
+                            }
 
-                        NetMessageHeader header = NetMessageHelper.ParseMessageHeader(bBuffer, 0);
-                        if(NetMessageHelper.MessageHeaderLength + header.MessageBodyLength > bBuffer.Length || !NetMessageHelper.ValidateMessageToken(header)) {
-                            logger.Error(String.Format("从{0}收到错误的心跳数据：消息长度错或者验证消息头时出错！", ipe.Address.ToString()));
-                            continue;
-                        }
+                            NetMessageHeader header = NetMessageHelper.ParseMessageHeader(bBuffer, 0);
+                            if(NetMessageHelper.MessageHeaderLength + header.MessageBodyLength > bBuffer.Length || !NetMessageHelper.ValidateMessageToken(header)) {
+                                logger.Error(String.Format("从{0}收到错误的心跳数据：消息长度错或者验证消息头时出错！", ipe.Address.ToString()));
+                                continue;
+                            }
                         
-                        byte[] bMessage = null;
-                        if(header.MessageBodyLength > 0) {
-                            bMessage = new byte[header.MessageBodyLength];
-                            for(int i = 0; i < bMessage.Length; i++) {
-                                bMessage[i] = bBuffer[NetMessageHelper.MessageHeaderLength + i];//消息体复制
+                            byte[] bMessage = null;
+                            if(header.MessageBodyLength > 0) {
+                                bMessage = new byte[header.MessageBodyLength];
+                                for(int i = 0; i < bMessage.Length; i++) {
+                                    bMessage[i] = bBuffer[NetMessageHelper.MessageHeaderLength + i];//消息体复制
+                                }
                             }
-                        }
-                        if(bMessage != null) {
-                            NodeInfo bodyInfo = null;
-                            try {
-                                bodyInfo = (NodeInfo)SerializeHelper.DeserializeBytes(bMessage, 0, header.MessageBodyLength, FormatterType.Binary);
-                            }
-                            catch(Exception ex) {
-                                logger.Error(String.Format("从{0}收到心跳数据，序列化消息主体时出错", ipe.Address.ToString()), ex);
-                            }
+                            if(bMessage != null) {
+                                NodeInfo bodyInfo = null;
+                                try {
+                                    bodyInfo = (NodeInfo)SerializeHelper.DeserializeBytes(bMessage, 0, header.MessageBodyLength, FormatterType.Binary);
+                                }
+                                catch(Exception ex) {
+                                    logger.Error(String.Format("从{0}收到心跳数据，序列化消息主体时出错", ipe.Address.ToString()), ex);
+                                }
 
-                            if(bodyInfo != null) {
-                                AnalyBodyInfo(bodyInfo, ipe, header);
+                                if(bodyInfo != null) {
+                                    AnalyBodyInfo(bodyInfo, ipe, header);
+                                }
                             }
                         }
-                    }
                     }
                     catch(Exception e) {
                         logger.Error("消息总线接收心跳数据时出错", e);
