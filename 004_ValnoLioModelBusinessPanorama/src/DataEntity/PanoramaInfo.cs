@@ -315,7 +315,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
         #endregion
         
         #region Navigation
-        private ShootWork bh;
+        private ShootWork keyShootWork;
         /// <summary>
         /// This is not a data member, so a loaded ShootWork is dropped when the entity crosses WCF,
         /// and only ShootWorkId remains. Setting it does not mark IsChanged.
@@ -323,8 +323,8 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
         [IgnoreDataMember]
         public virtual ShootWork ShootWork
         {
-            get { return this.bh; }
-            set { this.bh = value; }
+            get { return this.keyShootWork; }
+            set { this.keyShootWork = value; }
         }
         #endregion
 

@@ -145,7 +145,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
         /// Excluded from the data contract, so after a WCF transfer this back-reference is null on
         /// the receiving side and only PanoramaProgramId links the session to its project.
         /// </summary>
-        private PanoramaProgram bi;
+        private PanoramaProgram keyPanoramaProgram;
         /// <summary>
         /// 外键反向属性--PanoramaProgram
         /// </summary>
@@ -153,8 +153,8 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
         [IgnoreDataMember]
         public virtual PanoramaProgram PanoramaProgram
         {
-            get { return bi; }
-            set { bi = value; }
+            get { return keyPanoramaProgram; }
+            set { keyPanoramaProgram = value; }
         }
 
         /// <summary>
