@@ -544,45 +544,45 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                         var itemAppState = tempWorkStates[i];
                         // Splice stage: its state is copied onto the shared entry while the
                         // manager still holds the item.
-                        var item = SpliceManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (item != null)
+                        var spliceItem = SpliceManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                        if (spliceItem != null)
                         {
-                            itemAppState.MontageState = item.State;
+                            itemAppState.MontageState = spliceItem.State;
                             // Year 1 is the default DateTime, meaning the item has not started, so
                             // BeginDateTime stays unset instead of showing a placeholder time.
-                            if (item.StartTime.Year != 1)
-                                itemAppState.BeginDateTime = item.StartTime.ToString("yyyy-MM-dd HH:mm:ss");
+                            if (spliceItem.StartTime.Year != 1)
+                                itemAppState.BeginDateTime = spliceItem.StartTime.ToString("yyyy-MM-dd HH:mm:ss");
                             // An exception message is acted on once. The record's state is set to
                             // 0 through UpdatePanormaInfoState, the message is logged, and then it
                             // is cleared so later polls do not repeat the update.
-                            if (!string.IsNullOrEmpty(item.Message) && item.State == KmakeState.Exception)
+                            if (!string.IsNullOrEmpty(spliceItem.Message) && spliceItem.State == KmakeState.Exception)
                             {
                                 PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取拼接状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, item.Message));
-                                item.Message = string.Empty;
+                                logger.Debug(string.Format("全景服务类执行获取拼接状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, spliceItem.Message));
+                                spliceItem.Message = string.Empty;
                             }
                             // A stage item is cleared from its manager only once its end time is
                             // later than its start and it is in a final state. After that,
                             // GetWorkItemByNumber yields null and the entry keeps the last copied
                             // state.
-                            if (item.EndTime > item.StartTime && (item.State == KmakeState.Completed || item.State == KmakeState.Exception))
+                            if (spliceItem.EndTime > spliceItem.StartTime && (spliceItem.State == KmakeState.Completed || spliceItem.State == KmakeState.Exception))
                             {
                                 SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
                             }
                         }
                         // Image-saving stage, handled by the same rules as splicing, fills
                         // SaveImageState.
-                        var item1 = PanoramaImageManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (item1 != null)
+                        var saveImageItem = PanoramaImageManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                        if (saveImageItem != null)
                         {
-                            itemAppState.SaveImageState = item1.State;
-                            if (!string.IsNullOrEmpty(item1.Message) && item1.State == KmakeState.Exception)
+                            itemAppState.SaveImageState = saveImageItem.State;
+                            if (!string.IsNullOrEmpty(saveImageItem.Message) && saveImageItem.State == KmakeState.Exception)
                             {
                                 PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取保存图片过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, item1.Message));
-                                item1.Message = string.Empty;
+                                logger.Debug(string.Format("全景服务类执行获取保存图片过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, saveImageItem.Message));
+                                saveImageItem.Message = string.Empty;
                             }
-                            if (item1.EndTime > item1.StartTime && (item1.State == KmakeState.Completed || item1.State == KmakeState.Exception))
+                            if (saveImageItem.EndTime > saveImageItem.StartTime && (saveImageItem.State == KmakeState.Completed || saveImageItem.State == KmakeState.Exception))
                             {
                                 PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
                             }
@@ -590,20 +590,20 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                         // Tiling is the last stage. Its completion also stamps EndDateTime, which
                         // is what allows the entry to be removed below and by
                         // GetAllClientWorkItem.
-                        var item2 = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (item2 != null)
+                        var multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                        if (multiresItem != null)
                         {
-                            itemAppState.MultiresState = item2.State;
-                            if (!string.IsNullOrEmpty(item2.Message) && itemAppState.MultiresState == KmakeState.Exception)
+                            itemAppState.MultiresState = multiresItem.State;
+                            if (!string.IsNullOrEmpty(multiresItem.Message) && itemAppState.MultiresState == KmakeState.Exception)
                             {
                                 PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取拆分状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, item2.Message));
-                                item2.Message = string.Empty;
+                                logger.Debug(string.Format("全景服务类执行获取拆分状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, multiresItem.Message));
+                                multiresItem.Message = string.Empty;
                             }
-                            if (item2.EndTime > item2.StartTime && (item2.State == KmakeState.Completed || item2.State == KmakeState.Exception))
+                            if (multiresItem.EndTime > multiresItem.StartTime && (multiresItem.State == KmakeState.Completed || multiresItem.State == KmakeState.Exception))
                             {
                                 KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
-                                itemAppState.EndDateTime = item2.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
+                                itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
                             }
                         }
                     }
@@ -700,12 +700,12 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                     // plus recoverTime has passed, the entry is stamped with EndDateTime and the
                     // job is cleared from all three managers. The next call's first step then
                     // removes the entry.
-                    KmakeItem item3 = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                    if (item3 != null)
+                    KmakeItem multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                    if (multiresItem != null)
                     {
-                        if (item3.EndTime > item3.StartTime && item3.EndTime.AddMinutes(recoverTime) < DateTime.Now)
+                        if (multiresItem.EndTime > multiresItem.StartTime && multiresItem.EndTime.AddMinutes(recoverTime) < DateTime.Now)
                         {
-                            itemAppState.EndDateTime = item3.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
+                            itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
                             SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
                             PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
                             KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
