@@ -482,9 +482,9 @@ namespace ValnoLio.Model.Business.Panorama.Business
         /// <summary>
         /// 调用更新全景信息状态
         /// </summary>
-        /// <param name="panormaInfoNumber">全景信息编号</param>
+        /// <param name="panoramaInfoNumber">全景信息编号</param>
         /// <param name="status">状态</param>
-        internal void UpdatePanormaInfoState(string panormaInfoNumber, int status=1)
+        internal void UpdatePanoramaInfoState(string panoramaInfoNumber, int status=1)
         {
             lock (objLock)
             {
@@ -492,13 +492,13 @@ namespace ValnoLio.Model.Business.Panorama.Business
                 {
                     // status defaults to 1 when omitted; only the number is validated, and status
                     // goes to the DAO exactly as given.
-                    if (string.IsNullOrEmpty(panormaInfoNumber))
+                    if (string.IsNullOrEmpty(panoramaInfoNumber))
                     {
                         throw new ArgumentNullException("更新全景信息状态时，传入参数为空值");
                     }
 
                     var panoramaDao = new PanoramaInfoDao();
-                    panoramaDao.UpdatePanormaInfoState(panormaInfoNumber,status);
+                    panoramaDao.UpdatePanoramaInfoState(panoramaInfoNumber,status);
 
                 }
                 catch (Exception ex)
@@ -506,7 +506,7 @@ namespace ValnoLio.Model.Business.Panorama.Business
 
                     // This log text records the panorama number but not ex.Message; the message
                     // still travels in the logged ex and in the rethrown exception.
-                    logger.Error(string.Format("调用更新全景信息状态时出现异常信息，全景编号:{0}",panormaInfoNumber), ex);
+                    logger.Error(string.Format("调用更新全景信息状态时出现异常信息，全景编号:{0}",panoramaInfoNumber), ex);
                     throw new Exception(ex.Message, ex);
                 }
             }

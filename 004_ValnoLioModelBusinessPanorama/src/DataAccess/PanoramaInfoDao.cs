@@ -33,7 +33,7 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
             {
                 ICriteria criteria = session.CreateCriteria<PanoramaInfo>();
                 // Only rows with Status 1 are listed, which is the value a new PanoramaInfo starts
-                // with. A point given any other status through UpdatePanormaInfoState no longer
+                // with. A point given any other status through UpdatePanoramaInfoState no longer
                 // appears here.
                 criteria.Add(Restrictions.Eq("Status", 1));
                 return criteria.List<PanoramaInfo>();
@@ -198,7 +198,7 @@ namespace ValnoLio.Model.Business.Panorama.DataAccess
         /// </summary>
         /// <param name="panoramaNumber">全景编号</param>
         /// <param name="status">状态</param>
-        internal void UpdatePanormaInfoState(string panoramaNumber, int status)
+        internal void UpdatePanoramaInfoState(string panoramaNumber, int status)
         {
             ISession session = NHSessionFactory.OpenSession();
             ITransaction transaction = session.BeginTransaction();

@@ -276,7 +276,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
             set
             {
                 // Status starts at 1, the value GetAllInfos and GetPanoramaInfoById require.
-                // UpdatePanormaInfoState changes the stored status without going through this
+                // UpdatePanoramaInfoState changes the stored status without going through this
                 // setter.
                 IsChanged |= (keyStatus != value);
                 keyStatus = value;

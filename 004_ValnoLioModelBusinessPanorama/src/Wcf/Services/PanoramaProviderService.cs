@@ -553,11 +553,11 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                             if (spliceItem.StartTime.Year != 1)
                                 itemAppState.BeginDateTime = spliceItem.StartTime.ToString("yyyy-MM-dd HH:mm:ss");
                             // An exception message is acted on once. The record's state is set to
-                            // 0 through UpdatePanormaInfoState, the message is logged, and then it
+                            // 0 through UpdatePanoramaInfoState, the message is logged, and then it
                             // is cleared so later polls do not repeat the update.
                             if (!string.IsNullOrEmpty(spliceItem.Message) && spliceItem.State == KmakeState.Exception)
                             {
-                                PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
+                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
                                 logger.Debug(string.Format("全景服务类执行获取拼接状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, spliceItem.Message));
                                 spliceItem.Message = string.Empty;
                             }
@@ -578,7 +578,7 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                             itemAppState.SaveImageState = saveImageItem.State;
                             if (!string.IsNullOrEmpty(saveImageItem.Message) && saveImageItem.State == KmakeState.Exception)
                             {
-                                PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
+                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
                                 logger.Debug(string.Format("全景服务类执行获取保存图片过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, saveImageItem.Message));
                                 saveImageItem.Message = string.Empty;
                             }
@@ -596,7 +596,7 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
                             itemAppState.MultiresState = multiresItem.State;
                             if (!string.IsNullOrEmpty(multiresItem.Message) && itemAppState.MultiresState == KmakeState.Exception)
                             {
-                                PanoramaProvider.GetInstance.UpdatePanormaInfoState(itemAppState.PanoramaNumber, 0);
+                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
                                 logger.Debug(string.Format("全景服务类执行获取拆分状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, multiresItem.Message));
                                 multiresItem.Message = string.Empty;
                             }
