@@ -74,8 +74,8 @@ namespace ValnoLio.Model.Business.Panorama.Business
             {
                 try
                 {            
-                    var panorasmaInfoDao = new PanoramaInfoDao();
-                    return panorasmaInfoDao.GetAllInfos();
+                    var panoramaInfoDao = new PanoramaInfoDao();
+                    return panoramaInfoDao.GetAllInfos();
                 }
                 catch (Exception ex)
                 {
