@@ -37,15 +37,15 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         /// </summary>
         public override bool CheckWorkType(GisWorkItem workItem)
         {
-            var cre = workItem.Condition == WorkCondition.ByTask;
-            if (!cre)
+            var isByTask = workItem.Condition == WorkCondition.ByTask;
+            if (!isByTask)
             {
                 var message = "绘制条件不是按照全景工程绘制，TaskGisWorker无法进行绘制！";
                 WorkItem.Result.State = WorkState.Error;
                 WorkItem.Result.MessageContent = message;
                 GisLog.Logger.Error(message);
             }
-            return cre;
+            return isByTask;
         }
 
         /// <summary>
