@@ -37,9 +37,9 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         /// <returns></returns>
         public override bool CheckWorkType(GisWorkItem workItem)
         {
-            bool workType = workItem.Condition == WorkCondition.ByPanorama;
+            bool isByPanorama = workItem.Condition == WorkCondition.ByPanorama;
 
-            if (!workType)
+            if (!isByPanorama)
             {
                 string str = "绘制条件不是按照全景工程绘制，PanoramaGisWorker无法进行绘制！";
                 // WorkItem is the same item as the parameter, because base DoWork assigns it
@@ -49,7 +49,7 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                 GisLog.Logger.Error(str);
             }
 
-            return workType;
+            return isByPanorama;
         }
 
         /// <summary>
