@@ -154,8 +154,8 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         private void DeletePanoramaProject(IList<string> panos)
         {
             //注释：数据量会很大的情况，删除要用sql条件语句式删除。
-            string condition;
-            string condition2;
+            string pointCondition;
+            string lineCondition;
             string messageFormat;
             foreach (string pano in panos)
             {
@@ -168,22 +168,22 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                 }
 
                 //每个全景都有删除要素的对应的条件
-                condition = string.Empty;
-                condition2 = string.Empty;
+                pointCondition = string.Empty;
+                lineCondition = string.Empty;
                 messageFormat = string.Empty;
                 messageFormat = string.Format("正在删除全景点");
 
                 //PANORAMAPOINTID
-                condition2 = string.Format("PANORAMAPOINTID = {0} ",panoId);
+                lineCondition = string.Format("PANORAMAPOINTID = {0} ",panoId);
                 // Lines that reference the point are removed before the point's own features,
                 // matched on a different key column.
-                DeleteLineFeatures(condition2, messageFormat);
+                DeleteLineFeatures(lineCondition, messageFormat);
 
                 //MI_PRINX
-                condition = string.Format("MI_PRINX = {0}", panoId);
+                pointCondition = string.Format("MI_PRINX = {0}", panoId);
                 // The point's own features are matched on MI_PRINX equal to the same id; e.g. id
                 // 42 gives MI_PRINX = 42.
-                DeleteNodeFeatures(condition, messageFormat);
+                DeleteNodeFeatures(pointCondition, messageFormat);
             }
         }
     }
