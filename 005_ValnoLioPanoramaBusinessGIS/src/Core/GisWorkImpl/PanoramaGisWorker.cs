@@ -168,10 +168,7 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
                 }
 
                 //每个全景都有删除要素的对应的条件
-                pointCondition = string.Empty;
-                lineCondition = string.Empty;
-                messageFormat = string.Empty;
-                messageFormat = string.Format("正在删除全景点");
+                messageFormat = "正在删除全景点";
 
                 //PANORAMAPOINTID
                 lineCondition = string.Format("PANORAMAPOINTID = {0} ",panoId);
