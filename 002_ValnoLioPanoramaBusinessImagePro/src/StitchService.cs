@@ -249,20 +249,20 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
             {
                 string batName = premiumBasePath + "b\\";
 
-                Process pProcess1 = new Process();
+                Process toFacesProcess = new Process();
 
-                pProcess1.StartInfo.FileName = batName + "b.bat";
+                toFacesProcess.StartInfo.FileName = batName + "b.bat";
 
-                pProcess1.StartInfo.Arguments = " " + imagePath + "\\" + imageName + ".jpg";
+                toFacesProcess.StartInfo.Arguments = " " + imagePath + "\\" + imageName + ".jpg";
 
-                pProcess1.StartInfo.CreateNoWindow = false;
-                pProcess1.StartInfo.UseShellExecute = true;
+                toFacesProcess.StartInfo.CreateNoWindow = false;
+                toFacesProcess.StartInfo.UseShellExecute = true;
 
-                pProcess1.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                pProcess1.Start();
+                toFacesProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                toFacesProcess.Start();
 
-                pProcess1.WaitForExit();
-                pProcess1.Dispose();
+                toFacesProcess.WaitForExit();
+                toFacesProcess.Dispose();
 
                 PREMIUM_WIDTH = 1900;
                 PREMIUM_HEIGHT = 1900;
@@ -278,9 +278,9 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                     result.Save(Path.GetFullPath(imagePath + "\\" + imageName + "Premium_d.jpg"));
                 }
 
-                Process pProcess2 = new Process();
+                Process toSphereProcess = new Process();
 
-                pProcess2.StartInfo.FileName = batName + "a.bat";
+                toSphereProcess.StartInfo.FileName = batName + "a.bat";
 
                 string pathVal = " " + imagePath + "\\"+ imageName + "_b.jpg" + " " +
                 imagePath + "\\" + imageName + "Premium_d.jpg" + " " + 
@@ -288,16 +288,16 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                 imagePath + "\\" + imageName + "_l.jpg" + " " +
                 imagePath + "\\" + imageName + "_r.jpg" + " " +
                 imagePath + "\\" + imageName + "_u.jpg";
-                pProcess2.StartInfo.Arguments = pathVal;
+                toSphereProcess.StartInfo.Arguments = pathVal;
                 
-                pProcess2.StartInfo.CreateNoWindow = false;
-                pProcess2.StartInfo.UseShellExecute = true;
+                toSphereProcess.StartInfo.CreateNoWindow = false;
+                toSphereProcess.StartInfo.UseShellExecute = true;
 
-                pProcess2.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-                pProcess2.Start();
+                toSphereProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+                toSphereProcess.Start();
 
-                pProcess2.WaitForExit();
-                pProcess2.Dispose();
+                toSphereProcess.WaitForExit();
+                toSphereProcess.Dispose();
 
                 File.Copy(imagePath + "\\\\" + imageName + "_sphere.jpg", imagePath + "\\" + imageName + ".jpg", true);
                 File.Delete(imagePath + "\\\\" + imageName + "_sphere.jpg");
