@@ -377,8 +377,8 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             // Draws the srcRect part of image over a new 256×256 bitmap with high-quality
             // settings. Any srcRect size is scaled to fill it, and the caller owns the returned
             // bitmap.
-            Rectangle descRect = new Rectangle(0, 0, 256, 256);
-            Bitmap map = new Bitmap(256, 256);
+            Rectangle descRect = new Rectangle(0, 0, MercatorParam.TileSize, MercatorParam.TileSize);
+            Bitmap map = new Bitmap(MercatorParam.TileSize, MercatorParam.TileSize);
             Graphics graphics = Graphics.FromImage(map);
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
@@ -663,7 +663,7 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             int maxX = tiles.Max(t => t.TileInfo.TX);
 
             //创建画布
-            Bitmap mapAll = new Bitmap(256 * (maxX - minX + 1), 256 * (maxY - minY + 1));
+            Bitmap mapAll = new Bitmap(MercatorParam.TileSize * (maxX - minX + 1), MercatorParam.TileSize * (maxY - minY + 1));
             Graphics g = Graphics.FromImage(mapAll);
             g.Clear(Color.White);
 
@@ -679,7 +679,7 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
                     {
                         using (Image tile = tileImage.GetTileImage())
                         {
-                            g.DrawImage(tile, (x - minX) * 256, (y - minY) * 256);
+                            g.DrawImage(tile, (x - minX) * MercatorParam.TileSize, (y - minY) * MercatorParam.TileSize);
                         }
                     }
                 }
