@@ -25,8 +25,8 @@ namespace ValnoLio.Panorama.Business.GIS.SatellitePicture
             decimal temp = GetBaiduRes(zoom);
 
             // 此处百度瓦片编号是以左下角（西南）为坐标原点，与其他瓦片坐标系左上角不同，谷歌Y坐标也为左上角
-            tileInfo.TX = (int)(webDatum.X / temp / (decimal)MercatorParam.TileSize);
-            tileInfo.TY = (int)(webDatum.Y / temp / (decimal)MercatorParam.TileSize);
+            tileInfo.TX = (int)(webDatum.X / temp / MercatorParam.TileSize);
+            tileInfo.TY = (int)(webDatum.Y / temp / MercatorParam.TileSize);
             tileInfo.Zoom = zoom;
 
             return tileInfo;
