@@ -79,7 +79,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
                         // Thrown before the assignment, so a 65-character value leaves both the
                         // old number and IsChanged untouched; the value is reported both as
                         // ActualValue and as the message.
-                        throw new ArgumentOutOfRangeException("ShootWorkNum:本次拍摄工程的编号!", (object)value, value.ToString());
+                        throw new ArgumentOutOfRangeException("ShootWorkNum:本次拍摄工程的编号!", value, value);
                     }
                 }
                 // For strings, != compares contents, so assigning an equal string from another
@@ -102,7 +102,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
                 {
                     if (value.Length > 256)
                     {
-                        throw new ArgumentOutOfRangeException("Name:全景项目的名称!", (object)value, value.ToString());
+                        throw new ArgumentOutOfRangeException("Name:全景项目的名称!", value, value);
                     }
                 }
                 IsChanged |= keyName != value; keyName = value;
@@ -134,7 +134,7 @@ namespace ValnoLio.Model.Business.Panorama.DataEntity
                 {
                     if (value.Length > 512)
                     {
-                        throw new ArgumentOutOfRangeException("Remark:备注!", (object)value, value.ToString());
+                        throw new ArgumentOutOfRangeException("Remark:备注!", value, value);
                     }
                 }
                 IsChanged |= keyRemark != value; keyRemark = value;
