@@ -325,9 +325,9 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     // converts them to seconds through a date difference. Convert.ToInt32 rounds
                     // half to even, so 90.5 gives 90. A log without a duration leaves the result
                     // at 0.
-                    string step2 = log.Substring(log.IndexOf("Duration: ") + "Duration: ".Length, "00:00:00.00".Length);
+                    string durationText = log.Substring(log.IndexOf("Duration: ") + "Duration: ".Length, "00:00:00.00".Length);
                     //转换视频时长
-                    audioLength = Convert.ToInt32((Convert.ToDateTime("1900-01-01 " + step2) - Convert.ToDateTime("1900-01-01 00:00:00")).TotalSeconds);
+                    audioLength = Convert.ToInt32((Convert.ToDateTime("1900-01-01 " + durationText) - Convert.ToDateTime("1900-01-01 00:00:00")).TotalSeconds);
                 }
             }
             return audioLength;
