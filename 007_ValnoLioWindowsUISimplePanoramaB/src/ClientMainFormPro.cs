@@ -425,16 +425,16 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             String[] premiumSizeArray = premiumArray.Split(Convert.ToChar(","));
             foreach (String premiumSize in premiumSizeArray)
             {
-                Double num1 = Convert.ToDouble(premiumSize.Substring(0, premiumSize.IndexOf("x")));
-                Double num2 = Convert.ToDouble(premiumSize.Substring(premiumSize.IndexOf("x") + 1, premiumSize.Length - premiumSize.IndexOf("x") - 1));
-                this.PremiumSizeCmb.Items.Add(Convert.ToInt32(num1 * scale) + "x" + Convert.ToInt32(num2 * scale));
+                Double width = Convert.ToDouble(premiumSize.Substring(0, premiumSize.IndexOf("x")));
+                Double height = Convert.ToDouble(premiumSize.Substring(premiumSize.IndexOf("x") + 1, premiumSize.Length - premiumSize.IndexOf("x") - 1));
+                this.PremiumSizeCmb.Items.Add(Convert.ToInt32(width * scale) + "x" + Convert.ToInt32(height * scale));
             }
             // DefaultPremium is scaled by the same factor as the list, so it tracks the entries
             // when the output size changes.
-            String defaultPremuim = AppOperatorFace.Instance.GetValue("DefaultPremium");
-            Double num3 = Convert.ToDouble(defaultPremuim.Substring(0, defaultPremuim.IndexOf("x")));
-            Double num4 = Convert.ToDouble(defaultPremuim.Substring(defaultPremuim.IndexOf("x") + 1, defaultPremuim.Length - defaultPremuim.IndexOf("x") - 1));
-            this.PremiumSizeCmb.Text = Convert.ToInt32(num3 * scale) + "x" + Convert.ToInt32(num4 * scale);
+            String defaultPremium = AppOperatorFace.Instance.GetValue("DefaultPremium");
+            Double defaultWidth = Convert.ToDouble(defaultPremium.Substring(0, defaultPremium.IndexOf("x")));
+            Double defaultHeight = Convert.ToDouble(defaultPremium.Substring(defaultPremium.IndexOf("x") + 1, defaultPremium.Length - defaultPremium.IndexOf("x") - 1));
+            this.PremiumSizeCmb.Text = Convert.ToInt32(defaultWidth * scale) + "x" + Convert.ToInt32(defaultHeight * scale);
         }
 
         /// <summary>
