@@ -451,9 +451,9 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             }
 
             String defaultPremium = AppOperatorFace.Instance.GetValue("DefaultPremium");
-            double width1 = Convert.ToDouble(defaultPremium.Substring(0, defaultPremium.IndexOf("x")));
-            double height1 = Convert.ToDouble(defaultPremium.Substring(defaultPremium.IndexOf("x") + 1, defaultPremium.Length - defaultPremium.IndexOf("x") - 1));
-            this.PremiumSizeCmb.Text = Convert.ToInt32(width1 * scale).ToString() + "x" + Convert.ToInt32(height1 * scale).ToString();
+            double defaultWidth = Convert.ToDouble(defaultPremium.Substring(0, defaultPremium.IndexOf("x")));
+            double defaultHeight = Convert.ToDouble(defaultPremium.Substring(defaultPremium.IndexOf("x") + 1, defaultPremium.Length - defaultPremium.IndexOf("x") - 1));
+            this.PremiumSizeCmb.Text = Convert.ToInt32(defaultWidth * scale).ToString() + "x" + Convert.ToInt32(defaultHeight * scale).ToString();
         }
 
         /// <summary>
