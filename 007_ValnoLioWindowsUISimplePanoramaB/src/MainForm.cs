@@ -1630,32 +1630,32 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 }
                 if (isPath)
                 {
-                    double xv = 0;
-                    double yv = 0;
-                    // For example, pitch 5 and roll 175 give xv -5 and yv 5; pitch -3 and roll
-                    // -172 give xv 3 and yv -8.
+                    double patchPitch = 0;
+                    double patchRoll = 0;
+                    // For example, pitch 5 and roll 175 give patchPitch -5 and patchRoll 5; pitch -3 and roll
+                    // -172 give patchPitch 3 and patchRoll -8.
                     if (pitch > 0 || (pitch < 0 && roll < 0))
                     {
-                        xv = pitch * -1;
+                        patchPitch = pitch * -1;
                     }
                     else
                     {
-                        xv = pitch;
+                        patchPitch = pitch;
                     }
 
                     if (roll > 0)
                     {
-                        yv = (roll - 180) * -1;
+                        patchRoll = (roll - 180) * -1;
                     }
                     else
                     {
-                        yv = (roll + 180) * -1;
+                        patchRoll = (roll + 180) * -1;
                     }
 
                     // CombinImage merges the ground image into the chosen face. The result is
                     // saved under a new name, then copied over the original face so a.bat receives
                     // it under its usual file name.
-                    Image img = CommonHelper.CombinImage(prepath + "PTGuiTemplate_u.jpg", labelImagePath.Text, xv, yv, width, heigth);
+                    Image img = CommonHelper.CombinImage(prepath + "PTGuiTemplate_u.jpg", labelImagePath.Text, patchPitch, patchRoll, width, heigth);
                     img.Save((prepath + "PTGuiTemplatePremium_u.jpg").Replace('\\', Path.DirectorySeparatorChar));
                     img.Dispose();
                     System.IO.File.Copy(prepath + "PTGuiTemplatePremium_u.jpg", prepath + "PTGuiTemplate_u.jpg", true);
