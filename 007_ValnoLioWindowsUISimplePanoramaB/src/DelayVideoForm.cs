@@ -16,7 +16,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         public CodeType codeType = CodeType.Dynamic;
         public int bitRate = 0;
         public string audioPath = "";
-        public int consulltInterval = 0;
+        public int consultInterval = 0;
 
         private ComboBox resolutionCmb = new ComboBox();
         private ComboBox codeTypeCmb = new ComboBox();
@@ -93,7 +93,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             codeType = codeTypeCmb.SelectedIndex == 0 ? CodeType.Dynamic : CodeType.Fixed;
             bitRate = Convert.ToInt32(bitRateNum.Value);
             audioPath = audioPathText.Text;
-            consulltInterval = Convert.ToInt32(intervalNum.Value);
+            consultInterval = Convert.ToInt32(intervalNum.Value);
             DialogResult = DialogResult.OK;
         }
     }

@@ -106,14 +106,14 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         private int resolution = 0;
         private CodeType codeType;
         private int bitRate = 0;
-        private int consulltInterval = 0;
+        private int consultInterval = 0;
         /// <summary>
         /// Number of points handed to stitch() in delay-video mode. It is reset to 0 per run and
         /// decides when TemplateHb is refreshed and whether later templates are rewritten from it.
         /// </summary>
-        private int consulltIndex = 0;
-        private string curConsulltIndex = "";
-        private string tempConsulltIndex = "";
+        private int consultIndex = 0;
+        private string curConsultIndex = "";
+        private string tempConsultIndex = "";
         private string audioPath = "";
         /// <summary>
         /// Template values read by CommonHelper.GetTemplate from a stitched point and applied by
@@ -1755,7 +1755,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                 // From the second point of a delay-video run on, the template is rewritten with
                 // the values held in TemplateHb, so later frames share settings taken from an
                 // earlier stitched point.
-                if (consulltIndex != 0 && TemplateHb != null)
+                if (consultIndex != 0 && TemplateHb != null)
                 {
                     // A point retried after a timeout already has TempPTGuiTemplate.pts from its
                     // first try: it is overwritten.
@@ -1787,10 +1787,10 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
 
             if (isDelayVideo)
             {
-                // With consulltInterval 10, calls 1, 11, 21 and so on sleep 60 seconds and then
+                // With consultInterval 10, calls 1, 11, 21 and so on sleep 60 seconds and then
                 // read TemplateHb from this point's template.
-                consulltIndex++;
-                if (consulltIndex % consulltInterval == 1)
+                consultIndex++;
+                if (consultIndex % consultInterval == 1)
                 {
                     Thread.Sleep(60000);
                     CommonHelper.GetTemplate(workingDir + "\\" + "PTGuiTemplate.pts",out TemplateHb);
@@ -2094,12 +2094,12 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     codeType = delayVideoForm.codeType;
                     bitRate = delayVideoForm.bitRate;
                     audioPath = delayVideoForm.audioPath;
-                    consulltInterval = delayVideoForm.consulltInterval;
+                    consultInterval = delayVideoForm.consultInterval;
 
                     // The names are made before the run, so skipped rows get no number and frames
                     // are numbered without gaps.
                     GeneratePhotoName();
-                    consulltIndex = 0;
+                    consultIndex = 0;
                     StartStitch();
                 }
                 else
