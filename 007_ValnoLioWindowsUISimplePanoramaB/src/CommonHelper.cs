@@ -757,7 +757,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
         /// <param name="tpPath">info文件夹路径</param>
         /// <param name="osPath">输出文件路径</param>
         /// <returns></returns>
-        public static bool CoypInfoFile(string tpPath, string osPath, int imageIndexMin, int imageIndexMax)
+        public static bool CopyInfoFile(string tpPath, string osPath, int imageIndexMin, int imageIndexMax)
         {
             StreamReader tpRead;
             StreamWriter osWrite;
