@@ -41,32 +41,32 @@ namespace ValnoLio.Panorama.Business.PanoEditor
         public static bool isDataSync()
         {
             bool isModify = false;
-            PanoramaProviderProxy ppp = new PanoramaProviderProxy();
-            IList<ShootWork> sws = ppp.GetAllShootWorks();
-            IList<PanoramaTask> pt = PanoramaTaskOperator.FindAll();
+            PanoramaProviderProxy provider = new PanoramaProviderProxy();
+            IList<ShootWork> shootWorks = provider.GetAllShootWorks();
+            IList<PanoramaTask> tasks = PanoramaTaskOperator.FindAll();
             // Both id lists are cast to long?, so Contains compares values of one type.
-            List<long?> dbsw = sws.Select(t => (long?)t.ShootWorkId).ToList();
-            List<long?> edbsw = pt.Select(t => (long?)t.IShootWorkId).ToList();
+            List<long?> shootWorkIds = shootWorks.Select(t => (long?)t.ShootWorkId).ToList();
+            List<long?> importedShootWorkIds = tasks.Select(t => (long?)t.IShootWorkId).ToList();
             // Example: central shoots 1, 2 and 3 with local tasks pointing to 1 and 3 return true
             // at shoot 2, without reading any panoramas.
-            foreach (long? k in dbsw)
+            foreach (long? k in shootWorkIds)
             {
-                if (!edbsw.Contains(k))
+                if (!importedShootWorkIds.Contains(k))
                 {
                     isModify = true;
                     return isModify;
                 }
             }
             //additional items compare
-            IList<PanoramaInfo> pi = ppp.GetAllInfos();
-            IList<PanoramaPoint> pp = PanoramaPointOperator.FindAll();
-            List<long?> dbpi = pi.Select(t => (long?)t.PanoramaInfoId).ToList();
-            List<long?> edbpi = pp.Select(t => (long?)t.IPanoramaInfoId).ToList();
+            IList<PanoramaInfo> infos = provider.GetAllInfos();
+            IList<PanoramaPoint> points = PanoramaPointOperator.FindAll();
+            List<long?> infoIds = infos.Select(t => (long?)t.PanoramaInfoId).ToList();
+            List<long?> importedInfoIds = points.Select(t => (long?)t.IPanoramaInfoId).ToList();
             // This is reached only when every shoot is present locally. The first central panorama
             // info id that no local point uses returns true, and false means both checks passed.
-            foreach (long? k in dbpi)
+            foreach (long? k in infoIds)
             {
-                if (!edbpi.Contains(k))
+                if (!importedInfoIds.Contains(k))
                 {
                     isModify = true;
                     return isModify;
