@@ -56,10 +56,10 @@ namespace ValnoLio.Panorama.Business.Base.Commons
             // as Handle, and 2 (GW_HWNDNEXT) returns the next one below it. The loop ends when
             // GetWindow returns 0 after the last window, so passing any top-level window scans all
             // top-level windows.
-            for (int i = GetWindow(Handle, 0); i > 0; i = GetWindow(i, 2))
+            for (int i = GetWindow(Handle, GW_HWNDFIRST); i > 0; i = GetWindow(i, GW_HWNDNEXT))
             {
-                int styleMask = 0x10830000;
-                int style = GetWindowLongA(i, -16);
+                int styleMask = WS_VISIBLE | WS_BORDER | WS_MINIMIZEBOX | WS_MAXIMIZEBOX;
+                int style = GetWindowLongA(i, GWL_STYLE);
                 bool hasStyle = (style & styleMask) == styleMask;
                 int windowTextLength = GetWindowTextLength(new IntPtr(i));
                 // GetWindowText copies at most maxBufSize - 1 characters plus a terminating null,
