@@ -532,99 +532,99 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
             // With no tracked jobs, the managers are not consulted and an empty list is returned.
             lock (objLock)
             {
-            if (tempWorkStates.Count > 0)
-            {
-                try
+                if (tempWorkStates.Count > 0)
                 {
-                    // Walks every tracked job, not only this client's. Each poll therefore also
-                    // advances and cleans up other clients' entries, while only the caller's
-                    // entries are returned.
-                    for (int i = 0; i < tempWorkStates.Count; i++)
+                    try
                     {
-                        var itemAppState = tempWorkStates[i];
-                        // Splice stage: its state is copied onto the shared entry while the
-                        // manager still holds the item.
-                        var spliceItem = SpliceManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (spliceItem != null)
+                        // Walks every tracked job, not only this client's. Each poll therefore also
+                        // advances and cleans up other clients' entries, while only the caller's
+                        // entries are returned.
+                        for (int i = 0; i < tempWorkStates.Count; i++)
                         {
-                            itemAppState.MontageState = spliceItem.State;
-                            // Year 1 is the default DateTime, meaning the item has not started, so
-                            // BeginDateTime stays unset instead of showing a placeholder time.
-                            if (spliceItem.StartTime.Year != 1)
-                                itemAppState.BeginDateTime = spliceItem.StartTime.ToString("yyyy-MM-dd HH:mm:ss");
-                            // An exception message is acted on once. The record's state is set to
-                            // 0 through UpdatePanoramaInfoState, the message is logged, and then it
-                            // is cleared so later polls do not repeat the update.
-                            if (!string.IsNullOrEmpty(spliceItem.Message) && spliceItem.State == KmakeState.Exception)
+                            var itemAppState = tempWorkStates[i];
+                            // Splice stage: its state is copied onto the shared entry while the
+                            // manager still holds the item.
+                            var spliceItem = SpliceManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                            if (spliceItem != null)
                             {
-                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取拼接状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, spliceItem.Message));
-                                spliceItem.Message = string.Empty;
+                                itemAppState.MontageState = spliceItem.State;
+                                // Year 1 is the default DateTime, meaning the item has not started, so
+                                // BeginDateTime stays unset instead of showing a placeholder time.
+                                if (spliceItem.StartTime.Year != 1)
+                                    itemAppState.BeginDateTime = spliceItem.StartTime.ToString("yyyy-MM-dd HH:mm:ss");
+                                // An exception message is acted on once. The record's state is set to
+                                // 0 through UpdatePanoramaInfoState, the message is logged, and then it
+                                // is cleared so later polls do not repeat the update.
+                                if (!string.IsNullOrEmpty(spliceItem.Message) && spliceItem.State == KmakeState.Exception)
+                                {
+                                    PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
+                                    logger.Debug(string.Format("全景服务类执行获取拼接状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, spliceItem.Message));
+                                    spliceItem.Message = string.Empty;
+                                }
+                                // A stage item is cleared from its manager only once its end time is
+                                // later than its start and it is in a final state. After that,
+                                // GetWorkItemByNumber yields null and the entry keeps the last copied
+                                // state.
+                                if (spliceItem.EndTime > spliceItem.StartTime && (spliceItem.State == KmakeState.Completed || spliceItem.State == KmakeState.Exception))
+                                {
+                                    SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                }
                             }
-                            // A stage item is cleared from its manager only once its end time is
-                            // later than its start and it is in a final state. After that,
-                            // GetWorkItemByNumber yields null and the entry keeps the last copied
-                            // state.
-                            if (spliceItem.EndTime > spliceItem.StartTime && (spliceItem.State == KmakeState.Completed || spliceItem.State == KmakeState.Exception))
+                            // Image-saving stage, handled by the same rules as splicing, fills
+                            // SaveImageState.
+                            var saveImageItem = PanoramaImageManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                            if (saveImageItem != null)
                             {
-                                SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                itemAppState.SaveImageState = saveImageItem.State;
+                                if (!string.IsNullOrEmpty(saveImageItem.Message) && saveImageItem.State == KmakeState.Exception)
+                                {
+                                    PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
+                                    logger.Debug(string.Format("全景服务类执行获取保存图片过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, saveImageItem.Message));
+                                    saveImageItem.Message = string.Empty;
+                                }
+                                if (saveImageItem.EndTime > saveImageItem.StartTime && (saveImageItem.State == KmakeState.Completed || saveImageItem.State == KmakeState.Exception))
+                                {
+                                    PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                }
+                            }
+                            // Tiling is the last stage. Its completion also stamps EndDateTime, which
+                            // is what allows the entry to be removed below and by
+                            // GetAllClientWorkItem.
+                            var multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                            if (multiresItem != null)
+                            {
+                                itemAppState.MultiresState = multiresItem.State;
+                                if (!string.IsNullOrEmpty(multiresItem.Message) && itemAppState.MultiresState == KmakeState.Exception)
+                                {
+                                    PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
+                                    logger.Debug(string.Format("全景服务类执行获取拆分状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, multiresItem.Message));
+                                    multiresItem.Message = string.Empty;
+                                }
+                                if (multiresItem.EndTime > multiresItem.StartTime && (multiresItem.State == KmakeState.Completed || multiresItem.State == KmakeState.Exception))
+                                {
+                                    KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                    itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
+                                }
                             }
                         }
-                        // Image-saving stage, handled by the same rules as splicing, fills
-                        // SaveImageState.
-                        var saveImageItem = PanoramaImageManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (saveImageItem != null)
-                        {
-                            itemAppState.SaveImageState = saveImageItem.State;
-                            if (!string.IsNullOrEmpty(saveImageItem.Message) && saveImageItem.State == KmakeState.Exception)
-                            {
-                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取保存图片过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, saveImageItem.Message));
-                                saveImageItem.Message = string.Empty;
-                            }
-                            if (saveImageItem.EndTime > saveImageItem.StartTime && (saveImageItem.State == KmakeState.Completed || saveImageItem.State == KmakeState.Exception))
-                            {
-                                PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
-                            }
-                        }
-                        // Tiling is the last stage. Its completion also stamps EndDateTime, which
-                        // is what allows the entry to be removed below and by
-                        // GetAllClientWorkItem.
-                        var multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                        if (multiresItem != null)
-                        {
-                            itemAppState.MultiresState = multiresItem.State;
-                            if (!string.IsNullOrEmpty(multiresItem.Message) && itemAppState.MultiresState == KmakeState.Exception)
-                            {
-                                PanoramaProvider.GetInstance.UpdatePanoramaInfoState(itemAppState.PanoramaNumber, 0);
-                                logger.Debug(string.Format("全景服务类执行获取拆分状态过程中返回错误信息,全景编号:{0},提示信息:{1}", itemAppState.PanoramaNumber, multiresItem.Message));
-                                multiresItem.Message = string.Empty;
-                            }
-                            if (multiresItem.EndTime > multiresItem.StartTime && (multiresItem.State == KmakeState.Completed || multiresItem.State == KmakeState.Exception))
-                            {
-                                KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
-                                itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
-                            }
-                        }
+                        // FindAll builds a separate list holding the same entry objects. Removing them
+                        // from tempWorkStates on the next line therefore still lets this response
+                        // carry their final state.
+                        itemState = tempWorkStates.FindAll(s => s.ClientId ==clientId);
+                        // An entry is dropped only after its own client has been handed it with an
+                        // EndDateTime and a final tiling state. A finished job thus reaches its client
+                        // in the same poll that removes it.
+                        tempWorkStates.RemoveAll(s => s.ClientId == clientId && !string.IsNullOrEmpty(s.EndDateTime) && (s.MultiresState==KmakeState.Completed || s.MultiresState ==KmakeState.Exception));
                     }
-                    // FindAll builds a separate list holding the same entry objects. Removing them
-                    // from tempWorkStates on the next line therefore still lets this response
-                    // carry their final state.
-                    itemState = tempWorkStates.FindAll(s => s.ClientId ==clientId);
-                    // An entry is dropped only after its own client has been handed it with an
-                    // EndDateTime and a final tiling state. A finished job thus reaches its client
-                    // in the same poll that removes it.
-                    tempWorkStates.RemoveAll(s => s.ClientId == clientId && !string.IsNullOrEmpty(s.EndDateTime) && (s.MultiresState==KmakeState.Completed || s.MultiresState ==KmakeState.Exception));
+                    catch(Exception e)
+                    {
+                        // Errors are logged and returned in returnMsg. The caller gets whatever
+                        // was collected by then, which is the empty list if the failure came before
+                        // FindAll.
+                        logger.Error("全景服务类执行获取工作执行状态时出现异常信息", e);
+                        returnMsg = e.Message;
+                    }
                 }
-                catch(Exception e)
-                {
-                    // Errors are logged and returned in returnMsg. The caller gets whatever
-                    // was collected by then, which is the empty list if the failure came before
-                    // FindAll.
-                    logger.Error("全景服务类执行获取工作执行状态时出现异常信息", e);
-                    returnMsg = e.Message;
-                }
-            }
             }
             return itemState;
         }
@@ -686,33 +686,33 @@ namespace ValnoLio.Model.Business.Panorama.Wcf.Services
             // within the assembly. It uses the same recoverTime for both of its steps.
             lock (objLock)
             {
-            if (tempWorkStates.Count > 0)
-            {
-                // Step one drops entries whose EndDateTime is more than recoverTime minutes old.
-                // For example, with recoverTime 30, an entry that ended at 10:00 is removed by any
-                // call after 10:30. DateTime.Parse reads back the yyyy-MM-dd HH:mm:ss text written
-                // here and in GetWorkItemState.
-                tempWorkStates.RemoveAll(s => !string.IsNullOrEmpty(s.EndDateTime) && DateTime.Parse(s.EndDateTime).AddMinutes(recoverTime)<DateTime.Now);
-                for (int i = 0; i < tempWorkStates.Count;i++)
+                if (tempWorkStates.Count > 0)
                 {
-                    WorkItemState itemAppState = tempWorkStates[i];
-                    // Step two looks up each remaining entry's tiling item. If that item's EndTime
-                    // plus recoverTime has passed, the entry is stamped with EndDateTime and the
-                    // job is cleared from all three managers. The next call's first step then
-                    // removes the entry.
-                    KmakeItem multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
-                    if (multiresItem != null)
+                    // Step one drops entries whose EndDateTime is more than recoverTime minutes old.
+                    // For example, with recoverTime 30, an entry that ended at 10:00 is removed by any
+                    // call after 10:30. DateTime.Parse reads back the yyyy-MM-dd HH:mm:ss text written
+                    // here and in GetWorkItemState.
+                    tempWorkStates.RemoveAll(s => !string.IsNullOrEmpty(s.EndDateTime) && DateTime.Parse(s.EndDateTime).AddMinutes(recoverTime)<DateTime.Now);
+                    for (int i = 0; i < tempWorkStates.Count;i++)
                     {
-                        if (multiresItem.EndTime > multiresItem.StartTime && multiresItem.EndTime.AddMinutes(recoverTime) < DateTime.Now)
+                        WorkItemState itemAppState = tempWorkStates[i];
+                        // Step two looks up each remaining entry's tiling item. If that item's EndTime
+                        // plus recoverTime has passed, the entry is stamped with EndDateTime and the
+                        // job is cleared from all three managers. The next call's first step then
+                        // removes the entry.
+                        KmakeItem multiresItem = KmakeMultiresManage.Instance.GetWorkItemByNumber(itemAppState.PanoramaNumber);
+                        if (multiresItem != null)
                         {
-                            itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
-                            SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
-                            PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
-                            KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                            if (multiresItem.EndTime > multiresItem.StartTime && multiresItem.EndTime.AddMinutes(recoverTime) < DateTime.Now)
+                            {
+                                itemAppState.EndDateTime = multiresItem.EndTime.ToString("yyyy-MM-dd HH:mm:ss");
+                                SpliceManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                PanoramaImageManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                                KmakeMultiresManage.Instance.ClearWorkByPanoramaNumber(itemAppState.PanoramaNumber);
+                            }
                         }
                     }
                 }
-            }
             }
         }
     }
