@@ -4,8 +4,10 @@
  * overloads without a connection string read it from FileStorageConfig. The parameterless ones
  * also take the storage name from the configured database name. The storage name is given to the
  * storage constructor along with the connection string, so it chooses both the pool slot and what
- * that instance connects to.
+ * that instance connects to. The dictionaries are concurrent, so the unlocked first check and the
+ * final lookup are safe while another caller adds under the lock.
  */
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 using ValnoLio.Frameworks.FileStorage.MongodbFileStorage;
@@ -17,8 +19,8 @@ namespace ValnoLio.Frameworks.FileStorage
     /// </summary>
     public class StorageFactory
     {
-        private static Dictionary<string, MongodbStorage> mongodbStoragePool = new Dictionary<string, MongodbStorage>();
-        private static Dictionary<string, MongodbOfficialStorage> mongodbOfficialStoragePool = new Dictionary<string, MongodbOfficialStorage>();   
+        private static ConcurrentDictionary<string, MongodbStorage> mongodbStoragePool = new ConcurrentDictionary<string, MongodbStorage>();
+        private static ConcurrentDictionary<string, MongodbOfficialStorage> mongodbOfficialStoragePool = new ConcurrentDictionary<string, MongodbOfficialStorage>();   
 
         /// <summary>
         /// 建立默认的Mongodb存储实现
@@ -53,7 +55,7 @@ namespace ValnoLio.Frameworks.FileStorage
                         MongodbStorage mongodbStorage = new MongodbStorage(connectionString, storageName);
                         // Name is set to storageName in the constructor, so this key matches the
                         // lookup on the return line.
-                        mongodbStoragePool.Add(mongodbStorage.Name, mongodbStorage);
+                        mongodbStoragePool.TryAdd(mongodbStorage.Name, mongodbStorage);
                     }
                 }
             }
@@ -89,7 +91,7 @@ namespace ValnoLio.Frameworks.FileStorage
                     if (!mongodbOfficialStoragePool.ContainsKey(storageName))
                     {
                         MongodbOfficialStorage mongodbOfficialStorage = new MongodbOfficialStorage(connectionString, storageName);
-                        mongodbOfficialStoragePool.Add(mongodbOfficialStorage.Name, mongodbOfficialStorage);
+                        mongodbOfficialStoragePool.TryAdd(mongodbOfficialStorage.Name, mongodbOfficialStorage);
                     }
                 }
             }
