@@ -39,7 +39,7 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         private QueuePlus<GisWorkItem> workQueue = null;
         /// <summary>
         /// Items are never removed, so finished, failed and rejected jobs stay queryable; reads
-        /// take this list's lock.
+        /// and adds take this list's lock.
         /// </summary>
         private List<GisWorkItem> workItemList = null;
 
@@ -86,8 +86,11 @@ namespace ValnoLio.Panorama.Business.GIS.Core.GisWorkImpl
         public bool DoWork(GisWorkItem workItem)
         {
             // The item is recorded before the conflict check, so even a rejected job can be found
-            // later with its Error result.
-            workItemList.Add(workItem);
+            // later with its Error result. The add takes the list's lock, as the reads do.
+            lock (workItemList)
+            {
+                workItemList.Add(workItem);
+            }
             if (Verify(workItem))
             {
                 //符合条件的则可直接通过线程池处理，否则放入队列
