@@ -253,7 +253,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 
                 toFacesProcess.StartInfo.FileName = batName + "b.bat";
 
-                toFacesProcess.StartInfo.Arguments = " " + imagePath + "\\" + imageName + ".jpg";
+                toFacesProcess.StartInfo.Arguments = " \"" + imagePath + "\\" + imageName + ".jpg\"";
 
                 toFacesProcess.StartInfo.CreateNoWindow = false;
                 toFacesProcess.StartInfo.UseShellExecute = true;
@@ -282,12 +282,12 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 
                 toSphereProcess.StartInfo.FileName = batName + "a.bat";
 
-                string pathVal = " " + imagePath + "\\"+ imageName + "_b.jpg" + " " +
-                imagePath + "\\" + imageName + "Premium_d.jpg" + " " + 
-                imagePath + "\\" + imageName + "_f.jpg" + " " + 
-                imagePath + "\\" + imageName + "_l.jpg" + " " +
-                imagePath + "\\" + imageName + "_r.jpg" + " " +
-                imagePath + "\\" + imageName + "_u.jpg";
+                string pathVal = " \"" + imagePath + "\\"+ imageName + "_b.jpg\"" + " \"" +
+                imagePath + "\\" + imageName + "Premium_d.jpg\"" + " \"" + 
+                imagePath + "\\" + imageName + "_f.jpg\"" + " \"" + 
+                imagePath + "\\" + imageName + "_l.jpg\"" + " \"" +
+                imagePath + "\\" + imageName + "_r.jpg\"" + " \"" +
+                imagePath + "\\" + imageName + "_u.jpg\"";
                 toSphereProcess.StartInfo.Arguments = pathVal;
                 
                 toSphereProcess.StartInfo.CreateNoWindow = false;

@@ -83,6 +83,14 @@ namespace ValnoLio.Tests.StitchNode
         }
 
         [Fact]
+        public void A_name_with_spaces_and_an_apostrophe_has_its_nadir_patched()
+        {
+            PanoramaPoint point = Point("St Mary's gate ");
+            Stitched(StitchNode.Photos(), point);
+            Assert.True(File.Exists(Path.Combine(node.WorkingDir(point.Name), point.Name + "Premium_d.jpg")));
+        }
+
+        [Fact]
         public void The_tiles_and_sources_are_zipped_and_pushed_to_the_sync_service_which_stores_the_point()
         {
             PanoramaPoint point = Point("tiled");
