@@ -25,6 +25,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
 
         #region 字段
         private object workLock = new object();
+        private object stateLock = new object();
         private string premiumImagePath;
         #endregion 字段
 
@@ -41,14 +42,14 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
         {
             get
             {
-                lock (workLock)
+                lock (stateLock)
                 {
                     return nodeProcessorState;
                 }
             }
             set
             {
-                lock (workLock)
+                lock (stateLock)
                 {
                     nodeProcessorState = value;
                 }

@@ -70,6 +70,28 @@ namespace ValnoLio.Tests.StitchNode
             }
         }
 
+        [Fact]
+        public void The_state_is_read_while_a_stitch_runs()
+        {
+            var processor = (INodeProcessor)ReflectHelper.GetPlugin<IService>("ValnoLio.Panorama.Business.ImageProcessing.Stitch.StitchProcessor,ValnoLio.Panorama.Business.ImageProcessing", null, "Plugins/Link/Business");
+            ((IService)processor).Start();
+            try
+            {
+                processor.NodeProcessorState = NodeProcessorState.InProcess;
+                var point = new PanoramaPoint { Name = "busy" + Guid.NewGuid().ToString("N").Substring(0, 8), ShootTime = DateTime.Now };
+                Task<bool> stitch = Task.Run(() => StitchNode.Client(9203).GetPanoramaImage(StitchNode.Photos(), point, "127.0.0.2"));
+                string dir = Path.Combine(StitchNode.TestDir, "Stitch", "WorkingDir", point.Name);
+                for (int i = 0; i < 1000 && !Directory.Exists(dir); i++) Thread.Sleep(10);
+                Assert.Equal(NodeProcessorState.InProcess, processor.NodeProcessorState);
+                Assert.False(stitch.IsCompleted);
+                stitch.Wait();
+            }
+            finally
+            {
+                ((IService)processor).Stop();
+            }
+        }
+
         /// <summary>The processes named like PTGui (as the node finds them) that run the stand-in of that folder.</summary>
         private static int[] Stitchers(string dir)
         {
