@@ -176,6 +176,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                         {
                             StitchHostLog.Logger.Debug("超时删除进程！");
                             deleteProcess();
+                            NodeProcessorState = NodeProcessorState.InReady;
 
                             return false;//死循环保护
                         }
