@@ -129,10 +129,7 @@ namespace ValnoLio.Panorama.Business.ImageProcessing.Stitch
                                 Image orgImage = null;
 
                                 using (System.IO.MemoryStream ms = new MemoryStream(potoImageInfo.Image))
-                                {
-                                    orgImage = new Bitmap(ms);
-                                }
-                                using (orgImage)
+                                using (orgImage = new Bitmap(ms))
                                 {
                                     if (potoImageInfo.CameraRotateFlipType != RotateFlipType.RotateNoneFlipNone)
                                     {
