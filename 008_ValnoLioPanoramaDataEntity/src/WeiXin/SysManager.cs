@@ -303,7 +303,7 @@ namespace ValnoLio.Panorama.DataEntity.WeiXin
         /// Filter values with no length checks and no change flags. Unset fields keep the defaults
         /// 0, null, false or DateTime.MinValue.
         /// </summary>
-        private long keyOpenId;
+        private string keyOpenId;
         private string keyNickName;
         private bool keySex;
         private long keyCampusId;
@@ -324,7 +324,7 @@ namespace ValnoLio.Panorama.DataEntity.WeiXin
         /// <summary>
         /// 属性: 对服务号关注的唯一标识
         /// </summary>
-        public long OpenId
+        public string OpenId
         {
             get { return this.keyOpenId; }
             set { this.keyOpenId = value; }
