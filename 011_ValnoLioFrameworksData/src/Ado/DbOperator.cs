@@ -116,9 +116,15 @@ namespace ValnoLio.Frameworks.Data.Ado
         /// </summary>
         public DbTransaction CurrentTransaction
         {
-            // Each read calls GetTransaction. In the shown database types that begins a new
-            // transaction on the connection rather than returning one already in progress.
-            get { return this.keyDbType.GetTransaction(); }
+            // Returns the transaction the shared command carries while it is in progress. Only when
+            // the command carries none, or one already committed or rolled back (its Connection is
+            // then null), is a new one begun and given to the command.
+            get
+            {
+                if (this.keyDbType.Command.Transaction == null || this.keyDbType.Command.Transaction.Connection == null)
+                    this.keyDbType.Command.Transaction = this.keyDbType.GetTransaction();
+                return this.keyDbType.Command.Transaction;
+            }
         }
         #endregion
 

@@ -98,5 +98,21 @@ namespace ValnoLio.Tests.DataAccess
                 Assert.Equal(8, db.ExecuteScalar("SELECT CloudWorkNo FROM CLOUDWORK WHERE CloudWorkName = ?", new OdbcParameter("name", "odbc")));
             }
         }
+
+        [Fact]
+        public void DbOperatorCurrentTransactionIsTheOneInProgressAndRollsBackItsWork()
+        {
+            const string conn = "Driver={MariaDB Unicode};Server=127.0.0.1;Port=3306;Database=valnolio_test;User=valnolio;Password=valnolio";
+            string name = "undone" + Databases.NextId();
+            using (var db = new DbOperator(new OdbcDB(conn)))
+            {
+                db.Open();
+                DbTransaction tran = db.CurrentTransaction;
+                db.ExecuteNonQuery("INSERT INTO CLOUDWORK (CloudWorkName, CloudWorkNo) VALUES (?, ?)", new OdbcParameter("name", name), new OdbcParameter("no", 9));
+                Assert.Same(tran, db.CurrentTransaction);
+                db.CurrentTransaction.Rollback();
+                Assert.Equal(0L, System.Convert.ToInt64(db.ExecuteScalar("SELECT COUNT(*) FROM CLOUDWORK WHERE CloudWorkName = ?", new OdbcParameter("name", name))));
+            }
+        }
     }
 }
