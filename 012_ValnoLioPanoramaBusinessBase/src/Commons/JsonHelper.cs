@@ -3,7 +3,7 @@
  * which takes over DateTime, int and string values. On writing, dates use DateTimeFormat and come
  * out empty for default(DateTime), ints are written as quoted text with -1 written empty, and a
  * string equal to "null" in any case is written empty. On reading, empty dates become
- * default(DateTime), unreadable ints become 0, and null or "null" strings become empty.
+ * default(DateTime), unreadable ints become -1, and null or "null" strings become empty.
  */
 using System;
 using Newtonsoft.Json;
@@ -154,10 +154,11 @@ namespace ValnoLio.Panorama.Business.Base.Commons {
 
                 case "System.Int32":
                     int intValue = -1;
-                    // TryParse sets intValue to 0 when the text is not a number, overwriting the
-                    // -1, so "abc" or the empty string WriteJson emits for -1 reads back as 0,
-                    // while quoted "42" reads as 42.
-                    int.TryParse(Convert.ToString(reader.Value),out intValue);
+                    // TryParse sets intValue to 0 when the text is not a number, so the -1 is set
+                    // again then: "abc" or the empty string WriteJson emits for -1 reads back as
+                    // -1, while quoted "42" reads as 42.
+                    if (!int.TryParse(Convert.ToString(reader.Value),out intValue))
+                        intValue = -1;
                     return intValue;
 
                 case "System.String":

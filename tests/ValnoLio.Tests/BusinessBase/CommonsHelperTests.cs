@@ -54,7 +54,7 @@ namespace ValnoLio.Tests.BusinessBase
             string json = JsonHelper.SerializeObject(shot);
             Assert.Equal("{\"Name\":\"\",\"Count\":\"42\",\"Missing\":\"\",\"Taken\":\"2019-05-01 08:30:00\",\"Never\":\"\"}", json);
             Shot back = JsonHelper.DeserializeObject<Shot>(json);
-            Assert.Equal(new object[] { "", 42, 0, shot.Taken, default(DateTime) }, new object[] { back.Name, back.Count, back.Missing, back.Taken, back.Never });
+            Assert.Equal(new object[] { "", 42, -1, shot.Taken, default(DateTime) }, new object[] { back.Name, back.Count, back.Missing, back.Taken, back.Never });
         }
 
         [Fact]
