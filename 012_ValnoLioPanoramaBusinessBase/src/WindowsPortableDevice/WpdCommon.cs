@@ -357,19 +357,47 @@ namespace ValnoLio.Panorama.Business.Base.WindowsPortableDevice
                     PortableDeviceFolder Folder = device.GetContents(rootFolder.Files[0] as PortableDeviceFolder);
                     int fileCount = 0;
                     int fileIndex = 0;
-                    // Flat layout: every file whose name contains jpg or mp4 is downloaded into
-                    // one folder; imageIndex, videoIndex and CopyLog play no part here.
+                    // Flat layout: files whose name contains jpg or mp4 are downloaded into one
+                    // folder, from imageIndex and videoIndex on and as CopyLog allows, as in the
+                    // nested layout below; other files are passed over.
                     foreach (PortableDeviceObject file in Folder.Files)
                     {
                         PortableDeviceFile file1 = file as PortableDeviceFile;
-                        if (file1.Name.ToLower().Contains("jpg") || file1.Name.ToLower().Contains("mp4"))
+                        if (file1.Name.ToLower().Contains("jpg"))
                         {
-                            string outPath = filePath + "\\sd" + cameraNumber.ToString();
-                            if (!Directory.Exists(outPath))
+                            if (imageIndex <= fileCount)
                             {
-                                Directory.CreateDirectory(outPath);
+                                string outPath = filePath + "\\sd" + cameraNumber.ToString();
+                                if (!Directory.Exists(outPath))
+                                {
+                                    Directory.CreateDirectory(outPath);
+                                }
+                                if (ValnoLio.WindowsUI.PanoFileCopy.CopyLog.IsCopyFile(mark, index))
+                                {
+                                    device.GetFile(file1, outPath);
+                                    ValnoLio.WindowsUI.PanoFileCopy.CopyLog.SetCompleteIndex(mark);
+                                }
+                                index++;
                             }
-                            device.GetFile(file1, outPath);
+                            fileCount++;
+                        }
+                        else if (file1.Name.ToLower().Contains("mp4"))
+                        {
+                            if (videoIndex <= fileIndex)
+                            {
+                                string outPath = filePath + "\\sd" + cameraNumber.ToString();
+                                if (!Directory.Exists(outPath))
+                                {
+                                    Directory.CreateDirectory(outPath);
+                                }
+                                if (ValnoLio.WindowsUI.PanoFileCopy.CopyLog.IsCopyFile(mark, index))
+                                {
+                                    device.GetFile(file1, outPath);
+                                    ValnoLio.WindowsUI.PanoFileCopy.CopyLog.SetCompleteIndex(mark);
+                                }
+                                index++;
+                            }
+                            fileIndex++;
                         }
                     }
                 }

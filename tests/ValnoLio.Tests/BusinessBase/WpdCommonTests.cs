@@ -104,5 +104,18 @@ namespace ValnoLio.Tests.BusinessBase
             Assert.False(File.Exists(outDir + "/sd1/100GOPRO/G0002.JPG"));
             Assert.True(File.Exists(outDir + "/sd1/101GOPRO/G0003.JPG") && File.Exists(outDir + "/sd1/101GOPRO/G0004.JPG"));
         }
+
+        [Fact]
+        public void BatchCopyOfAFlatCameraKeepsTheStartPositionAndTheSavedLog()
+        {
+            // Image start 1 passes over B0001; the log says the first file from there (B0002) is done.
+            CopyLog.ClearLog();
+            CopyLog.IndexSd2 = 1;
+
+            WpdCommon.CopyBatchCache(new Hashtable { { "sd2", "CAMB2,0" } }, outDir, 1, 0);
+
+            WaitFor(() => CopyLog.IndexSd2 == 2);
+            Assert.Equal(new[] { "B0003.JPG" }, Array.ConvertAll(Directory.GetFiles(outDir + "/sd2"), Path.GetFileName));
+        }
     }
 }
