@@ -1581,7 +1581,7 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
 
                 Process p = new Process();
                 p.StartInfo.FileName = appPath + "b.bat";
-                p.StartInfo.Arguments = " " + prepath + "PTGuiTemplate.jpg";
+                p.StartInfo.Arguments = " \"" + prepath + "PTGuiTemplate.jpg\"";
                 p.StartInfo.CreateNoWindow = false;  //true 专家模式
                 p.StartInfo.UseShellExecute = true; //使用CMD执行
                 p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;//如果是专家模式一定把这行注释去掉
@@ -1664,12 +1664,12 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
                     // branches.
                     Process p1 = new Process();
                     p1.StartInfo.FileName = appPath + "a.bat";
-                    string arguments = " " + prepath + "PTGuiTemplate_b.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_u.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_f.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_l.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_r.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_d.jpg";
+                    string arguments = " \"" + prepath + "PTGuiTemplate_b.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_u.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_f.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_l.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_r.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_d.jpg\"";
                     p1.StartInfo.Arguments = arguments;
                     p1.StartInfo.CreateNoWindow = false;  //true 专家模式
                     p1.StartInfo.UseShellExecute = true; //使用CMD执行
@@ -1688,12 +1688,12 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
 
                     Process p1 = new Process();
                     p1.StartInfo.FileName = appPath + "a.bat";
-                    string arguments = " " + prepath + "PTGuiTemplate_b.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_d.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_f.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_l.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_r.jpg";
-                    arguments += " " + prepath + "PTGuiTemplate_u.jpg";
+                    string arguments = " \"" + prepath + "PTGuiTemplate_b.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_d.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_f.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_l.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_r.jpg\"";
+                    arguments += " \"" + prepath + "PTGuiTemplate_u.jpg\"";
                     p1.StartInfo.Arguments = arguments;
                     p1.StartInfo.CreateNoWindow = false;  //true 专家模式
                     p1.StartInfo.UseShellExecute = true; //使用CMD执行

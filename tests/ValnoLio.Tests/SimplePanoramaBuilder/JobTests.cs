@@ -210,6 +210,27 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
         }
 
         [Fact]
+        public void StitchWithAGroundPatchIntoAnOutputFolderWithSpaces()
+        {
+            using (var shoot = new Shoot(6, 1))
+            using (var ui = new ProgramUi())
+            {
+                ui.Start();
+                string patch = shoot.Patch();
+                ui.Load(shoot, form =>
+                {
+                    ProgramUi.Field<TextBox>(form, "photoOutPath").Text = Path.Combine(shoot.Dir, "my  output");
+                    ProgramUi.Field<CheckBox>(form, "checkBox1").Checked = true;
+                    ProgramUi.Field<TextBox>(form, "imagePathText").Text = patch;
+                });
+                ui.Stitch(seconds: 60);
+
+                Assert.Equal("完成", ui.Rows[0].MontageState);
+                Assert.True(File.Exists(Path.Combine(ui.OutDir, ui.Rows[0].PanoramaNumber + ".jpg")));
+            }
+        }
+
+        [Fact]
         public void HangingStitcherIsKilledAfterOverTimeAndThePointRetried()
         {
             using (var shoot = new Shoot(6, 1))
