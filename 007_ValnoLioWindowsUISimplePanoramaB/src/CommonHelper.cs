@@ -477,11 +477,18 @@ namespace ValnoLio.WindowsUI.SimplePanoramaBuilder
             bool isYes = false;
             try
             {
-                byte[] strByte = BitmapToBytes(filePath);
-                // BitmapToBytes decodes and re-saves the image, so the test looks at the
-                // re-encoded bytes. Final bytes of 255 then 217 form the JPEG end-of-image marker.
-                // Any load or save error returns false.
-                if (strByte[strByte.Length - 1] == 217 && strByte[strByte.Length - 2] == 255)
+                // The image must still decode, and the stored file itself must end in bytes 255
+                // then 217, the JPEG end-of-image marker; a file cut off partway may decode but
+                // lacks them. The file is read shared, as another process may still be writing
+                // it. Any load, save or read error returns false.
+                BitmapToBytes(filePath);
+                byte[] strByte = new byte[2];
+                using (FileStream fs = new FileStream(filePath.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    fs.Seek(-2, SeekOrigin.End);
+                    fs.Read(strByte, 0, 2);
+                }
+                if (strByte[1] == 217 && strByte[0] == 255)
                 {
                     isYes = true;
                 }

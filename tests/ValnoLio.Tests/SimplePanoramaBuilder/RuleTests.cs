@@ -80,6 +80,24 @@ namespace ValnoLio.Tests.SimplePanoramaBuilder
         }
 
         [Fact]
+        public void CachedPhotoCutOffPartwayIsNotTakenAsCopied()
+        {
+            using (var shoot = new Shoot(6, 1))
+            {
+                string dir = Path.Combine(shoot.Dir, "cache");
+                Directory.CreateDirectory(dir);
+                byte[] photo = File.ReadAllBytes(Path.Combine(shoot.Cameras[0], "DCIM", "100MEDIA", "IMG_0001.JPG"));
+                File.WriteAllBytes(Path.Combine(dir, "1.~!@#$.JPG"), photo);
+                File.WriteAllBytes(Path.Combine(dir, "2.~!@#$.JPG"), photo.Take(photo.Length * 3 / 4).ToArray());
+                var main = (MainForm)FormatterServices.GetUninitializedObject(typeof(MainForm));
+                GC.SuppressFinalize(main);
+
+                Assert.True((bool)ProgramUi.Call(main, "CheckIsSingleCopy", dir, "1"));
+                Assert.False((bool)ProgramUi.Call(main, "CheckIsSingleCopy", dir, "2"));
+            }
+        }
+
+        [Fact]
         public void DeletePhotosOnlyKeepsTheVideosAndTheirRecords()
         {
             string[] info = { "1,116.39,39.90,50.0,90.0,1.5,-1.5,1", "V,1,1,1,1,1,1,2", "2,116.39,39.90,50.0,90.0,1.5,-1.5,1" };
