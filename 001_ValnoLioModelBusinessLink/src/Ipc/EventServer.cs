@@ -444,7 +444,8 @@ namespace ValnoLio.Model.Business.Link.Ipc
                 }
                 else
                 {
-                    linkMessage = (ILinkMessage)SerializeHelper.DeserializeBytes(message.Body, 0, message.Body.Length,FormatterType.Binary);
+                    //只允许消息实体(ILinkMessage)及其携带的优先级类型
+                    linkMessage = (ILinkMessage)SerializeHelper.DeserializeBytes(message.Body, 0, message.Body.Length,FormatterType.Binary, new LinkSerializationBinder(typeof(ILinkMessage), typeof(MessagePriority)));
                 }
             }
             catch (Exception ex)

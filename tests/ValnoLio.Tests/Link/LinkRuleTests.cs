@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using ValnoLio.Frameworks.Commons.Utility;
@@ -101,6 +102,48 @@ namespace ValnoLio.Tests.Link
                 server.UnSubscribeEvent("size", handler);
                 NodeCache.Instance.UnregisteNode("big-peer");
             }
+        }
+
+        [Fact]
+        public void ATcpMessageOfATypeTheBusDoesNotCarryIsRefusedAndTheNextOneStillArrives()
+        {
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.subType);
+            var peer = new NodeInfo { NodeName = "stray-peer" };
+            peer.NodeIP.Add(new NetWorkIP(NetWorkType.A, "127.0.0.1"));
+            NodeCache.Instance.RegisteOrActiveNode(peer);
+            server.SubscribeEvent("stray", handler);
+            Stray.Built = 0;
+            try
+            {
+                using (var tcp = new TcpClient("127.0.0.1", LinkConfig.TcpPort))
+                {
+                    var stray = new NetMessage(new NetMessageHeader { DataType = DataTypeEnum.NormalData }, SerializeHelper.SerializeObject(new Stray()));
+                    foreach (NetMessage m in new[] { stray, NetMessageHelper.PopulateNetMessage(new RawMessage("stray") { subType = "next" }) })
+                    {
+                        byte[] wire = m.ToStream();
+                        tcp.GetStream().Write(wire, 0, wire.Length);
+                    }
+                    Assert.Equal(new[] { "next" }, LinkKit.Take(got, 1));
+                    Assert.Equal(0, Stray.Built);
+                }
+            }
+            finally
+            {
+                server.UnSubscribeEvent("stray", handler);
+                NodeCache.Instance.UnregisteNode("stray-peer");
+            }
+        }
+
+        /// <summary>A plain serializable class that no bus message carries; counts how often it is built from bytes.</summary>
+        [Serializable]
+        public class Stray
+        {
+            public static int Built;
+
+            [OnDeserialized]
+            private void Count(StreamingContext context) { Built++; }
         }
 
         [Fact]

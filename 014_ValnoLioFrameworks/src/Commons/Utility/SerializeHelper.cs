@@ -22,11 +22,11 @@ namespace ValnoLio.Frameworks.Commons.Utility
             }
         }
 
-        public static object DeserializeBytes(byte[] bytes, int offset, int count, FormatterType formatterType)
+        public static object DeserializeBytes(byte[] bytes, int offset, int count, FormatterType formatterType, SerializationBinder binder = null)
         {
             using (var stream = new MemoryStream(bytes, offset, count))
             {
-                return new BinaryFormatter().Deserialize(stream);
+                return new BinaryFormatter { Binder = binder }.Deserialize(stream);
             }
         }
 
