@@ -356,7 +356,9 @@ namespace ValnoLio.Model.Business.Link.NodeManage {
                             if(bMessage != null) {
                                 NodeInfo bodyInfo = null;
                                 try {
-                                    bodyInfo = (NodeInfo)SerializeHelper.DeserializeBytes(bMessage, 0, header.MessageBodyLength, FormatterType.Binary);
+                                    //心跳报文只允许节点信息(NodeInfo)及其携带的类型
+                                    bodyInfo = (NodeInfo)SerializeHelper.DeserializeBytes(bMessage, 0, header.MessageBodyLength, FormatterType.Binary, new LinkSerializationBinder(typeof(NodeInfo), typeof(NetWorkIP), typeof(NetWorkType),
+                                        typeof(System.Collections.Generic.List<NetWorkIP>), typeof(System.Collections.Generic.List<string>)));
                                 }
                                 catch(Exception ex) {
                                     logger.Error(String.Format("从{0}收到心跳数据，序列化消息主体时出错", ipe.Address.ToString()), ex);

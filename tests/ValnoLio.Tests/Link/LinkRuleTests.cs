@@ -136,6 +136,31 @@ namespace ValnoLio.Tests.Link
             }
         }
 
+        [Fact]
+        public void AHeartbeatOfATypeTheBusDoesNotCarryIsRefusedAndTheNextOneStillCounts()
+        {
+            var peer = new NodeInfo { NodeName = "udp-peer" };
+            Stray.Built = 0;
+            using (var udp = new UdpClient())
+            {
+                try
+                {
+                    foreach (NetMessage m in new[] { new NetMessage(new NetMessageHeader { DataType = DataTypeEnum.NodeHeart }, SerializeHelper.SerializeObject(new Stray())),
+                        new NetMessage(new NetMessageHeader { DataType = DataTypeEnum.NodeHeart }, peer.ToStream()) })
+                        udp.Send(m.ToStream(), m.Length, "127.0.0.1", LinkConfig.UdpPort);
+                    for (int i = 0; i < 100 && NodeCache.Instance.GetNodeInfo("udp-peer") == null; i++) Thread.Sleep(100);
+                    Assert.NotNull(NodeCache.Instance.GetNodeInfo("udp-peer"));
+                    Assert.Equal(0, Stray.Built);
+                }
+                finally
+                {
+                    var offline = new NetMessage(new NetMessageHeader { DataType = DataTypeEnum.NodeOffline }, peer.ToStream());
+                    udp.Send(offline.ToStream(), offline.Length, "127.0.0.1", LinkConfig.UdpPort);
+                    NodeCache.Instance.UnregisteNode("udp-peer");
+                }
+            }
+        }
+
         /// <summary>A plain serializable class that no bus message carries; counts how often it is built from bytes.</summary>
         [Serializable]
         public class Stray
