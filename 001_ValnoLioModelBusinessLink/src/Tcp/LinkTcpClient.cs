@@ -3,16 +3,17 @@
  * ILinkMessage into a NetMessage and rejects any larger than LinkConfig.MessageMaxSize. It then
  * passes the message to InnerSendMessage for every cached node when no receiver is named, or for
  * each named receiver otherwise. InnerSendMessage writes through a TcpContext picked from the
- * node's connections, requeues the message on MessageBusQueue by priority when no context is
- * returned, and counts each failure in static counters. Bytes written are added per network (A or
- * B) under a shared lock, and a timer started by the static constructor turns them into a
- * per-second rate once a second.
+ * node's connections, requeues the message on MessageBusQueue by priority, addressed to that node
+ * alone, when no context is returned, and counts each failure in static counters. Bytes written
+ * are added per network (A or B) under a shared lock, and a timer started by the static
+ * constructor turns them into a per-second rate once a second.
  */
 using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
+using ValnoLio.Frameworks.Commons.Utility;
 using ValnoLio.Frameworks.Logger;
 using ValnoLio.Frameworks.Threading.ThreadPool;
 
@@ -350,10 +351,11 @@ namespace ValnoLio.Model.Business.Link.Tcp
                     if (context == null)
                     {
                         // Requeue rule, the same for each priority with its own limit: while
-                        // RetryTimes is below the limit it is incremented and the whole message
-                        // goes back on MessageBusQueue; once it reaches the limit, the message is
-                        // dropped and counted. With HighRetryTimes 3, the first three misses
-                        // requeue it with RetryTimes 1, 2 and 3, and the fourth drops it.
+                        // RetryTimes is below the limit it is incremented and the message goes back
+                        // on MessageBusQueue addressed to this node alone (see GetRequeueMessage), so
+                        // receivers that already got it do not get it again; once it reaches the
+                        // limit, the message is dropped and counted. With HighRetryTimes 3, the first
+                        // three misses requeue it with RetryTimes 1, 2 and 3, and the fourth drops it.
                         switch (linkmessage.Priority)
                         {
                             case MessagePriority.High:
@@ -366,7 +368,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                     if (linkmessage.RetryTimes < LinkConfig.HighRetryTimes)
                                     {
                                         linkmessage.RetryTimes++;
-                                        MessageBusQueue.Instance.Enqueue(linkmessage);
+                                        MessageBusQueue.Instance.Enqueue(GetRequeueMessage(netMessage, node, linkmessage));
                                         logger.Info(string.Format("向节点{0}发送高级别消息：重新入队,重试{1}次,消息类型{2}", node.NodeName, linkmessage.RetryTimes.ToString(), linkmessage.MessageContractType));
                                     }
                                     else
@@ -395,7 +397,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                     if (linkmessage.RetryTimes < LinkConfig.NormalRetryTimes)
                                     {
                                         linkmessage.RetryTimes++;
-                                        MessageBusQueue.Instance.Enqueue(linkmessage);
+                                        MessageBusQueue.Instance.Enqueue(GetRequeueMessage(netMessage, node, linkmessage));
                                         logger.Info(string.Format("向节点{0}发送中级别消息：重新入队,重试{1}次,消息类型{2}", node.NodeName, linkmessage.RetryTimes.ToString(), linkmessage.MessageContractType));
                                     }
                                     else
@@ -421,7 +423,7 @@ namespace ValnoLio.Model.Business.Link.Tcp
                                     if (linkmessage.RetryTimes < LinkConfig.LowRetryTimes)
                                     {
                                         linkmessage.RetryTimes++;
-                                        MessageBusQueue.Instance.Enqueue(linkmessage);
+                                        MessageBusQueue.Instance.Enqueue(GetRequeueMessage(netMessage, node, linkmessage));
                                         logger.Info(string.Format("向节点{0}发送低级别消息：重新入队,重试{1}次,消息类型{2}", node.NodeName, linkmessage.RetryTimes.ToString(), linkmessage.MessageContractType));
                                     }
                                     else
@@ -476,6 +478,27 @@ namespace ValnoLio.Model.Business.Link.Tcp
                 }
             }
         }
+
+        /// <summary>
+        /// 取得重新入队的消息：只发往这个未取得连接的节点，已收到消息的接收者(包括本机)不会重复收到；
+        /// 只有一个接收者的消息原样入队
+        /// </summary>
+        /// <param name="netMessage">基础消息</param>
+        /// <param name="node">节点</param>
+        /// <param name="linkmessage">层消息</param>
+        private static ILinkMessage GetRequeueMessage(NetMessage netMessage, NodeInfo node, ILinkMessage linkmessage)
+        {
+            if (linkmessage.Receiver != null && linkmessage.Receiver.Length == 1)
+            {
+                return linkmessage;
+            }
+            //由本消息自己的序列化内容复制一份，消息类型和内容不变
+            ILinkMessage requeue = (ILinkMessage)SerializeHelper.DeserializeBytes(netMessage.Body, 0, netMessage.Body.Length, FormatterType.Binary);
+            requeue.Receiver = new string[] { node.NodeName };
+            requeue.RetryTimes = linkmessage.RetryTimes;
+            return requeue;
+        }
+
         /// <summary>
         /// 通讯包发送结束后的总字节数
         /// </summary>

@@ -28,7 +28,8 @@ namespace ValnoLio.Tests.Link
             EventServer server = LinkServer.GetRemoteServer();
             var got = new BlockingCollection<string>();
             EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.Priority + " " + m.RetryTimes);
-            var peer = new NodeInfo { NodeName = "busy-peer", IsConnected = true };
+            // The busy node carries this host's name, so each requeue (addressed to that node alone) is also delivered here.
+            var peer = new NodeInfo { NodeName = Dns.GetHostName(), IsConnected = true };
             peer.MessageTypes.Add("retry");
             NodeCache.Instance.RegisteOrActiveNode(peer);
             server.SubscribeEvent("retry", handler);
@@ -47,6 +48,31 @@ namespace ValnoLio.Tests.Link
             finally
             {
                 server.UnSubscribeEvent("retry", handler);
+                NodeCache.Instance.UnregisteNode(Dns.GetHostName());
+            }
+        }
+
+        [Fact]
+        public void ABroadcastRequeuedForABusyNodeIsNotDeliveredAgainWhereItArrived()
+        {
+            EventServer server = LinkServer.GetRemoteServer();
+            var got = new BlockingCollection<string>();
+            EventClient.EventProcessingHandler handler = (name, m) => got.Add(m.subType + " " + m.RetryTimes);
+            var peer = new NodeInfo { NodeName = "busy-peer", IsConnected = true };
+            peer.MessageTypes.Add("once");
+            NodeCache.Instance.RegisteOrActiveNode(peer);
+            server.SubscribeEvent("once", handler);
+            try
+            {
+                long errors = LinkTcpClientErrors();
+                server.RaiseEvent(new RawMessage("once", MessagePriority.High) { subType = "all" });
+                for (int i = 0; i < 100 && LinkTcpClientErrors() == errors; i++) Thread.Sleep(100);
+                Assert.Equal(errors + 1, LinkTcpClientErrors());
+                Assert.Equal(new[] { "all 0" }, got.ToArray());
+            }
+            finally
+            {
+                server.UnSubscribeEvent("once", handler);
                 NodeCache.Instance.UnregisteNode("busy-peer");
             }
         }
